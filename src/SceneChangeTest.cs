@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class SceneChangeTest : MonoBehaviour {
+
+    public static SceneChangeTest Instance;
+
+    public SceneChangeTest()
+    {
+
+    }
+
+    /// <summary>
+    /// The first instance becomes the persistent singleton. Later copies destroy their GameObject
+    /// and return before subscribing, so the handler is added once.
+    /// </summary>
+    private void Awake()
+    {
+        if (Instance == null)
+        {
+            Instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
+        }
+
+        DontDestroyOnLoad(this);
+        SceneManager.activeSceneChanged += ActiveSceneChanged;
+
+
+        Scene _testScene = SceneManager.GetActiveScene();
+        string _sceneName = _testScene.name;
+        Debug.LogError("ON AWAKE ; " + _sceneName);
+    }
+    
+    void Start () {
+
+        Scene _testScene = SceneManager.GetActiveScene();
+        string _sceneName = _testScene.name;
+        Debug.LogError("ON START ; " + _sceneName);
+    }
+
+    void OnEnable()
+    {
+        Scene _testScene = SceneManager.GetActiveScene();
+        string _sceneName = _testScene.name;
+        Debug.LogError("ON ENABLED ; " + _sceneName);
+    }
+
+    public void ActiveSceneChanged(Scene previousScene, Scene newScene)
+    {
+        Scene _testScene = SceneManager.GetActiveScene();
+        string _sceneName = _testScene.name;
+        Debug.LogError("ON DELEGATE ; " + _sceneName);
+    }
+}

@@ -1,0 +1,54 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+
+public class StreamVideo : MonoBehaviour {
+
+	RawImage image;
+	VideoPlayer videoPlayer;
+	VideoSource videoSource;
+	AudioSource audioSource;
+	
+	void Start () {
+		// Keeps the player running while the app is unfocused so preparation and playback go on.
+		Application.runInBackground = true;
+		StartCoroutine(playVideo());
+	}
+
+	IEnumerator playVideo()
+	{
+		image = GetComponent<RawImage>();
+		videoPlayer = GetComponent<VideoPlayer>();
+
+		videoPlayer.Prepare();
+		WaitForSeconds waitTime = new WaitForSeconds(1);
+		// The loop breaks after one wait, so playback starts after at most one second whether or
+		// not preparation has finished.
+		while (!videoPlayer.isPrepared)
+		{
+			yield return waitTime;
+			break;
+		}
+		image.texture = videoPlayer.texture;
+		videoPlayer.Play();
+	}
+
+	
+	void Update ()
+	{
+		// Hides the image until it has a texture, so an empty frame is never shown.
+		if (image != null)
+		{
+			if (image.texture == null)
+			{
+				image.enabled = false;
+			}
+			else
+			{
+				image.enabled = true;
+			}
+		}
+	}
+}
