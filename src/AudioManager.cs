@@ -72,7 +72,7 @@ public class AudioManager : MonoBehaviour {
         if (newScene.name == "Levels")
         {
             // if game mode
-            if (LevelManager.Instance.BossType == LevelManager.BossTypes.None)
+            if (LevelManager.Instance.BossType == BossController.BossType.None)
             {
                 StartCoroutine(AudioFadeAndSwitch(0.65f, _backgroundGame));
             }

@@ -487,7 +487,7 @@ public class BossController : MonoBehaviour
 
     public bool IsAllowed()
     {
-        if (LevelManager.Instance.BossType == DbLevelSchema.LevelSchema.BossType.None)
+        if (LevelManager.Instance.BossType == BossController.BossType.None)
         {
             return false;
         }

@@ -145,9 +145,9 @@ public class BossShooter : MonoBehaviour
         for (int i = 0; i < _toChange.Count; i++)
         {
             GridItem _gridItem = InGameGrid.Instance.gridList[(int)_toChange[i].y][(int)_toChange[i].x];
-            // Empty slots and group X are skipped, so they keep their colour. ClusterColourMulti
+            // Empty slots and empty cells are skipped, so they keep their colour. ClusterColourMulti
             // draws a new colour for each bubble.
-            if (_gridItem.obj == null || _gridItem.colour == GeneralScript.Groups.X)
+            if (_gridItem.obj == null || _gridItem.colour == GeneralScript.Groups.None)
             {
                 continue;
             }
@@ -169,7 +169,7 @@ public class BossShooter : MonoBehaviour
         for (int i = 0; i < _toChange.Count; i++)
         {
             GridItem _gridItem = InGameGrid.Instance.gridList[(int)_toChange[i].y][(int)_toChange[i].x];
-            if (_gridItem.obj == null || _gridItem.colour == GeneralScript.Groups.X)
+            if (_gridItem.obj == null || _gridItem.colour == GeneralScript.Groups.None)
             {
                 continue;
             }

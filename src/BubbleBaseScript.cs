@@ -152,7 +152,7 @@ public class BubbleBaseScript : MonoBehaviour
 
         iTween.PunchScale(gameObject, new Vector3(0.25f, 0.25f, 0.25f), 0.5f);
 
-        if (actualColour == Common.LibraryColours.None)
+        if (actualColour == Common.LibraryColours.NONE)
         {
             Debug.LogError("[Bubble] Actual colour is NOT defined; Level Editor Error ... group; " + colour, transform);
         }
@@ -259,7 +259,7 @@ public class BubbleBaseScript : MonoBehaviour
         {
             GameplayManager.Instance.SetSurroundingLocs(surroundingBubbles);
             GameplayManager.Instance.Stick(colour);
-            EffectsManager.Instance.BubblePlacementFX(transform.position);
+            EffectsManager.Instance.BubbleSpecialFX(transform.position);
         }
 
     }

@@ -100,7 +100,7 @@ public class BubbleChangeColour : MonoBehaviour
     /// </summary>
     public GeneralScript.Groups GetNextColour() {
         if (bubble.colour == GeneralScript.Groups.A) {
-            if (LevelManager.Instance.GroupColours.groupBColour == LevelManager.GroupManager.Group_B_Colour.noMatch) {
+            if (LevelManager.Instance.GroupColours.groupBColour == Common.LibraryColours.NONE) {
                 return GeneralScript.Groups.A;
             } else {
                 return GeneralScript.Groups.B;
@@ -108,7 +108,7 @@ public class BubbleChangeColour : MonoBehaviour
         }
 
         if (bubble.colour == GeneralScript.Groups.B) {
-            if (LevelManager.Instance.GroupColours.groupCColour == LevelManager.GroupManager.Group_C_Colour.noMatch) {
+            if (LevelManager.Instance.GroupColours.groupCColour == Common.LibraryColours.NONE) {
                 return GeneralScript.Groups.A;
             } else {
                 return GeneralScript.Groups.C;
@@ -116,7 +116,7 @@ public class BubbleChangeColour : MonoBehaviour
         }
 
         if (bubble.colour == GeneralScript.Groups.C) {
-            if (LevelManager.Instance.GroupColours.groupDColour == LevelManager.GroupManager.Group_D_Colour.noMatch) {
+            if (LevelManager.Instance.GroupColours.groupDColour == Common.LibraryColours.NONE) {
                 return GeneralScript.Groups.A;
             } else {
                 return GeneralScript.Groups.D;
@@ -124,7 +124,7 @@ public class BubbleChangeColour : MonoBehaviour
         }
 
         if (bubble.colour == GeneralScript.Groups.D) {
-            if (LevelManager.Instance.GroupColours.groupEColour == LevelManager.GroupManager.Group_E_Colour.noMatch) {
+            if (LevelManager.Instance.GroupColours.groupEColour == Common.LibraryColours.NONE) {
                 return GeneralScript.Groups.A;
             } else {
                 return GeneralScript.Groups.E;
@@ -132,7 +132,7 @@ public class BubbleChangeColour : MonoBehaviour
         }
 
         if (bubble.colour == GeneralScript.Groups.E) {
-            if (LevelManager.Instance.GroupColours.groupFColour == LevelManager.GroupManager.Group_F_Colour.noMatch) {
+            if (LevelManager.Instance.GroupColours.groupFColour == Common.LibraryColours.NONE) {
                 return GeneralScript.Groups.A;
             } else {
                 return GeneralScript.Groups.F;
@@ -140,7 +140,7 @@ public class BubbleChangeColour : MonoBehaviour
         }
 
         if (bubble.colour == GeneralScript.Groups.F) {
-            if (LevelManager.Instance.GroupColours.groupGColour == LevelManager.GroupManager.Group_G_Colour.noMatch) {
+            if (LevelManager.Instance.GroupColours.groupGColour == Common.LibraryColours.NONE) {
                 return GeneralScript.Groups.A;
             } else {
                 return GeneralScript.Groups.G;

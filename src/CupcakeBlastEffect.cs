@@ -83,7 +83,7 @@ public class CupcakeBlastEffect : MonoBehaviour {
 		var dirs = new List<Vector2>();
 		
 		foreach(var a in InGameGrid.Instance.gridList[ (int)_loc.y ]) {
-			if(a.obj && a.colour != GeneralScript.Colours.None) {
+			if(a.obj && a.colour != GeneralScript.Groups.None) {
 				bubblesAffected.Add(a.obj.transform);
 			}
 		}

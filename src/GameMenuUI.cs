@@ -104,7 +104,7 @@ public class GameMenuUI : MonoBehaviour {
 	
 	void UpdateProgressBar(){
 
-		if(LevelManager.Instance.GameModeType == GeneralScript.GameMode.ClearEverything && LevelManager.Instance.BossType == GeneralScript.BossType.NONE){
+		if(LevelManager.Instance.GameModeType == GeneralScript.GameMode.PopAllBubbles && LevelManager.Instance.BossType == BossController.BossType.None){
 
 			_barProgressContainer.SetActive(true);
 			_barReleaseContainer.SetActive(false);
@@ -124,7 +124,7 @@ public class GameMenuUI : MonoBehaviour {
 
 			}
 
-		}else if(LevelManager.Instance.BossType != GeneralScript.BossType.NONE){
+		}else if(LevelManager.Instance.BossType != BossController.BossType.None){
 
 			_barProgressContainer.SetActive(true);
 			_barReleaseContainer.SetActive(false);
@@ -144,7 +144,7 @@ public class GameMenuUI : MonoBehaviour {
 
 			}
 			
-		}else if (LevelManager.Instance.GameModeType == GeneralScript.GameMode.ReleaseAllTrapped && LevelManager.Instance.BossType == GeneralScript.BossType.NONE){
+		}else if (LevelManager.Instance.GameModeType == GeneralScript.GameMode.ReleaseAllTrapped && LevelManager.Instance.BossType == BossController.BossType.None){
 
 			_barProgressContainer.SetActive(false);
 			_barReleaseContainer.SetActive(true);

@@ -108,7 +108,7 @@ public class GameplayManager : MonoBehaviour
         // called from 'misc' script at chapter start
         // called from tutoriaManager at chapter start if disabled
 
-        if (LevelManager.Instance.BossType != LevelManager._bossType.none)
+        if (LevelManager.Instance.BossType != BossController.BossType.None)
         {
             // game has boss - do that first
             BossController.Instance.InitiateBossPhase();
@@ -451,7 +451,7 @@ public class GameplayManager : MonoBehaviour
         // Phase 7; if the game has a boss, do its turn now.
         if (_phase == _GamePhases.WaitForBoss)
         {
-            if (LevelManager.Instance.BossType == LevelManager._bossType.none)
+            if (LevelManager.Instance.BossType == BossController.BossType.None)
             {
                 Debug.Log("Phase 'WaitForBoss' done [0] - no boss");
                 GamePhaseNext();
@@ -610,7 +610,7 @@ public class GameplayManager : MonoBehaviour
             {
                 // Any cell whose colour is not Null counts as a live bubble, whether or not it
                 // holds an object.
-                if (item.colour != GeneralScript.Groups.Null)
+                if (item.colour != GeneralScript.Groups.None)
                 {
                     return false;
                 }
@@ -643,7 +643,7 @@ public class GameplayManager : MonoBehaviour
 
         // The gun is unlocked only when no powerup is active. The Reset phase then clears the
         // powerup without unlocking it.
-        if (gun.powerUp == SpawnScript._powers.None)
+        if (gun.powerUp == GeneralScript.Powerups.None)
         {
             gun.canShoot = true;
         }
@@ -677,7 +677,7 @@ public class GameplayManager : MonoBehaviour
 
         foreach (Vector2 pos in InGameGrid.Instance.gridList[0][(int)bubbleStuckPos.x].script.surroundingBubbles)
         {
-            if (InGameGrid.Instance.gridList[(int)pos.y][(int)pos.x].colour != GeneralScript.Groups.Null)
+            if (InGameGrid.Instance.gridList[(int)pos.y][(int)pos.x].colour != GeneralScript.Groups.None)
             {
                 return;
             }

@@ -1073,31 +1073,31 @@ public class InGameGrid : MonoBehaviour {
     /// </summary>
     private void InitialiseColours()
     {
-        if (LevelManager.Instance.GroupColours.groupAColour != GeneralScript.Groups.None)
+        if (LevelManager.Instance.GroupColours.groupAColour != Common.LibraryColours.NONE)
         {
             coloursRemaining.Add(GeneralScript.Groups.A);
         }
-        if (LevelManager.Instance.GroupColours.groupBColour != GeneralScript.Groups.None)
+        if (LevelManager.Instance.GroupColours.groupBColour != Common.LibraryColours.NONE)
         {
             coloursRemaining.Add(GeneralScript.Groups.B);
         }
-        if (LevelManager.Instance.GroupColours.groupCColour != GeneralScript.Groups.None)
+        if (LevelManager.Instance.GroupColours.groupCColour != Common.LibraryColours.NONE)
         {
             coloursRemaining.Add(GeneralScript.Groups.C);
         }
-        if (LevelManager.Instance.GroupColours.groupDColour != GeneralScript.Groups.None)
+        if (LevelManager.Instance.GroupColours.groupDColour != Common.LibraryColours.NONE)
         {
             coloursRemaining.Add(GeneralScript.Groups.D);
         }
-        if (LevelManager.Instance.GroupColours.groupEColour != GeneralScript.Groups.None)
+        if (LevelManager.Instance.GroupColours.groupEColour != Common.LibraryColours.NONE)
         {
             coloursRemaining.Add(GeneralScript.Groups.E);
         }
-        if (LevelManager.Instance.GroupColours.groupFColour != GeneralScript.Groups.None)
+        if (LevelManager.Instance.GroupColours.groupFColour != Common.LibraryColours.NONE)
         {
             coloursRemaining.Add(GeneralScript.Groups.F);
         }
-        if (LevelManager.Instance.GroupColours.groupGColour != GeneralScript.Groups.None)
+        if (LevelManager.Instance.GroupColours.groupGColour != Common.LibraryColours.NONE)
         {
             coloursRemaining.Add(GeneralScript.Groups.G);
         }
@@ -1141,31 +1141,31 @@ public class InGameGrid : MonoBehaviour {
         // so it is never left empty for a level that defines groups.
         if (coloursRemaining.Count == 0)
         {
-            if (LevelManager.Instance.GroupColours.groupAColour != GeneralScript.Groups.None)
+            if (LevelManager.Instance.GroupColours.groupAColour != Common.LibraryColours.NONE)
             {
                 coloursRemaining.Add(GeneralScript.Groups.A);
             }
-            if (LevelManager.Instance.GroupColours.groupBColour != GeneralScript.Groups.None)
+            if (LevelManager.Instance.GroupColours.groupBColour != Common.LibraryColours.NONE)
             {
                 coloursRemaining.Add(GeneralScript.Groups.B);
             }
-            if (LevelManager.Instance.GroupColours.groupCColour != GeneralScript.Groups.None)
+            if (LevelManager.Instance.GroupColours.groupCColour != Common.LibraryColours.NONE)
             {
                 coloursRemaining.Add(GeneralScript.Groups.C);
             }
-            if (LevelManager.Instance.GroupColours.groupDColour != GeneralScript.Groups.None)
+            if (LevelManager.Instance.GroupColours.groupDColour != Common.LibraryColours.NONE)
             {
                 coloursRemaining.Add(GeneralScript.Groups.D);
             }
-            if (LevelManager.Instance.GroupColours.groupEColour != GeneralScript.Groups.None)
+            if (LevelManager.Instance.GroupColours.groupEColour != Common.LibraryColours.NONE)
             {
                 coloursRemaining.Add(GeneralScript.Groups.E);
             }
-            if (LevelManager.Instance.GroupColours.groupFColour != GeneralScript.Groups.None)
+            if (LevelManager.Instance.GroupColours.groupFColour != Common.LibraryColours.NONE)
             {
                 coloursRemaining.Add(GeneralScript.Groups.F);
             }
-            if (LevelManager.Instance.GroupColours.groupGColour != GeneralScript.Groups.None)
+            if (LevelManager.Instance.GroupColours.groupGColour != Common.LibraryColours.NONE)
             {
                 coloursRemaining.Add(GeneralScript.Groups.G);
             }

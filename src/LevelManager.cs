@@ -147,7 +147,7 @@ public class LevelManager : MonoBehaviour
             {
                 temp.Add(GetBubble(yy, xx).gridItem);
                 // does not count empty elements. We want to know the amount of bubbles to be used in free play mode.
-                if (GetBubble(yy, xx).colour != (int)GeneralScript.Groups.NONE) { _count++; }
+                if (GetBubble(yy, xx).colour != (int)GeneralScript.Groups.None) { _count++; }
                 _elements++;
             }
             newItems.Add(temp);

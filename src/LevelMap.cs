@@ -73,7 +73,7 @@ public class LevelMap : MonoBehaviour
     IEnumerator Anim_MapReveal()
     {
         AudioManager.Instance.StopBackground(true);
-        AudioManager.Instance.PlaySFX(_audioReveal);
+        AudioManager.Instance.PlaySFX(_audioReveal, 1f, 1f);
 
         HideMapInstantly();
 

@@ -146,7 +146,7 @@ public class Padlock : MonoBehaviour
   {
     graphic.transform.Find("Cover").gameObject.SetActive(false);
     Spine.TrackEntry track = padlockAnim.AnimationState.SetAnimation(0, "break", false);
-    AudioManager.Instance.PlaySFX(AudioManager.Instance._unlock);
+    AudioManager.Instance.PlaySFX(AudioManager.Instance._unlock, 1f, 1f);
     // The padlock stays in the waiting queue until the break animation finishes.
     while (!track.IsComplete)
     {
@@ -172,7 +172,7 @@ public class Padlock : MonoBehaviour
       {
         if (!broke)
         {
-          if (InGameGrid.Instance.gridList[(int)toCheck[i].y][(int)toCheck[i].x].colour == GeneralScript.Groups.none ||
+          if (InGameGrid.Instance.gridList[(int)toCheck[i].y][(int)toCheck[i].x].colour == GeneralScript.Groups.None ||
             GridHelpers.GetBubbleScript(toCheck[i]) == null ||
             GridHelpers.GetBubbleScript(toCheck[i]).popping)
           {

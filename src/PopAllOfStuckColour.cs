@@ -48,7 +48,7 @@ public class PopAllOfStuckColour : MonoBehaviour {
 		// Uses the colour of the bubble that just stuck; with no valid stuck colour it picks a
 		// random colour on screen.
 		if (gameManager.bubbleStuckPos != new Vector2(-1, -1) || !_base._poppedViaSpecial) {
-            if(GridHelpers.IsInsideGrid(gameManager.bubbleStuckPos) && grid.gridList[(int)gameManager.bubbleStuckPos.y][(int)gameManager.bubbleStuckPos.x].colour != GeneralScript.Groups.none){
+            if(GridHelpers.IsInsideGrid(gameManager.bubbleStuckPos) && grid.gridList[(int)gameManager.bubbleStuckPos.y][(int)gameManager.bubbleStuckPos.x].colour != GeneralScript.Groups.None){
                 colour = grid.gridList[(int)gameManager.bubbleStuckPos.y][(int)gameManager.bubbleStuckPos.x].colour;
             }else{
                 colour = GridHelpers.GetRandomGroupOnScreen();

@@ -164,7 +164,7 @@ public class SpawnScript : MonoBehaviour
         if (CommonUI.OnUI)
             return;
 
-        if (GameplayManager.Instance.GamePhase == GameplayManager.gamePhases.Ready)
+        if (GameplayManager.Instance.GamePhase == GameplayManager._GamePhases.ScenePrep)
             return;
 
         DoUpdate();
@@ -380,7 +380,7 @@ public class SpawnScript : MonoBehaviour
 
                 // The empty check is repeated on each cell even though the helper is asked for
                 // empty cells.
-                if (inGameGrid.gridList[(int)point.y][(int)point.x].colour != GeneralScript.Groups.Empty)
+                if (inGameGrid.gridList[(int)point.y][(int)point.x].colour != GeneralScript.Groups.None)
                 {
                     continue;
                 }
@@ -398,7 +398,7 @@ public class SpawnScript : MonoBehaviour
             if (powerUp != GeneralScript.Powerups.None)
             {
                 currentPowerupShadow.gameObject.SetActive(true);
-                currentPowerupShadow.position = inGameGrid.gridList[(int)tempLoc.y][(int)tempLoc.x].location + new Vector3(0f, 0f, -0.5f);
+                currentPowerupShadow.position = (Vector3)inGameGrid.gridList[(int)tempLoc.y][(int)tempLoc.x].location + new Vector3(0f, 0f, -0.5f);
             }
 
         }
@@ -431,7 +431,7 @@ public class SpawnScript : MonoBehaviour
             Vector2 closestLocation = Vector2.zero;
             for (int i = 0; i < inGameGrid.gridList[0].Count; i++)
             {
-                if (inGameGrid.gridList[0][i].colour != GeneralScript.Groups.Empty)
+                if (inGameGrid.gridList[0][i].colour != GeneralScript.Groups.None)
                 {
                     continue;
                 }
@@ -512,7 +512,7 @@ public class SpawnScript : MonoBehaviour
                     int x = (int)point.x;
                     int y = (int)point.y;
 
-                    if (inGameGrid.gridList[(int)point.y][(int)point.x].colour != GeneralScript.Groups.Empty)
+                    if (inGameGrid.gridList[(int)point.y][(int)point.x].colour != GeneralScript.Groups.None)
                     {
                         continue;
                     }
@@ -529,7 +529,7 @@ public class SpawnScript : MonoBehaviour
                 bubbleShadow.position = inGameGrid.gridList[(int)tempLoc.y][(int)tempLoc.x].location;
                 if (powerUp != GeneralScript.Powerups.None)
                 {
-                    currentPowerupShadow.position = inGameGrid.gridList[(int)tempLoc.y][(int)tempLoc.x].location + new Vector3(0f, 0f, -0.5f);
+                    currentPowerupShadow.position = (Vector3)inGameGrid.gridList[(int)tempLoc.y][(int)tempLoc.x].location + new Vector3(0f, 0f, -0.5f);
                 }
 
             }
@@ -549,7 +549,7 @@ public class SpawnScript : MonoBehaviour
                 Vector2 closestLocation = Vector2.zero;
                 for (int i = 0; i < inGameGrid.gridList[0].Count; i++)
                 {
-                    if (inGameGrid.gridList[0][i].colour != GeneralScript.Groups.Empty)
+                    if (inGameGrid.gridList[0][i].colour != GeneralScript.Groups.None)
                     {
                         continue;
                     }
@@ -566,7 +566,7 @@ public class SpawnScript : MonoBehaviour
                 bubbleShadow.position = inGameGrid.gridList[(int)closestLocation.y][(int)closestLocation.x].location;
                 if (powerUp != GeneralScript.Powerups.None)
                 {
-                    currentPowerupShadow.position = inGameGrid.gridList[(int)closestLocation.y][(int)closestLocation.x].location + new Vector3(0f, 0f, -0.5f);
+                    currentPowerupShadow.position = (Vector3)inGameGrid.gridList[(int)closestLocation.y][(int)closestLocation.x].location + new Vector3(0f, 0f, -0.5f);
                 }
             }
 
@@ -686,7 +686,7 @@ public class SpawnScript : MonoBehaviour
                 int x = (int)point.x;
                 int y = (int)point.y;
 
-                if (inGameGrid.gridList[(int)point.y][(int)point.x].colour != GeneralScript.Groups.Empty)
+                if (inGameGrid.gridList[(int)point.y][(int)point.x].colour != GeneralScript.Groups.None)
                 {
                     continue;
                 }
@@ -712,7 +712,7 @@ public class SpawnScript : MonoBehaviour
 
             for (int i = 0; i < inGameGrid.gridList[0].Count; i++)
             {
-                if (inGameGrid.gridList[0][i].colour != GeneralScript.Groups.Empty)
+                if (inGameGrid.gridList[0][i].colour != GeneralScript.Groups.None)
                 {
                     continue;
                 }

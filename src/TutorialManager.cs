@@ -208,7 +208,7 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public void ShowGameType()
     {
-        if (LevelManager.Instance.BossType != LevelManager.BossBattle.None)
+        if (LevelManager.Instance.BossType != BossController.BossType.None)
         {
             _modeBoss.SetActive(true);
         }

@@ -1,0 +1,57 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the product and store types the game calls; no store is reached.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Purchasing {
+	public enum ProductType { Consumable = 0, NonConsumable = 1, Subscription = 2 }
+	public enum PurchaseProcessingResult { Complete = 0, Pending = 1 }
+	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+
+	public class ProductDefinition {
+		public string id, storeSpecificId;
+		public ProductType type;
+		public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+		public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
+	}
+	public class ProductMetadata {
+		public string localizedPriceString = "", localizedTitle = "", localizedDescription = "", isoCurrencyCode = "";
+		public decimal localizedPrice;
+	}
+	public class Product {
+		public ProductDefinition definition;
+		public ProductMetadata metadata = new ProductMetadata();
+		public bool availableToPurchase = true;
+		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
+		public string receipt, transactionID;
+		public Product(ProductDefinition definition) { this.definition = definition; }
+		public override string ToString() { return definition.id; }
+	}
+	public class ProductCollection {
+		internal List<Product> _products = new List<Product>();
+		public Product[] all { get { return _products.ToArray(); } }
+		public Product WithID(string id) { return _products.FirstOrDefault(p => p.definition.id == id); }
+		public Product WithStoreSpecificID(string id) { return _products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
+	}
+	public class PurchaseEventArgs {
+		public Product purchasedProduct { get; private set; }
+		public PurchaseEventArgs(Product p) { purchasedProduct = p; }
+	}
+	public interface IStoreController {
+		ProductCollection products { get; }
+		void InitiatePurchase(Product product);
+		void InitiatePurchase(string productId);
+		void ConfirmPendingPurchase(Product product);
+	}
+	public interface IStoreExtension { }
+	public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
+	public interface IStoreListener {
+		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+		void OnInitializeFailed(InitializationFailureReason error);
+		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+	}
+}
+
+// What src uses of it stands inside #if (UNITY_IOS || UNITY_ANDROID) blocks, which this build leaves out.
+namespace UnityEngine.Purchasing.Security { public static class Placeholder { } }

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh engine stand-in and data folder for each test, and the one-level chapter the game's
+/// LevelManager needs before a save can be built.
+/// </summary>
+static class TestHost {
+	public const string OneLevel = "{\"bubblesPerRow\":11,\"numberOfRows\":1,\"rowsOnScreen\":10,\"numberOfBubblesAllowed\":20,\"scoreStarOne\":100,\"scoreStarTwo\":200,\"scoreStarThree\":300,\"chapterLevelBelong\":{\"chapter\":0,\"level\":0},\"bubbles\":[{\"row\":[{\"colour\":1,\"special\":-1,\"positional\":0}]}]}";
+
+	public static string Fresh() {
+		Engine.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = dir;
+		PlayerManager.Instance = null;
+		PlayerManager.HasLoaded = false;
+		LevelManager.Instance = null;
+		return dir;
+	}
+
+	/// <summary>A LevelManager holding one chapter of the given levels, awake as a scene's would be.</summary>
+	public static LevelManager AddLevelManager(params string[] levels) {
+		LevelManager lm = null;
+		Engine.Build(() => {
+			lm = new GameObject("LevelManager").AddComponent<LevelManager>();
+			var chapter = new LevelManager.Levels();
+			foreach(string l in levels) chapter._levels.Add(new TextAsset(l));
+			lm._chapters.Add(chapter);
+		});
+		return lm;
+	}
+}
