@@ -16,7 +16,7 @@ public class iTween : MonoBehaviour {
 	internal Action<float> _apply;
 	internal Action _begin;
 	float _elapsed;
-	bool _started;
+	bool _begun;
 	LoopType _loop;
 
 	public static Hashtable Hash(params object[] args) {
@@ -60,9 +60,9 @@ public class iTween : MonoBehaviour {
 	static void SpeedToTime(iTween tw, float distance) { if(Has(tw._args, "speed") && !Has(tw._args, "time")) tw.time = distance / Math.Max(F(tw._args["speed"]), 0.0001f); }
 
 	void Update() {
-		if(!_started) {
+		if(!_begun) {
 			if(delay > 0) { delay -= Time.deltaTime; if(delay > 0) return; }
-			_started = true;
+			_begun = true;
 			_begin();
 			Send("onstart", null);
 		}

@@ -35,6 +35,7 @@ namespace UnityEngine {
 			_pendingScene = null; _created = null; _fixedAccumulator = 0; FrameCount = 0; QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
+			RemoteSettings.Reset();
 			SceneManagement.SceneManager.Reset();
 		}
 
@@ -276,6 +277,8 @@ namespace UnityEngine {
 				Time.inFixedTimeStep = false;
 			}
 			BeforeUpdate?.Invoke();
+			Input.SendMouseMessages();
+			RemoteSettings.Poll();
 			RunStarts();
 			ForEachBehaviour(mb => Call(mb, "Update", null, false));
 			ResumeCoroutines(ReadyInUpdate);

@@ -136,7 +136,33 @@ namespace UnityEngine {
 		/// <summary>The host presses or releases button 0; GetMouseButtonDown/Up hold for the next frame only.</summary>
 		public static void SetButton(bool held) { if(held && !_held) _down = true; if(!held && _held) _up = true; _held = held; }
 		internal static void EndFrame() { _down = _up = false; }
-		internal static void Reset() { _held = _down = _up = false; mousePosition = Vector3.zero; acceleration = new Vector3(0, -1, 0); }
+
+		static GameObject _over, _pressed;
+		/// <summary>OnMouseEnter/Over/Exit/Down/Up/UpAsButton to the scripts of the collider under the pointer, as Unity sends them.</summary>
+		internal static void SendMouseMessages() {
+			GameObject hit = ObjectUnderPointer();
+			if(hit != _over) {
+				if(_over != null) _over.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+				if(hit != null) hit.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+				_over = hit;
+			}
+			if(hit != null) hit.SendMessage("OnMouseOver", SendMessageOptions.DontRequireReceiver);
+			if(_down && hit != null) { _pressed = hit; hit.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); }
+			if(_held && _pressed != null) _pressed.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+			if(_up && _pressed != null) {
+				GameObject p = _pressed; _pressed = null;
+				p.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+				if(p == hit) p.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		static GameObject ObjectUnderPointer() {
+			Camera cam = Camera.main;
+			if(cam == null) return null;
+			Collider2D c2 = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(mousePosition), Physics2D.DefaultRaycastLayers);
+			if(c2 != null) return c2.gameObject;
+			return Physics.Raycast(cam.ScreenPointToRay(mousePosition), out RaycastHit h) ? h.collider.gameObject : null;
+		}
+		internal static void Reset() { _over = _pressed = null; _held = _down = _up = false; mousePosition = Vector3.zero; acceleration = new Vector3(0, -1, 0); }
 	}
 
 	public static class Handheld { public static void Vibrate() { } }
@@ -220,8 +246,15 @@ namespace UnityEngine {
 		public static bool GetBool(string key, bool defaultValue) { return Values.TryGetValue(key, out JsonElement e) && (e.ValueKind == JsonValueKind.True || e.ValueKind == JsonValueKind.False) ? e.GetBoolean() : defaultValue; }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		/// <summary>The host calls it once after start, as the server's answer arrives; the file is read anew.</summary>
-		public static void RaiseUpdated() { _values = null; Updated?.Invoke(); }
+		static bool _answered;
+		/// <summary>The server's one answer: Updated is raised in the first frame that has a listener.</summary>
+		internal static void Poll() {
+			if(_answered || Updated == null) return;
+			_answered = true;
+			_values = null;
+			Updated();
+		}
+		internal static void Reset() { _answered = false; _values = null; }
 	}
 
 	/// <summary>A web request (GET) answered through HttpClient; yield it to wait for the answer.</summary>

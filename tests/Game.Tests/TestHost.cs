@@ -34,3 +34,12 @@ static class TestHost {
 		return lm;
 	}
 }
+
+/// <summary>Starts the game as the example does: its scenes, from StartScreen.</summary>
+static class Start {
+	public static void Game() {
+		Engine.SceneBuilder = Example.Scenes.Build;
+		ScenePreloader._PrevScene = string.Empty;
+		Engine.LoadSceneNow("StartScreen");
+	}
+}

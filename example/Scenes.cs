@@ -1,0 +1,127 @@
+// The scenes, as Unity's scene files would hold them: the game's objects, their components, tags and the references the code reads.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Example {
+	public static partial class Scenes {
+		/// <summary>Builds the named scene; false for a scene the example does not hold.</summary>
+		public static bool Build(string name) {
+			switch(name) {
+				case "StartScreen": StartScreen(); return true;
+				case "Bedroom": Bedroom(); return true;
+				default: return false;
+			}
+		}
+
+		/// <summary>A prefab: an asset object outside the scene, which Instantiate copies.</summary>
+		static GameObject Prefab(string name, params Type[] components) {
+			GameObject go = null;
+			Engine.Build(() => go = Host.Make(name, null, components));
+			return Engine.MarkAsset(go);
+		}
+
+		static GameObject MainCamera(bool orthographic) {
+			GameObject cam = Host.Make("Main Camera", null, typeof(Camera), typeof(AudioListener));
+			cam.tag = "MainCamera";
+			cam.GetComponent<Camera>().orthographic = orthographic;
+			cam.transform.position = new Vector3(0, 0, -10);
+			return cam;
+		}
+
+		static void EventSystem() {
+			Host.Make("EventSystem", null, typeof(UnityEngine.EventSystems.EventSystem), typeof(StandaloneInputModule));
+		}
+
+		/// <summary>The loading overlay every scene has: splash, balloons and the preloader panel.</summary>
+		static void Preloader(Transform canvas) {
+			var pre = Host.Add<ScenePreloader>("ScenePreloader", canvas);
+			pre._texts = new[] { "Loading..." };
+			pre._splashscreen = Host.Make("Splash", pre.transform, typeof(UnityEngine.UI.Image), typeof(OnEnableFX));
+			pre._preloader = Host.Make("Preloader", pre.transform, typeof(UnityEngine.UI.Image), typeof(OnEnableFX), typeof(PulsateFX));
+			pre._preloader.SetActive(false);
+			pre._balloons = Host.Make("Balloons", pre.transform);
+			for(int i = 0; i < 3; i++) {
+				var balloon = Host.Add<BalloonModule>("Balloon" + i, pre._balloons.transform);
+				balloon._vertical = balloon.transform;
+				balloon._horizontal = Host.Make("Sway", balloon.transform).transform;
+				balloon._rotate = Host.Make("Tilt", balloon._horizontal, typeof(UnityEngine.UI.Image), typeof(TwinkleFX)).transform;
+			}
+			Host.FillPlaceholders(pre.gameObject);
+		}
+
+		/// <summary>The small effect components the hub's art carries.</summary>
+		static void Decorations(Transform canvas) {
+			Transform art = Host.Make("Decorations", canvas).transform;
+			Host.Make("Title", art, typeof(UnityEngine.UI.Image), typeof(OnEnableFX_Wiggle), typeof(PulsateFX));
+			Host.Make("Sparkle", art, typeof(UnityEngine.UI.Image), typeof(Glitter), typeof(OnEnableFX_Rotate)).GetComponent<Glitter>()._colours = new[] { Color.white, Color.yellow, Color.cyan };
+			Host.Make("Banner", art, typeof(UnityEngine.UI.Image), typeof(OnEnableFX_Move));
+			Host.Make("Border", art, typeof(UnityEngine.UI.Image), typeof(ParallaxBorder));
+			Host.Make("Video", art, typeof(UnityEngine.UI.RawImage), typeof(UnityEngine.Video.VideoPlayer), typeof(StreamVideo));
+			Host.FillPlaceholders(art.gameObject);
+		}
+
+		/// <summary>The boot scene: what is kept across scenes, and the start screen that moves on to the Bedroom.</summary>
+		static void StartScreen() {
+			MainCamera(true);
+
+			GameObject audioPrefab = Prefab("AudioPrefab", typeof(AudioSource), typeof(AudioPrefab));
+			audioPrefab.GetComponent<AudioPrefab>()._soruce = audioPrefab.GetComponent<AudioSource>();
+			var audio = Host.Add<AudioManager>("AudioManager");
+			audio._source = audio.gameObject.AddComponent<AudioSource>();
+			audio._source.loop = true;
+			audio._prefab = audioPrefab;
+			audio._pops = new AudioClip[3];
+			audio._swoosh = new AudioClip[2];
+			Host.FillPlaceholders(audio.gameObject);
+
+			var levels = Host.Add<LevelManager>("LevelManager");
+			Levels.Load(levels);
+
+			Transform canvas = Host.Make("Canvas", null, typeof(Canvas)).transform;
+			Host.Add<StartScreen>("StartScreen", canvas);
+			Preloader(canvas);
+			Host.FillPlaceholders(Host.Add<SceneLoadManager>("SceneLoadManager", canvas).gameObject);
+		}
+
+		/// <summary>The hub.</summary>
+		static void Bedroom() {
+			GameObject cam = MainCamera(false);
+			EventSystem();
+
+			GameObject managers = Host.Make("Managers", null, typeof(PlayerManager), typeof(LivesManager), typeof(GlobalController), typeof(IAPManager), typeof(Common));
+			Host.FillPlaceholders(managers);
+
+			Transform canvas = Host.Make("Canvas", null, typeof(Canvas)).transform;
+			var common = Host.Add<CommonUI>("CommonUI", canvas);
+			common._rewardPrompt = Host.Add<UIRewards>("RewardPrompt", common.transform);
+			common._resultStars = new UnityEngine.UI.Image[3];
+			common._powerupCosts = new UnityEngine.UI.Text[4];
+			common._powerupQuants = new UnityEngine.UI.Text[4];
+			common._shopQuantities = new UnityEngine.UI.Text[6];
+			Host.FillPlaceholders(common.gameObject);
+
+			Host.FillPlaceholders(Host.Add<PurchaseFX>("PurchaseFX", canvas).gameObject);
+
+			var dialogue = Host.Add<DialogueManager>("DialogueManager", canvas);
+			foreach(DialogueManager.Character c in Enum.GetValues(typeof(DialogueManager.Character)))
+				dialogue.Characters.Add(new DialogueManager.CharacterDialogue { Name = c.ToString() });
+			Host.FillPlaceholders(dialogue.gameObject);
+
+			var ui = Host.Add<BedroomUI>("BedroomUI", canvas);
+			Host.FillPlaceholders(ui.gameObject);
+
+			var input = Host.Add<BedroomInput>("BedroomInput");
+			input.cam = cam.transform;
+			input.mainTransform = Host.Make("MainView", null).transform;
+			input.mainTransform.position = cam.transform.position;
+			input.shelfTransform = Host.Make("ShelfView", null).transform;
+			input.shopTransform = Host.Make("ShopView", null).transform;
+			Host.FillPlaceholders(input.gameObject);
+
+			Decorations(canvas);
+			Preloader(canvas);
+		}
+	}
+}
