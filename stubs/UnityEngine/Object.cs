@@ -210,7 +210,7 @@ namespace UnityEngine {
 				_enabled = value;
 				if(_gameObject != null && _gameObject.activeInHierarchy && this is MonoBehaviour mb && mb._awoken) {
 					if(value) Engine.Call(this, "OnEnable", null, false);
-					else { Engine.StopCoroutinesOf(mb); Engine.Call(this, "OnDisable", null, false); }
+					else Engine.Call(this, "OnDisable", null, false);
 				}
 			}
 		}
