@@ -25,17 +25,18 @@ namespace Example {
 		/// image, text, sprite or clip, under the component's object. The game's own scripts are never made
 		/// here; the scene sets those.
 		/// </summary>
-		public static void FillPlaceholders(GameObject root) {
+		/// <param name="leaveNull">Fields the code fills itself when it finds them empty: they stay null, as in the scene file.</param>
+		public static void FillPlaceholders(GameObject root, params string[] leaveNull) {
 			foreach(Component c in root.GetComponentsInChildren<Component>(true)) {
 				if(c.GetType().Assembly == _engine) continue;
-				FillObject(c, c.gameObject, 0);
+				FillObject(c, c.gameObject, 0, leaveNull);
 			}
 		}
-		static void FillObject(object o, GameObject owner, int depth) {
+		static void FillObject(object o, GameObject owner, int depth, string[] leaveNull) {
 			if(depth > 3) return;
 			for(Type k = o.GetType(); k != null && k.Assembly != _engine; k = k.BaseType) {
 				foreach(FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if(f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+					if(f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || Array.IndexOf(leaveNull, f.Name) >= 0) continue;
 					Type t = f.FieldType;
 					object v = f.GetValue(o);
 					if(typeof(UnityEngine.Object).IsAssignableFrom(t)) {
@@ -46,9 +47,9 @@ namespace Example {
 					} else if(v is IList list && t.IsGenericType && typeof(UnityEngine.Object).IsAssignableFrom(t.GetGenericArguments()[0]) && Blankable(t.GetGenericArguments()[0])) {
 						for(int i = 0; i < list.Count; i++) if((UnityEngine.Object)list[i] == null) list[i] = Blank(t.GetGenericArguments()[0], owner, f.Name + i);
 					} else if(v != null && !t.IsValueType && t != typeof(string) && t.IsDefined(typeof(SerializableAttribute), false) && !(v is UnityEngine.Events.UnityEventBase)) {
-						FillObject(v, owner, depth + 1);
+						FillObject(v, owner, depth + 1, leaveNull);
 					} else if(v is IList items && t.IsGenericType && t.GetGenericArguments()[0].IsDefined(typeof(SerializableAttribute), false) && !t.GetGenericArguments()[0].IsValueType) {
-						foreach(object item in items) if(item != null) FillObject(item, owner, depth + 1);
+						foreach(object item in items) if(item != null) FillObject(item, owner, depth + 1, leaveNull);
 					}
 				}
 			}

@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 
 namespace Example {
 	static class Program {
-		const string Usage = "commands: wait S | press X Y | move X Y | release [X Y] | tap X Y | click OBJECT METHOD [ARG] | scene | quit";
+		const string Usage = "commands: wait S | press X Y | move X Y | release [X Y] | tap X Y | click OBJECT METHOD [ARG] | scene | grid | quit";
 
 		static int Main(string[] args) {
 			string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".bubblegame");
@@ -56,6 +56,7 @@ namespace Example {
 					Input.SetButton(false); Engine.Step(); break;
 				case "click": Click(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
 				case "scene": PrintScene(); break;
+				case "grid": PrintGrid(); break;
 				case "quit": Application.Quit(); break;
 				default: Console.WriteLine(Usage); break;
 			}
@@ -86,6 +87,18 @@ namespace Example {
 			if(t.IsEnum) return Enum.Parse(t, arg, true);
 			if(t == typeof(bool)) return bool.Parse(arg);
 			return System.Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The board: a line a row, a letter a colour group, '.' an empty cell; then the score and the shots left.</summary>
+		static void PrintGrid() {
+			if(InGameGrid.Instance == null) { Console.WriteLine("no board in this scene"); return; }
+			var rows = InGameGrid.Instance.gridList;
+			int last = rows.FindLastIndex(r => r.Exists(c => c.colour != GeneralScript.Groups.None));
+			for(int y = 0; y <= last; y++) {
+				var cells = rows[y].ConvertAll(c => c.colour == GeneralScript.Groups.None ? "." : c.colour == GeneralScript.Groups.Random ? "?" : c.colour.ToString());
+				Console.WriteLine((y % 2 == 0 ? "" : " ") + string.Join(" ", cells));
+			}
+			Console.WriteLine("score " + GeneralScript.Instance.GetScore() + ", shots " + GameplayManager.Instance.GetRemainingBubbles());
 		}
 
 		static void PrintScene() {

@@ -11,6 +11,7 @@ namespace Example {
 			switch(name) {
 				case "StartScreen": StartScreen(); return true;
 				case "Bedroom": Bedroom(); return true;
+				case "Levels": LevelsScene(); return true;
 				default: return false;
 			}
 		}
@@ -20,6 +21,23 @@ namespace Example {
 			GameObject go = null;
 			Engine.Build(() => go = Host.Make(name, null, components));
 			return Engine.MarkAsset(go);
+		}
+
+		/// <summary>Common's art library: a sprite, colour and one-shot explosion for each bubble colour.</summary>
+		static void CommonAssets(Common common) {
+			var colours = new Dictionary<string, Color> { { "_blue", Color.blue }, { "_green", Color.green }, { "_orange", new Color(1, 0.5f, 0) }, { "_pink", new Color(1, 0.5f, 0.7f) }, { "_purple", new Color(0.5f, 0, 0.5f) }, { "_red", Color.red }, { "_yellow", Color.yellow } };
+			foreach(var pair in colours) {
+				var assets = (Common.SpriteLibrary.Assets)typeof(Common.SpriteLibrary).GetField(pair.Key).GetValue(common.spriteLibrary);
+				string name = pair.Key.TrimStart('_');
+				assets._bubble = new Sprite { name = name + "Bubble" };
+				assets._relocate = new Sprite { name = name + "Relocate" };
+				assets._colour = pair.Value;
+				assets._smallExplosion = Prefab(name + "Explosion", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+				assets._smallExplosion.loop = false;
+				ParticleSystem.MainModule main = assets._smallExplosion.main;
+				main.duration = 0.5f;
+				assets._novaExplosion = Prefab(name + "Nova", typeof(ParticleSystem));
+			}
 		}
 
 		static GameObject MainCamera(bool orthographic) {
@@ -49,6 +67,27 @@ namespace Example {
 				balloon._rotate = Host.Make("Tilt", balloon._horizontal, typeof(UnityEngine.UI.Image), typeof(TwinkleFX)).transform;
 			}
 			Host.FillPlaceholders(pre.gameObject);
+		}
+
+		/// <summary>One chapter's level map: a pedestal a level ("Level_C_L", its button OnClick) and the avatar.</summary>
+		static RectTransform LevelMap(int chapter, UnityEngine.UI.ScrollRect scroll, UnityEngine.UI.Image background) {
+			var map = Host.Add<LevelMap>("Chapter" + chapter + "Map", scroll.transform);
+			map._chapter = chapter;
+			map._scroll = scroll;
+			map._backgroundShared = background;
+			int levels = LevelManager.Instance._chapters[chapter]._levels.Count;
+			for(int l = 0; l < levels; l++) {
+				var pedestal = Host.Add<LevelSelectionButton>("Level_" + chapter + "_" + l, map.transform);
+				pedestal._chapterLevel = new ChapterLevel(chapter, l);
+				pedestal._scrollLocation = levels > 1 ? (float)l / (levels - 1) : 0;
+				pedestal.transform.localPosition = new Vector3((l % 2) * 200 - 100, l * 250, 0);
+				map._pedestals.Add(pedestal);
+				Host.FillPlaceholders(pedestal.gameObject);
+			}
+			var avatar = Host.Add<AvatarBox>("Avatar", map.transform);
+			Host.FillPlaceholders(map.gameObject);
+			map.gameObject.SetActive(false);
+			return (RectTransform)map.transform;
 		}
 
 		/// <summary>The small effect components the hub's art carries.</summary>
@@ -91,16 +130,11 @@ namespace Example {
 			EventSystem();
 
 			GameObject managers = Host.Make("Managers", null, typeof(PlayerManager), typeof(LivesManager), typeof(GlobalController), typeof(IAPManager), typeof(Common));
+			CommonAssets(managers.GetComponent<Common>());
 			Host.FillPlaceholders(managers);
 
 			Transform canvas = Host.Make("Canvas", null, typeof(Canvas)).transform;
-			var common = Host.Add<CommonUI>("CommonUI", canvas);
-			common._rewardPrompt = Host.Add<UIRewards>("RewardPrompt", common.transform);
-			common._resultStars = new UnityEngine.UI.Image[3];
-			common._powerupCosts = new UnityEngine.UI.Text[4];
-			common._powerupQuants = new UnityEngine.UI.Text[4];
-			common._shopQuantities = new UnityEngine.UI.Text[6];
-			Host.FillPlaceholders(common.gameObject);
+			CommonUI(canvas);
 
 			Host.FillPlaceholders(Host.Add<PurchaseFX>("PurchaseFX", canvas).gameObject);
 
@@ -110,6 +144,11 @@ namespace Example {
 			Host.FillPlaceholders(dialogue.gameObject);
 
 			var ui = Host.Add<BedroomUI>("BedroomUI", canvas);
+			ui._levelSelectWindow = Host.Make("LevelWindow", ui.transform);
+			ui._levelRect = Host.Add<UnityEngine.UI.ScrollRect>("LevelScroll", ui._levelSelectWindow.transform);
+			var mapBackground = Host.Add<UnityEngine.UI.Image>("MapBackground", ui._levelSelectWindow.transform);
+			for(int c = 0; c < LevelManager.Instance._chapters.Count; c++) ui.chapters.Add(LevelMap(c, ui._levelRect, mapBackground));
+			ui._levelSelectWindow.SetActive(false);
 			Host.FillPlaceholders(ui.gameObject);
 
 			var input = Host.Add<BedroomInput>("BedroomInput");
@@ -118,7 +157,7 @@ namespace Example {
 			input.mainTransform.position = cam.transform.position;
 			input.shelfTransform = Host.Make("ShelfView", null).transform;
 			input.shopTransform = Host.Make("ShopView", null).transform;
-			Host.FillPlaceholders(input.gameObject);
+			Host.FillPlaceholders(input.gameObject, "currentCamPos");
 
 			Decorations(canvas);
 			Preloader(canvas);

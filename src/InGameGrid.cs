@@ -23,11 +23,12 @@ public class GridItem
     public bool isAnchor;
 
     /// <summary>
-    /// A new cell starts empty, with colour None, until it is populated from the level data.
+    /// A new cell starts empty, with colour and special None, until it is populated from the level data.
     /// </summary>
     public GridItem(Vector2 loc)
     {
         this.colour = GeneralScript.Groups.None;
+        this.special = GeneralScript.Specials.None;
         this.location = loc;
     }
 

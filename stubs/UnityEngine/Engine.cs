@@ -31,6 +31,8 @@ namespace UnityEngine {
 
 		/// <summary>Forgets every object and timer: a fresh engine (tests call it between runs).</summary>
 		public static void Reset() {
+			// What the last run made is gone: Unity's null rules apply to every reference still held.
+			foreach(GameObject go in _all) { go._destroyed = true; foreach(Component c in go._components) c._destroyed = true; }
 			_all.Clear(); _coroutines.Clear(); _invokes.Clear(); _timedDestroys.Clear(); _frameDestroys.Clear();
 			_pendingScene = null; _created = null; _fixedAccumulator = 0; FrameCount = 0; QuitRequested = false;
 			Time.Reset();
@@ -89,13 +91,21 @@ namespace UnityEngine {
 
 		internal static void DestroyNow(Object obj) {
 			if(obj._destroyed) return;
-			if(obj is GameObject go) {
-				foreach(Transform ch in go.transform._children.ToArray()) DestroyNow(ch.gameObject);
-				foreach(Component c in go._components.ToArray()) if(!(c is Transform)) DestroyNow(c);
-				go._destroyed = true;
-				go.transform._destroyed = true;
-				if(go.transform._parent != null) go.transform._parent._children.Remove(go.transform);
-				_all.Remove(go);
+			if(obj is GameObject root) {
+				// Every script of the hierarchy hears OnDisable, then OnDestroy, while all its components still exist.
+				var tree = root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => !g._destroyed).ToList();
+				var scripts = tree.SelectMany(g => g._components.OfType<MonoBehaviour>()).Where(m => m._awoken && !m._destroyed).ToList();
+				foreach(MonoBehaviour mb in scripts) if(mb._enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable", null, false);
+				foreach(MonoBehaviour mb in scripts) Call(mb, "OnDestroy", null, false);
+				foreach(GameObject go in tree) {
+					foreach(Component c in go._components) {
+						c._destroyed = true;
+						if(c is MonoBehaviour m) { StopCoroutinesOf(m); CancelInvoke(m, null); }
+					}
+					go._destroyed = true;
+					_all.Remove(go);
+				}
+				if(root.transform._parent != null) root.transform._parent._children.Remove(root.transform);
 			} else if(obj is Component c) {
 				if(c is Transform) { DestroyNow(c.gameObject); return; }
 				if(c is MonoBehaviour mb && mb._awoken) {

@@ -16,6 +16,7 @@ static class TestHost {
 		Engine.Reset();
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = dir;
+		UnityEngine.Random.InitState(1);
 		PlayerManager.Instance = null;
 		PlayerManager.HasLoaded = false;
 		LevelManager.Instance = null;
@@ -42,4 +43,29 @@ static class Start {
 		ScenePreloader._PrevScene = string.Empty;
 		Engine.LoadSceneNow("StartScreen");
 	}
+
+	/// <summary>From the start to a level in play: the level is chosen and loaded, its intro and mode panel pass, its tutorial is closed.</summary>
+	public static void Level(int chapter, int level) {
+		TestHost.Fresh();
+		Game();
+		Engine.Run(2);
+		GlobalController.SetChapterLevel(new ChapterLevel(chapter, level));
+		GlobalController.LoadLevel();
+		Engine.Run(10);
+		TutorialManager.Instance.OnCallback_ButtonPlay();
+		Engine.Run(1);
+		TutorialManager.Instance.OnCallback_ButtonNext();
+		Engine.Run(1);
+	}
+
+	/// <summary>A press and release at a screen point, then the shot's whole turn.</summary>
+	public static void Shoot(float x, float y) {
+		Input.mousePosition = new Vector3(x, y);
+		Input.SetButton(true);
+		Engine.Step();
+		Input.SetButton(false);
+		Engine.Run(4);
+	}
+
+	public static GeneralScript.Groups Cell(int row, int x) { return InGameGrid.Instance.gridList[row][x].colour; }
 }

@@ -1,0 +1,175 @@
+// The Levels scene, as its scene file would hold it: the play field, the gun, the managers, the overlay UI and the prefabs they instantiate.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Spine.Unity;
+
+namespace Example {
+	public static partial class Scenes {
+		/// <summary>The world units of the game camera: 1920 pixels of screen are 19.2 units high.</summary>
+		const float CameraSize = 9.6f;
+
+		static GameObject Tagged(GameObject go, string tag) { go.tag = tag; return go; }
+
+		/// <summary>The bubble prefab (Resources "Prefabs/BubblePrefab"): script, collider, effects and the "BubbleGraphic" child.</summary>
+		static GameObject BubblePrefab() {
+			GameObject bubble = Prefab("BubblePrefab", typeof(CircleCollider2D), typeof(BubbleBaseScript), typeof(BubbleFXs));
+			Engine.Build(() => {
+				Host.Make("BubbleGraphic", bubble.transform, typeof(SpriteRenderer));
+				var fx = bubble.GetComponent<BubbleFXs>();
+				fx._bubble = bubble.transform.Find("BubbleGraphic").GetComponent<SpriteRenderer>();
+				fx._score = Host.Make("Score", bubble.transform, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
+				bubble.GetComponent<BubbleBaseScript>().scoreTxt = fx._score;
+				Host.FillPlaceholders(bubble, "_sparkle");
+			});
+			bubble.tag = "Bubble";
+			return bubble;
+		}
+
+		static void LevelsPrefabs() {
+			Resources.Register("Prefabs/BubblePrefab", BubblePrefab());
+			GameObject dropping = Prefab("DroppingBubble", typeof(Rigidbody2D), typeof(DroppingBubble));
+			Engine.Build(() => Host.Make("Graphic", dropping.transform, typeof(SpriteRenderer)));
+			Resources.Register("Prefabs/DroppingBubble", dropping);
+		}
+
+		static void LevelsScene() {
+			LevelsPrefabs();
+			EventSystem();
+
+			// The game camera carries the thrower: "Characters"/"SelnorioHoldThrow".
+			GameObject cam = MainCamera(true);
+			cam.GetComponent<Camera>().orthographicSize = CameraSize;
+			Transform characters = Host.Make("Characters", cam.transform).transform;
+			characters.localPosition = new Vector3(0, 0, 10);
+			GameObject thrower = Host.Make("SelnorioHoldThrow", characters, typeof(SkeletonAnimation), typeof(BoxCollider2D), typeof(SelnorioMouseOver));
+			thrower.GetComponent<BoxCollider2D>().size = new Vector2(1.6f, 2f);
+			thrower.transform.localPosition = new Vector3(0, -7.6f, 0);
+
+			GameObject managers = Host.Make("Managers", null, typeof(PlayerManager), typeof(LivesManager), typeof(Common), typeof(EffectsManager));
+			managers.GetComponent<EffectsManager>()._camera = cam.GetComponent<Camera>();
+			CommonAssets(managers.GetComponent<Common>());
+			Host.FillPlaceholders(managers);
+
+			// The backdrop is laid out in pixels, on a root scaled to world units.
+			Transform backdrop = Host.Make("Backdrop", null).transform;
+			backdrop.localScale = Vector3.one * 0.01f;
+			GameObject background = Host.Make("Background", backdrop, typeof(EnvironmentManager));
+			var environment = background.GetComponent<EnvironmentManager>();
+			environment.backgroundCam = cam.GetComponent<Camera>();
+			environment.background = Host.Add<Image>("BackgroundImage", background.transform);
+			for(int c = 0; c < LevelManager.Instance._chapters.Count; c++)
+				environment._ChapterAssets.Add(new EnvironmentManager.ChapterAssets { backgrounds = { new Sprite { name = "Background" + c } }, backgroundColours = { Color.white } });
+			Host.FillPlaceholders(background);
+
+			// The overlay canvas: one full-screen rect in screen pixels, for GeneralScript.screenSpace.
+			GameObject canvas = Host.Make("Canvas", null, typeof(Canvas));
+			var screen = (RectTransform)canvas.transform;
+			screen.sizeDelta = new Vector2(Screen.width, Screen.height);
+			screen.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+
+			GameObject grid = Tagged(Host.Make("GridSetup", null, typeof(InGameGrid)), "GridSetup");
+			var inGameGrid = grid.GetComponent<InGameGrid>();
+			inGameGrid.cam = cam;
+			inGameGrid.cam1 = cam.transform;
+			inGameGrid.background = background.transform;
+
+			GameObject wall = Prefab("Wall", typeof(BoxCollider2D));
+			wall.tag = "Wall";
+
+			GameObject manager = Tagged(Host.Make("Manager", null, typeof(GeneralScript), typeof(GameplayManager), typeof(LevelUI), typeof(EndLevelMenuScript)), "Manager");
+			var general = manager.GetComponent<GeneralScript>();
+			general.cam = cam.GetComponent<Camera>();
+			general.screenSpace = screen;
+			general.wallPrefab = wall;
+			general.foam = Host.Make("Foam", null, typeof(FoamScript));
+			general.foam.SetActive(false);
+			general.GunSprites = new List<Sprite> { new Sprite { name = "Cannon" }, new Sprite { name = "GunA" }, new Sprite { name = "GunB" }, new Sprite { name = "GunC" }, new Sprite { name = "GunD" } };
+			foreach(GeneralScript.Specials s in Enum.GetValues(typeof(GeneralScript.Specials)))
+				if(s != GeneralScript.Specials.None && s <= GeneralScript.Specials.Last && general.specialBubbles.Count == (int)s) general.specialBubbles.Add(SpecialBubble(s));
+			var end = manager.GetComponent<EndLevelMenuScript>();
+			end._gameCamera = cam;
+			end._background = background;
+			end._characters = characters.gameObject;
+			manager.GetComponent<LevelUI>()._ballbags = new Sprite[4];
+			Host.FillPlaceholders(manager);
+
+			GameObject gun = Tagged(Host.Make("Gun", null, typeof(SpawnScript)), "Gun");
+			var spawn = gun.GetComponent<SpawnScript>();
+			spawn._gameCamera = cam.GetComponent<Camera>();
+			spawn.SelnorioHoldThrow = thrower.GetComponent<SkeletonAnimation>();
+			spawn.firedFromPoint = Host.Make("FiredFrom", cam.transform).transform;
+			spawn.firedFromPoint.localPosition = new Vector3(0, -7.2f, 10);
+			spawn.ActiveLoc = Host.Make("ActiveLoc", gun.transform).transform;
+			spawn.NextLoc = Host.Make("NextLoc", gun.transform).transform;
+			spawn.NextLoc.localPosition = new Vector3(-0.5f, -0.2f, 0);
+			spawn.bubbleShadow = Host.Make("BubbleShadow", null, typeof(SpriteRenderer), typeof(ShadowScript)).transform;
+			spawn.shadow = spawn.bubbleShadow.GetComponent<SpriteRenderer>();
+			spawn.lines = Host.Add<LineRenderer>("AimLine");
+			spawn.lines.sharedMaterial = new Material((Shader)null) { name = "AimLine" };
+			spawn.gunSprite = Host.Add<SpriteRenderer>("GunSprite", gun.transform);
+			for(int i = 0; i < 4; i++) spawn.PowerupShadows.Add(Host.Make("PowerupShadow" + i, null, typeof(SpriteRenderer)));
+			Host.FillPlaceholders(gun, "activeBubble", "nextBubble", "currentPowerupBubble");
+
+			var boss = Host.Add<BossController>("BossController");
+			Host.FillPlaceholders(boss.gameObject);
+
+			var tutorials = Host.Add<TutorialManager>("TutorialManager", canvas.transform);
+			tutorials._button = Host.Add<Text>("Label", Host.Make("ButtonNext", tutorials.transform).transform);
+			foreach(var field in typeof(TutorialManager).GetFields()) {
+				if(field.FieldType != typeof(TutorialModule)) continue;
+				var module = Host.Add<TutorialModule>(field.Name, tutorials.transform);
+				module._pages = new[] { Host.Make("Page", module.transform) };
+				module.gameObject.SetActive(false);
+				field.SetValue(tutorials, module);
+			}
+			Host.FillPlaceholders(tutorials.gameObject);
+
+			var common = CommonUI(canvas.transform);
+			Host.FillPlaceholders(Host.Add<PurchaseFX>("PurchaseFX", canvas.transform).gameObject);
+			Host.FillPlaceholders(Host.Add<PowerupUI>("PowerupUI", canvas.transform).gameObject);
+			Host.FillPlaceholders(Host.Add<EffectsUI>("EffectsUI", canvas.transform).gameObject);
+
+			// The score and progress bars hang below the top edge of the play field, in world units.
+			var menu = Host.Add<GameMenuUI>("GameMenuUI");
+			menu.transform.position = new Vector3(0, CameraSize - 1.2f, 0);
+			menu._barScoreStars = new Image[3];
+			menu.uiCam = cam.GetComponent<Camera>();
+			Host.FillPlaceholders(menu.gameObject);
+
+			Preloader(canvas.transform);
+		}
+
+		/// <summary>The special bubble prefabs, in Specials order; the bubble itself until [specials] gives each its script.</summary>
+		static GameObject SpecialBubble(GeneralScript.Specials special) {
+			GameObject prefab = BubblePrefab();
+			prefab.name = special + "Bubble";
+			return prefab;
+		}
+
+		/// <summary>The shared prompts, as the Bedroom and Levels scenes hold them.</summary>
+		static CommonUI CommonUI(Transform canvas) {
+			var common = Host.Add<CommonUI>("CommonUI", canvas);
+			common._rewardPrompt = Host.Add<UIRewards>("RewardPrompt", common.transform);
+			common._resultStars = new Image[3];
+			common._powerupCosts = new Text[4];
+			common._powerupQuants = new Text[4];
+			common._shopQuantities = new Text[6];
+			// The prompts start closed.
+			foreach(string prompt in new[] { "_respawnPrompt", "_retryPrompt", "_powerupContainer", "_powerupSingularContainer", "_shopContainer", "_livesContainer", "_chapterInfoPromp", "_levelInfoPromp" }) {
+				var field = typeof(CommonUI).GetField(prompt);
+				GameObject panel = Host.Make(prompt.TrimStart('_'), common.transform);
+				panel.SetActive(false);
+				field.SetValue(common, panel);
+			}
+			// The skip offers slide in with their button, child 0.
+			common._respawnSkipContainer = Host.Make("RespawnSkip", common.transform);
+			Host.Make("SkipButton", common._respawnSkipContainer.transform);
+			common._levelInfoSkipContainer = Host.Make("LevelInfoSkip", common.transform);
+			Host.Make("SkipButton", common._levelInfoSkipContainer.transform);
+			Host.FillPlaceholders(common.gameObject);
+			return common;
+		}
+	}
+}
