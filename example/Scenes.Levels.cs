@@ -21,7 +21,7 @@ namespace Example {
 				fx._bubble = bubble.transform.Find("BubbleGraphic").GetComponent<SpriteRenderer>();
 				fx._score = Host.Make("Score", bubble.transform, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
 				bubble.GetComponent<BubbleBaseScript>().scoreTxt = fx._score;
-				Host.FillPlaceholders(bubble, "_sparkle");
+				Host.FillPlaceholders(bubble, "_sparkle", "sprite", "dropBubble");
 			});
 			bubble.tag = "Bubble";
 			return bubble;
@@ -110,7 +110,7 @@ namespace Example {
 			spawn.lines.sharedMaterial = new Material((Shader)null) { name = "AimLine" };
 			spawn.gunSprite = Host.Add<SpriteRenderer>("GunSprite", gun.transform);
 			for(int i = 0; i < 4; i++) spawn.PowerupShadows.Add(Host.Make("PowerupShadow" + i, null, typeof(SpriteRenderer)));
-			Host.FillPlaceholders(gun, "activeBubble", "nextBubble", "currentPowerupBubble");
+			Host.FillPlaceholders(gun, "activeBubble", "nextBubble", "currentPowerupBubble", "currentPowerupShadow");
 
 			var boss = Host.Add<BossController>("BossController");
 			Host.FillPlaceholders(boss.gameObject);

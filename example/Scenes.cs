@@ -150,6 +150,7 @@ namespace Example {
 			for(int c = 0; c < LevelManager.Instance._chapters.Count; c++) ui.chapters.Add(LevelMap(c, ui._levelRect, mapBackground));
 			ui._levelSelectWindow.SetActive(false);
 			Host.FillPlaceholders(ui.gameObject);
+			Host.Add<UIProgression>("UIProgression", canvas);
 
 			var input = Host.Add<BedroomInput>("BedroomInput");
 			input.cam = cam.transform;

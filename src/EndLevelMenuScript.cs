@@ -106,7 +106,8 @@ public class EndLevelMenuScript : MonoBehaviour {
 		);
 
 		// Track of departure on the same level count consecutives
-		if(PlayerManager.Instance._PlayerSaveData.levelTracker.lastLevelPlayed == LevelManager.Instance.GetCurrentChapterLevel()){
+		ChapterLevel _lastPlayed = PlayerManager.Instance._PlayerSaveData.levelTracker.lastLevelPlayed;
+		if(_lastPlayed.chapter == LevelManager.Instance.GetCurrentChapterLevel().chapter && _lastPlayed.level == LevelManager.Instance.GetCurrentChapterLevel().level){
 			PlayerManager.Instance._PlayerSaveData.levelTracker.levelConsecutiveCount++;
 		}else{
 			PlayerManager.Instance._PlayerSaveData.levelTracker.lastLevelPlayed = LevelManager.Instance.GetCurrentChapterLevel();

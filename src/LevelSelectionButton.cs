@@ -67,10 +67,14 @@ public class LevelSelectionButton : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The pedestal's button.
+	/// The pedestal's button. With no lives left, the lives shop is offered instead.
 	/// </summary>
 	public void OnClick() {
 		if(IsLocked()) {
+			return;
+		}
+		if(PlayerManager.Instance.Lives <= 0) {
+			CommonUI.Instance.ShowLivesPrompt();
 			return;
 		}
 		GlobalController.SetChapterLevel(_chapterLevel);

@@ -138,6 +138,9 @@ public class LevelUI : MonoBehaviour {
 
 	}
 
+	public void ReturnMenu_Cancelled(){
+	}
+
 	public void RestartLevel(){
 
 		CommonUI.Instance.ShowConfirmPrompt("Restart Level", "You Will Lose A life", gameObject, "Restart");
@@ -149,6 +152,9 @@ public class LevelUI : MonoBehaviour {
 		LivesManager.Instance.LoseLife();
 		ScenePreloader.Instance.BeginLoadScene("Levels");
 		
+	}
+
+	public void Restart_Cancelled(){
 	}
 
 }

@@ -10,6 +10,13 @@ public class LivesManager : MonoBehaviour {
 	
 	public static LivesManager Instance = null;
 	
+	/// <summary>
+	/// The UTC clock, read once when the game starts and then advanced by the time the game has run,
+	/// so a change of the device clock mid-session does not move the timers.
+	/// </summary>
+	static long _clockStart = DateTime.UtcNow.Ticks - (long)(Time.realtimeSinceStartup * TimeSpan.TicksPerSecond);
+	static long Now { get { return _clockStart + (long)(Time.realtimeSinceStartup * TimeSpan.TicksPerSecond); } }
+	
 	void Awake() {
 		if(Instance == null) {
 			Instance = this;
@@ -29,7 +36,7 @@ public class LivesManager : MonoBehaviour {
 	/// </summary>
 	void RegenerateLives() {
 		var data = PlayerManager.Instance._PlayerSaveData;
-		long now = DateTime.UtcNow.Ticks;
+		long now = Now;
 		bool changed = false;
 		
 		while(data.livePenalties.Count > 0 && now >= data.livePenalties[0] + RegenTicks) {
@@ -37,10 +44,13 @@ public class LivesManager : MonoBehaviour {
 			data.lives = Mathf.Min(data.lives + 1, GlobalController.livesMaximum);
 			changed = true;
 		}
-		// A full stock has nothing left to regenerate.
+		// A full stock has nothing left to regenerate, nor a notification to wait for.
 		if(data.lives >= GlobalController.livesMaximum && data.livePenalties.Count > 0) {
 			data.livePenalties.Clear();
 			changed = true;
+		}
+		if(changed && data.livePenalties.Count == 0 && Common.Instance != null) {
+			Common.Instance.Notifications_ClearLocal();
 		}
 		
 		if(changed) {
@@ -54,7 +64,7 @@ public class LivesManager : MonoBehaviour {
 			return;
 		}
 		
-		long now = DateTime.UtcNow.Ticks;
+		long now = Now;
 		// A life starts regenerating when the one before it is back, or now when none is pending.
 		long start = now;
 		if(data.livePenalties.Count > 0) {
@@ -94,7 +104,7 @@ public class LivesManager : MonoBehaviour {
 			return string.Empty;
 		}
 		
-		long left = Math.Max(0, data.livePenalties[0] + RegenTicks - DateTime.UtcNow.Ticks);
+		long left = Math.Max(0, data.livePenalties[0] + RegenTicks - Now);
 		TimeSpan span = TimeSpan.FromTicks(left);
 		return ((int)span.TotalMinutes).ToString("00") + ":" + span.Seconds.ToString("00");
 	}
@@ -110,6 +120,6 @@ public class LivesManager : MonoBehaviour {
 		
 		long full = data.livePenalties[data.livePenalties.Count - 1] + RegenTicks;
 		Common.Instance.Notifications_ClearLocal();
-		Common.Instance.Notifications_SchedualLocal("Lives", "Your lives are full again!", TimeSpan.FromTicks(Math.Max(0, full - DateTime.UtcNow.Ticks)));
+		Common.Instance.Notifications_SchedualLocal("Lives", "Your lives are full again!", TimeSpan.FromTicks(Math.Max(0, full - Now)));
 	}
 }

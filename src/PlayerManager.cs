@@ -514,7 +514,7 @@ public class PlayerManager : MonoBehaviour {
 			// from earlier runs.
 			if(_finalStar >= 3) {
 				// Check whether the reward for this level has already been given
-				if(AlreadyHaveReward(LevelManager.Instance.GetCurrentChapterLevel())) {
+				if(AlreadyHaveReward(_current)) {
 					Debug.Log("[PlayerManager] Not rewarding, as user has already received.");
 					_PlayerSaveData.progressionRecovery.didBetter = false;
 				} else {

@@ -33,9 +33,11 @@ public class UIProgression : MonoBehaviour {
 	
 	/// <summary>
 	/// Coming back from a level (GlobalController.straightToChapter) opens that level's chapter map.
+	/// The hub takes input again once this is settled (CommonUI blocks it on arrival).
 	/// </summary>
 	void OnDataLoaded() {
 		PlayerManager.dataLoadedDelegate -= OnDataLoaded;
+		CommonUI.Instance.AllowInteraction(true);
 		
 		if(!GlobalController.straightToChapter) {
 			return;

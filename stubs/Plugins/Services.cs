@@ -5,9 +5,11 @@ using UnityEngine;
 
 namespace UnityEngine.Analytics {
 	public enum AnalyticsResult { Ok = 0, NotInitialized = 1, AnalyticsDisabled = 2 }
-	/// <summary>No analytics service is reached: each event is logged.</summary>
+	/// <summary>No analytics service is reached: each event is recorded in Sent and logged.</summary>
 	public static class Analytics {
+		public static readonly List<(string name, IDictionary<string, object> data)> Sent = new List<(string, IDictionary<string, object>)>();
 		public static AnalyticsResult CustomEvent(string name, IDictionary<string, object> data) {
+			Sent.Add((name, data == null ? null : new Dictionary<string, object>(data)));
 			Debug.Log("[Analytics] " + name + (data == null ? "" : " " + string.Join(", ", data)));
 			return AnalyticsResult.Ok;
 		}

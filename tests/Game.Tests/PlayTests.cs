@@ -48,25 +48,8 @@ public class PlayRuleTests {
 	}
 
 	[Fact]
-	public void ClearingTheBoardWinsAndSavesTheStars() {
-		Start.Level(0, 0);
-		foreach(var aim in new[] { (196, 1633), (295, 1633), (491, 1633), (687, 1633), (884, 1633), (982, 1633), (933, 1717) })
-			Start.Shoot(aim.Item1, aim.Item2);
-		Engine.Run(10);
-
-		Assert.True(GameplayManager.Instance.win);
-		var saved = PlayerManager.Instance.GetChapterLevelData(new ChapterLevel(0, 0));
-		Assert.Equal(3, saved.stars);
-		Assert.Equal(GeneralScript.Instance.GetScore(), saved.points);
-		Assert.True(CommonUI.Instance._resultPrompt.activeSelf);
-	}
-
-	[Fact]
 	public void TheLastShotMissingOpensTheContinuePrompt() {
-		Start.Level(0, 0);
-		GameplayManager.Instance.bubblesRemaining = 1;
-		Start.Shoot(540, 1400);
-		Engine.Run(3);
+		Start.LoseFirstLevel();
 
 		Assert.Equal(0, GameplayManager.Instance.GetRemainingBubbles());
 		Assert.False(GameplayManager.Instance.win);

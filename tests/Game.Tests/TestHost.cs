@@ -17,6 +17,8 @@ static class TestHost {
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = dir;
 		UnityEngine.Random.InitState(1);
+		Assets.SimpleAndroidNotifications.NotificationManager.CancelAll();
+		UnityEngine.Analytics.Analytics.Sent.Clear();
 		PlayerManager.Instance = null;
 		PlayerManager.HasLoaded = false;
 		LevelManager.Instance = null;
@@ -44,11 +46,16 @@ static class Start {
 		Engine.LoadSceneNow("StartScreen");
 	}
 
-	/// <summary>From the start to a level in play: the level is chosen and loaded, its intro and mode panel pass, its tutorial is closed.</summary>
-	public static void Level(int chapter, int level) {
+	/// <summary>From the start to the Bedroom, with the save loaded.</summary>
+	public static void Bedroom() {
 		TestHost.Fresh();
 		Game();
 		Engine.Run(2);
+	}
+
+	/// <summary>From the start to a level in play: the level is chosen and loaded, its intro and mode panel pass, its tutorial is closed.</summary>
+	public static void Level(int chapter, int level) {
+		Bedroom();
 		GlobalController.SetChapterLevel(new ChapterLevel(chapter, level));
 		GlobalController.LoadLevel();
 		Engine.Run(10);
@@ -65,6 +72,22 @@ static class Start {
 		Engine.Step();
 		Input.SetButton(false);
 		Engine.Run(4);
+	}
+
+	/// <summary>Chapter 0 level 0 cleared: its seven shots, and the victory run out.</summary>
+	public static void WinFirstLevel() {
+		Level(0, 0);
+		foreach(var aim in new[] { (196, 1633), (295, 1633), (491, 1633), (687, 1633), (884, 1633), (982, 1633), (933, 1717) })
+			Shoot(aim.Item1, aim.Item2);
+		Engine.Run(10);
+	}
+
+	/// <summary>The level's last shot spent on a miss: the level is lost.</summary>
+	public static void LoseFirstLevel() {
+		Level(0, 0);
+		GameplayManager.Instance.bubblesRemaining = 1;
+		Shoot(540, 1400);
+		Engine.Run(3);
 	}
 
 	public static GeneralScript.Groups Cell(int row, int x) { return InGameGrid.Instance.gridList[row][x].colour; }
