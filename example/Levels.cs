@@ -25,7 +25,7 @@ namespace Example {
 				foreach(string file in Directory.GetFiles(chapter, "*.json").OrderBy(f => f, System.StringComparer.Ordinal))
 					c._levels.Add(new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) });
 				levels._chapters.Add(c);
-				levels._chapterNames.Add(Path.GetFileName(chapter));
+				levels._chapterNames.Add("Chapter " + levels._chapters.Count);
 			}
 		}
 	}

@@ -69,6 +69,29 @@ namespace Example {
 			Host.FillPlaceholders(pre.gameObject);
 		}
 
+		/// <summary>The chapter carousel: a button a chapter ("Chapter_C") on a scrolling panel; the one nearest the centre is in the spotlight.</summary>
+		static void ChapterCarousel(Transform window) {
+			var snap = Host.Add<ScrollSnap>("ScrollSnap", window);
+			snap._RectPanel = Host.Add<UnityEngine.UI.ScrollRect>("ChapterScroll", snap.transform);
+			((RectTransform)snap._RectPanel.transform).sizeDelta = new Vector2(400, 400);
+			snap.ScrollPanel = (RectTransform)Host.Make("ChapterPanel", snap._RectPanel.transform, typeof(RectTransform)).transform;
+			snap._RectPanel.content = snap.ScrollPanel;
+			snap._center = (RectTransform)Host.Make("Centre", snap.transform, typeof(RectTransform)).transform;
+			int chapters = LevelManager.Instance._chapters.Count;
+			snap.ScrollPanel.sizeDelta = new Vector2(400 * chapters, 400);
+			snap._Bttn = new UnityEngine.UI.Button[chapters];
+			for(int c = 0; c < chapters; c++) {
+				GameObject button = Host.Make("Chapter_" + c, snap.ScrollPanel, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(ChapterSelectionButton));
+				((RectTransform)button.transform).anchoredPosition = new Vector2(400 * c, 0);
+				button.GetComponent<UnityEngine.UI.Image>().sprite = new Sprite { name = "Chapter" + c };
+				var chapter = button.GetComponent<ChapterSelectionButton>();
+				chapter._chapter = c;
+				chapter._scroll = snap._RectPanel;
+				chapter._spriteLoock = new Sprite { name = "ChapterLocked" };
+				snap._Bttn[c] = button.GetComponent<UnityEngine.UI.Button>();
+			}
+		}
+
 		/// <summary>One chapter's level map: a pedestal a level ("Level_C_L", its button OnClick) and the avatar.</summary>
 		static RectTransform LevelMap(int chapter, UnityEngine.UI.ScrollRect scroll, UnityEngine.UI.Image background) {
 			var map = Host.Add<LevelMap>("Chapter" + chapter + "Map", scroll.transform);
@@ -85,6 +108,7 @@ namespace Example {
 				Host.FillPlaceholders(pedestal.gameObject);
 			}
 			var avatar = Host.Add<AvatarBox>("Avatar", map.transform);
+			map._mapConversation.Interactions.Add(new DialogueManager.DialogueInteraction { Character = DialogueManager.Character.Selnorio, text = "A new chapter to explore!" });
 			Host.FillPlaceholders(map.gameObject);
 			map.gameObject.SetActive(false);
 			return (RectTransform)map.transform;
@@ -131,6 +155,9 @@ namespace Example {
 
 			GameObject managers = Host.Make("Managers", null, typeof(PlayerManager), typeof(LivesManager), typeof(GlobalController), typeof(IAPManager), typeof(Common));
 			CommonAssets(managers.GetComponent<Common>());
+			var packs = new[] { (10, 0.99f, "gummies_a"), (50, 3.99f, "gummies_b"), (100, 6.99f, "gummies_c"), (500, 24.99f, "gummies_d") };
+			foreach(var pack in packs)
+				managers.GetComponent<Common>().gummyItemList.Add(new Common.GummyItem { name = pack.Item1 + " Gummies", amount = pack.Item1, price = pack.Item2, storeID = pack.Item3 });
 			Host.FillPlaceholders(managers);
 
 			Transform canvas = Host.Make("Canvas", null, typeof(Canvas)).transform;
@@ -144,6 +171,10 @@ namespace Example {
 			Host.FillPlaceholders(dialogue.gameObject);
 
 			var ui = Host.Add<BedroomUI>("BedroomUI", canvas);
+			ui._mainWindow = Host.Make("MainWindow", ui.transform);
+			ui._chapterSelectWindow = Host.Make("ChapterWindow", ui.transform);
+			ChapterCarousel(ui._chapterSelectWindow.transform);
+			ui._chapterSelectWindow.SetActive(false);
 			ui._levelSelectWindow = Host.Make("LevelWindow", ui.transform);
 			ui._levelRect = Host.Add<UnityEngine.UI.ScrollRect>("LevelScroll", ui._levelSelectWindow.transform);
 			var mapBackground = Host.Add<UnityEngine.UI.Image>("MapBackground", ui._levelSelectWindow.transform);
@@ -159,6 +190,19 @@ namespace Example {
 			input.shelfTransform = Host.Make("ShelfView", null).transform;
 			input.shopTransform = Host.Make("ShopView", null).transform;
 			Host.FillPlaceholders(input.gameObject, "currentCamPos");
+
+			var customise = Host.Add<CustomiseManager>("CustomiseManager");
+			customise._glasses = new[] { new Sprite { name = "NoGlasses" }, new Sprite { name = "RoundGlasses" }, new Sprite { name = "StarGlasses" } };
+			customise._hats = new[] { new Sprite { name = "NoHat" }, new Sprite { name = "Crown" }, new Sprite { name = "Bow" } };
+			Host.FillPlaceholders(customise.gameObject);
+			var picker = Host.Add<CharacterMenuScript>("CharacterPicker", canvas);
+			for(int i = 0; i < 3; i++) {
+				var waypoint = (RectTransform)Host.Make("Character" + i, picker.transform, typeof(RectTransform)).transform;
+				waypoint.localPosition = new Vector3(300 * i - 300, 0, 0);
+				picker.waypoints.Add(waypoint);
+			}
+			Host.FillPlaceholders(picker.gameObject);
+			Host.Add<QRSequence>("QRSequence", canvas);
 
 			Decorations(canvas);
 			Preloader(canvas);

@@ -90,7 +90,7 @@ public class BedroomInput : MonoBehaviour {
 
     public void OpenRewardScanner()
     {
-        SceneManager.LoadScene("QRScanScene");
+        SceneManager.LoadScene("QRScan");
     }
 
     public void OpenRealShop()
@@ -105,14 +105,17 @@ public class BedroomInput : MonoBehaviour {
 
     private void ViewBookCase()
 	{
+        currentCamPos = shelfTransform;
 	}
     
     public void ViewShop()
     {
+        currentCamPos = shopTransform;
     }
 
     public void ReturnToMainView()
     {
+        currentCamPos = mainTransform;
     }
 
     public void OpenAtLatestLevel()
@@ -172,6 +175,7 @@ public class BedroomInput : MonoBehaviour {
         ViewBookCase();
 
         yield return new WaitUntil(() => cam.position == currentCamPos.position);
+        inputEnabled = true;
     }
 
     public void Ducks()

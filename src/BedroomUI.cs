@@ -184,22 +184,37 @@ public class BedroomUI : MonoBehaviour
 
     public void OpenShopItemWindow(int _gummies)
     {
-
+        selectedGummies = _gummies;
+        UpdateInfo();
     }
 
     public void CloseShopItemWindow()
     {
-
+        selectedGummies = 0;
     }
 
     public void PurchaseCurrent()
     {
-
+        IAPManager.Instance.BuyGummy(selectedGummies);
     }
 
+    /// <summary>
+    /// Shows the pack of the selected size from Common's gummy list: its name, icon, and amount and
+    /// price.
+    /// </summary>
     public void UpdateInfo()
     {
-
+        Common.GummyItem _item = Common.Instance.gummyItemList.Find(i => i.amount == selectedGummies);
+        if (_item == null)
+        {
+            return;
+        }
+        itemName.text = _item.name;
+        if (_item.icon != null)
+        {
+            itemImage.sprite = _item.icon.sprite;
+        }
+        description.text = _item.amount + " gummies for " + _item.DiscountPrice.ToString("0.00");
     }
 
     public void FacebookLike()

@@ -103,6 +103,8 @@ public class BookLevelUI : MonoBehaviour {
     public void PlayLevel()
     {
 
+        // These pickers page through levels only; the level is played in the first chapter.
+        GlobalController.SetChapterLevel(new ChapterLevel(Mathf.Max(GlobalController.activeChapter, 0), Mathf.Max(GlobalController.activeLvl, 0)));
         GlobalController.LoadLevel();
 
     }

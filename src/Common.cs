@@ -228,7 +228,7 @@ public class Common : MonoBehaviour
 
             _HasContentToDisplay = false;
 
-                SceneManager.LoadScene("3DBedroomScene", LoadSceneMode.Single);
+                SceneManager.LoadScene("Bedroom", LoadSceneMode.Single);
 
         }
         else
@@ -241,7 +241,7 @@ public class Common : MonoBehaviour
 
             _HasContentToDisplay = true;
             
-                SceneManager.LoadScene("3DBedroomScene", LoadSceneMode.Single);
+                SceneManager.LoadScene("Bedroom", LoadSceneMode.Single);
             
 
             PlayerManager.Instance.LogQrCode(userId);

@@ -252,7 +252,7 @@ public class GlobalController : MonoBehaviour
     }
 
     public static ChapterLevel GetLatestChapterLevel() {
-        return new ChapterLevel(0, 0);
+        return PlayerManager.Instance.GetCurrentPlayerChapterLevel();
     }
 
     public static void FinaliseEndLevel(bool _win, int _score, int _stars) {

@@ -300,7 +300,7 @@ public class HookADuckGameManager : MonoBehaviour
     public void BackToMenu()
     {
         Physics2D.gravity = new Vector2(0, -9.8f);
-        SceneManager.LoadScene("3DBedroomScene", LoadSceneMode.Single);
+        SceneManager.LoadScene("Bedroom", LoadSceneMode.Single);
     }
 
     public void ResetScene()

@@ -81,6 +81,8 @@ public class LevelMenuUIScripts : MonoBehaviour
 
     public void PlayLevel()
     {
+        // These pickers page through levels only; the level is played in the first chapter.
+        GlobalController.SetChapterLevel(new ChapterLevel(Mathf.Max(GlobalController.activeChapter, 0), Mathf.Max(GlobalController.activeLvl, 0)));
         GlobalController.LoadLevel();
     }
 }

@@ -65,7 +65,20 @@ namespace UnityEngine.UI {
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 		Vector2 _normalized;
 		public Vector2 velocity;
-		public Vector2 normalizedPosition { get { return _normalized; } set { if(_normalized != value) { _normalized = value; onValueChanged.Invoke(value); } } }
+		/// <summary>Setting it moves the content across the part of it that overflows the view (0 left or bottom, 1 right or top).</summary>
+		public Vector2 normalizedPosition {
+			get { return _normalized; }
+			set {
+				if(_normalized == value) return;
+				_normalized = value;
+				if(content != null) {
+					Vector2 view = (viewport != null ? viewport : (RectTransform)transform).sizeDelta;
+					Vector2 over = new Vector2(Mathf.Max(0, content.sizeDelta.x - view.x), Mathf.Max(0, content.sizeDelta.y - view.y));
+					content.anchoredPosition = new Vector2(horizontal ? -value.x * over.x : content.anchoredPosition.x, vertical ? -value.y * over.y : content.anchoredPosition.y);
+				}
+				onValueChanged.Invoke(value);
+			}
+		}
 		public float horizontalNormalizedPosition { get { return _normalized.x; } set { normalizedPosition = new Vector2(value, _normalized.y); } }
 		public float verticalNormalizedPosition { get { return _normalized.y; } set { normalizedPosition = new Vector2(_normalized.x, value); } }
 		public void StopMovement() { velocity = Vector2.zero; }
