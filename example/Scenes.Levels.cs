@@ -47,7 +47,7 @@ namespace Example {
 			thrower.GetComponent<BoxCollider2D>().size = new Vector2(1.6f, 2f);
 			thrower.transform.localPosition = new Vector3(0, -7.6f, 0);
 
-			GameObject managers = Host.Make("Managers", null, typeof(PlayerManager), typeof(LivesManager), typeof(Common), typeof(EffectsManager));
+			GameObject managers = Host.Make("Managers", null, typeof(PlayerManager), typeof(LivesManager), typeof(Common), typeof(IAPManager), typeof(EffectsManager));
 			managers.GetComponent<EffectsManager>()._camera = cam.GetComponent<Camera>();
 			CommonAssets(managers.GetComponent<Common>());
 			Host.FillPlaceholders(managers);
@@ -127,7 +127,7 @@ namespace Example {
 			Host.FillPlaceholders(tutorials.gameObject);
 
 			var common = CommonUI(canvas.transform);
-			Host.FillPlaceholders(Host.Add<PurchaseFX>("PurchaseFX", canvas.transform).gameObject);
+			PurchaseEffects(canvas.transform);
 			Host.FillPlaceholders(Host.Add<PowerupUI>("PowerupUI", canvas.transform).gameObject);
 			Host.FillPlaceholders(Host.Add<EffectsUI>("EffectsUI", canvas.transform).gameObject);
 
@@ -148,6 +148,26 @@ namespace Example {
 			return prefab;
 		}
 
+		/// <summary>The purchase effects: the flying gummy and life icons (a body, the module, a graphic two deep) and their targets on the consumer bar.</summary>
+		static void PurchaseEffects(Transform canvas) {
+			var fx = Host.Add<PurchaseFX>("PurchaseFX", canvas);
+			fx._prefabGummy = FlyingIcon("FlyingGummy", false);
+			fx._prefabLife = FlyingIcon("FlyingLife", true);
+			Host.FillPlaceholders(fx.gameObject);
+		}
+		static GameObject FlyingIcon(string name, bool life) {
+			GameObject icon = Prefab(name, typeof(Rigidbody2D), typeof(PurchaseFX_GummyModule));
+			Engine.Build(() => {
+				Transform graphic = Host.Make("Graphic", icon.transform).transform;
+				Host.Make("Sprite", graphic, typeof(Image));
+				var module = icon.GetComponent<PurchaseFX_GummyModule>();
+				module._rigid = icon.GetComponent<Rigidbody2D>();
+				module._isLife = life;
+				module._sfxPop = new[] { new AudioClip { name = "Pop" } };
+			});
+			return icon;
+		}
+
 		/// <summary>The shared prompts, as the Bedroom and Levels scenes hold them.</summary>
 		static CommonUI CommonUI(Transform canvas) {
 			var common = Host.Add<CommonUI>("CommonUI", canvas);
@@ -162,6 +182,13 @@ namespace Example {
 				GameObject panel = Host.Make(prompt.TrimStart('_'), common.transform);
 				panel.SetActive(false);
 				field.SetValue(common, panel);
+			}
+			// The shop's pack buttons ("ShopPack_10" ...): each shows the loader and asks the store for its pack.
+			var store = UnityEngine.Object.FindObjectOfType<IAPManager>();
+			foreach(int pack in new[] { 10, 50, 100, 500 }) {
+				var button = Host.Add<Button>("ShopPack_" + pack, common._shopContainer.transform);
+				button.onClick.AddPersistentListener(common, "OnCallback_Shop_OnPurchase");
+				if(store != null) button.onClick.AddPersistentListener(store, "BuyGummy", pack);
 			}
 			// The skip offers slide in with their button, child 0.
 			common._respawnSkipContainer = Host.Make("RespawnSkip", common.transform);

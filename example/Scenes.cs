@@ -163,7 +163,7 @@ namespace Example {
 			Transform canvas = Host.Make("Canvas", null, typeof(Canvas)).transform;
 			CommonUI(canvas);
 
-			Host.FillPlaceholders(Host.Add<PurchaseFX>("PurchaseFX", canvas).gameObject);
+			PurchaseEffects(canvas);
 
 			var dialogue = Host.Add<DialogueManager>("DialogueManager", canvas);
 			foreach(DialogueManager.Character c in Enum.GetValues(typeof(DialogueManager.Character)))

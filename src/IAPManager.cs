@@ -60,8 +60,9 @@ public class IAPManager : MonoBehaviour, IStoreListener
     }
 
     /// <summary>
-    /// Returns at once when the controller and extension provider are both set; nothing else
-    /// happens in this method.
+    /// Returns at once when the controller and extension provider are both set; otherwise builds the
+    /// catalogue of the four candy packs and hands it to the store, which answers through
+    /// OnInitialized or OnInitializeFailed.
     /// </summary>
     public void InitializePurchasing()
     {
@@ -70,6 +71,13 @@ public class IAPManager : MonoBehaviour, IStoreListener
         {
             return;
         }
+
+        var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        builder.AddProduct(tenGummy, ProductType.Consumable);
+        builder.AddProduct(fiftyGummy, ProductType.Consumable);
+        builder.AddProduct(oneHundredGummy, ProductType.Consumable);
+        builder.AddProduct(fiveHundredGummy, ProductType.Consumable);
+        UnityPurchasing.Initialize(this, builder);
     }
 
 
@@ -203,7 +211,11 @@ public class IAPManager : MonoBehaviour, IStoreListener
         else
         {
             Debug.Log(string.Format("ProcessPurchase: FAIL. Unrecognized product: '{0}'", args.purchasedProduct.definition.id));
+            return PurchaseProcessingResult.Complete;
         }
+
+        // CommonUI credits the pack and shows it.
+        CommonUI.Instance.OnCallback_Shop_OnPurchaseComplete(args.purchasedProduct);
 
         // Return a flag indicating whether this product has completely been received, or if the application needs 
         // to be reminded of this purchase at next app launch. Use PurchaseProcessingResult.Pending when still 
@@ -217,5 +229,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
         // A product purchase attempt did not succeed. Check failureReason for more detail. Consider sharing 
         // this reason with the user to guide their troubleshooting actions.
         Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
+        CommonUI.Instance.OnCallback_Shop_OnPurcahseFailed(product, failureReason);
     }
 }

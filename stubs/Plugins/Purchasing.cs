@@ -45,6 +45,41 @@ namespace UnityEngine.Purchasing {
 	}
 	public interface IStoreExtension { }
 	public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
+	public interface IPurchasingModule { }
+	public class StandardPurchasingModule : IPurchasingModule {
+		public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
+	}
+	public class ConfigurationBuilder {
+		internal readonly List<ProductDefinition> _products = new List<ProductDefinition>();
+		public static ConfigurationBuilder Instance(IPurchasingModule module, params IPurchasingModule[] others) { return new ConfigurationBuilder(); }
+		public ConfigurationBuilder AddProduct(string id, ProductType type) { _products.Add(new ProductDefinition(id, type)); return this; }
+	}
+
+	/// <summary>
+	/// The store is a billing service, not reached here. Its stand-in answers every purchase unpaid
+	/// (OnPurchaseFailed); only a test's own call may set AnswerPaid, and then it hands the purchase to
+	/// ProcessPurchase.
+	/// </summary>
+	public static class UnityPurchasing {
+		public static bool AnswerPaid;
+		class Controller : IStoreController, IExtensionProvider {
+			internal IStoreListener _listener;
+			public ProductCollection products { get; } = new ProductCollection();
+			public void InitiatePurchase(Product product) {
+				if(AnswerPaid) _listener.ProcessPurchase(new PurchaseEventArgs(product));
+				else _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+			}
+			public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
+			public void ConfirmPendingPurchase(Product product) { }
+			public T GetExtension<T>() where T : IStoreExtension { return default(T); }
+		}
+		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) {
+			var c = new Controller { _listener = listener };
+			foreach(ProductDefinition d in builder._products) c.products._products.Add(new Product(d));
+			listener.OnInitialized(c, c);
+		}
+	}
+
 	public interface IStoreListener {
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
 		void OnInitializeFailed(InitializationFailureReason error);
