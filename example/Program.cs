@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 
 namespace Example {
 	static class Program {
-		const string Usage = "commands: wait S | press X Y | move X Y | release [X Y] | tap X Y | click OBJECT METHOD [ARG] | scene | grid | quit";
+		const string Usage = "commands: wait S | press X Y | move X Y | release [X Y] | tap X Y | click OBJECT METHOD [ARG] | scene | grid | scan TEXT | quit";
 
 		static int Main(string[] args) {
 			string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".bubblegame");
@@ -57,6 +57,7 @@ namespace Example {
 				case "click": Click(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
 				case "scene": PrintScene(); break;
 				case "grid": PrintGrid(); break;
+				case "scan": Scan(string.Join(" ", w.Skip(1))); break;
 				case "quit": Application.Quit(); break;
 				default: Console.WriteLine(Usage); break;
 			}
@@ -87,6 +88,14 @@ namespace Example {
 			if(t.IsEnum) return Enum.Parse(t, arg, true);
 			if(t == typeof(bool)) return bool.Parse(arg);
 			return System.Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>What the camera reads: the QR reader of the scene reports the text.</summary>
+		static void Scan(string text) {
+			var reader = UnityEngine.Object.FindObjectOfType<QRCodeDecodeController>();
+			if(reader == null) { Console.WriteLine("no QR reader in this scene"); return; }
+			reader.Scan(text);
+			Engine.Step();
 		}
 
 		/// <summary>The board: a line a row, a letter a colour group, '.' an empty cell; then the score and the shots left.</summary>

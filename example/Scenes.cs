@@ -12,6 +12,7 @@ namespace Example {
 				case "StartScreen": StartScreen(); return true;
 				case "Bedroom": Bedroom(); return true;
 				case "Levels": LevelsScene(); return true;
+				case "QRScan": QRScan(); return true;
 				default: return false;
 			}
 		}
@@ -146,6 +147,33 @@ namespace Example {
 			Host.Add<StartScreen>("StartScreen", canvas);
 			Preloader(canvas);
 			Host.FillPlaceholders(Host.Add<SceneLoadManager>("SceneLoadManager", canvas).gameObject);
+		}
+
+		static RewardsServer _rewardsServer;
+		/// <summary>The rewards server stand-in, started with the first QRScan scene, on this machine.</summary>
+		public static string RewardsServerUrl {
+			get {
+				if(_rewardsServer == null) _rewardsServer = new RewardsServer(System.IO.Path.Combine(AppContext.BaseDirectory, "RewardsServer", "codes.json"));
+				return _rewardsServer.Url;
+			}
+		}
+
+		/// <summary>The QR reward scanner: the camera's reader, and the prompts that show each reward.</summary>
+		static void QRScan() {
+			MainCamera(true);
+			EventSystem();
+			GameObject managers = Host.Make("Managers", null, typeof(PlayerManager), typeof(LivesManager), typeof(GlobalController), typeof(IAPManager), typeof(Common));
+			CommonAssets(managers.GetComponent<Common>());
+			Host.FillPlaceholders(managers);
+
+			var qr = Host.Add<QRManager>("QRManager");
+			qr.e_qrController = Host.Add<QRCodeDecodeController>("QRCodeDecodeController", qr.transform);
+			qr._serverUrl = RewardsServerUrl;
+
+			Transform canvas = Host.Make("Canvas", null, typeof(Canvas)).transform;
+			CommonUI(canvas);
+			PurchaseEffects(canvas);
+			Preloader(canvas);
 		}
 
 		/// <summary>The hub.</summary>

@@ -31,6 +31,10 @@ public class QRManager : MonoBehaviour
     }
 
     public QRCodeDecodeController e_qrController;
+    /// <summary>
+    /// The rewards server that answers each scanned code.
+    /// </summary>
+    public string _serverUrl = "http://qr-rewards.example/";
     public QrReturn _response = new QrReturn();
     private int _index;
     public List<Reward> _rewards = new List<Reward>();
@@ -48,7 +52,7 @@ public class QRManager : MonoBehaviour
     {
         print("data; " + dataText);
 
-        string _url = "http://qr-rewards.example/";
+        string _url = _serverUrl;
 
         string _udid = WWW.EscapeURL(SystemInfo.deviceUniqueIdentifier);
         string _build_version = WWW.EscapeURL(Application.version);
@@ -172,7 +176,8 @@ public class QRManager : MonoBehaviour
             yield break;
         }
 
-        CommonUI.Instance.ShowRewardPrompt(_rewards[_index]._consumable, _rewards[_index]._quantity, this.gameObject, "Callback_RewardCollected", true);
+        // Credited here, so the prompt is told not to credit it again.
+        CommonUI.Instance.ShowRewardPrompt(_rewards[_index]._consumable, _rewards[_index]._quantity, this.gameObject, "Callback_RewardCollected", false);
 
         PlayerManager.Instance.IncreaseUserConsumables(_rewards[_index]._consumable, _rewards[_index]._quantity);
         PlayerManager.Instance.SavePlayerData();

@@ -267,7 +267,8 @@ namespace UnityEngine {
 			_task = _client.GetStringAsync(url);
 		}
 		public bool isDone { get { return _task.IsCompleted; } }
-		public override bool keepWaiting { get { return !_task.IsCompleted; } }
+		/// <summary>On the simulated clock the answer is awaited (up to the client's timeout) when first asked for, so it arrives the next frame.</summary>
+		public override bool keepWaiting { get { try { _task.Wait(); } catch(AggregateException) { } return !_task.IsCompleted; } }
 		public string text { get { return _task.IsCompletedSuccessfully ? _task.Result : ""; } }
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public string error { get { return _task.IsFaulted ? _task.Exception.InnerException.Message : _task.IsCompleted ? null : ""; } }

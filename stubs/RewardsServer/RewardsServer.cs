@@ -1,0 +1,57 @@
+// Stand-in for the game's QR rewards server: an HTTP server on 127.0.0.1 that gives each known code's rewards once per device.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+
+/// <summary>
+/// Answers GET ?udid=..&amp;qr=..&amp;appversion=.. with the JSON the game's QrReturn reads: the code's counts
+/// and "answer": true the first time a device sends a known code, "answer": false for a spent or
+/// unknown one. The codes and their rewards come from codes.json beside this file.
+/// </summary>
+public sealed class RewardsServer : IDisposable {
+	readonly HttpListener _listener = new HttpListener();
+	readonly Dictionary<string, Dictionary<string, int>> _codes;
+	readonly HashSet<string> _spent = new HashSet<string>();
+	public string Url { get; }
+
+	public RewardsServer(string codesFile) {
+		_codes = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, int>>>(File.ReadAllText(codesFile));
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Url = "http://127.0.0.1:" + port + "/";
+		_listener.Prefixes.Add(Url);
+		_listener.Start();
+		new Thread(Serve) { IsBackground = true, Name = "RewardsServer" }.Start();
+	}
+
+	void Serve() {
+		while(_listener.IsListening) {
+			HttpListenerContext context;
+			try { context = _listener.GetContext(); } catch(Exception) { return; }
+			byte[] body = Encoding.UTF8.GetBytes(Answer(context.Request.QueryString["udid"] ?? "", context.Request.QueryString["qr"] ?? ""));
+			context.Response.ContentType = "application/json";
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.Close();
+		}
+	}
+
+	string Answer(string udid, string code) {
+		var reply = new Dictionary<string, object> { ["answer"] = false };
+		lock(_spent) {
+			if(_codes.TryGetValue(code, out Dictionary<string, int> rewards) && _spent.Add(udid + "\n" + code)) {
+				reply["answer"] = true;
+				foreach(var reward in rewards) reply[reward.Key] = reward.Value;
+			}
+		}
+		return JsonSerializer.Serialize(reply);
+	}
+
+	public void Dispose() { _listener.Close(); }
+}
