@@ -110,6 +110,10 @@ namespace Example {
 			spawn.lines.sharedMaterial = new Material((Shader)null) { name = "AimLine" };
 			spawn.gunSprite = Host.Add<SpriteRenderer>("GunSprite", gun.transform);
 			for(int i = 0; i < 4; i++) spawn.PowerupShadows.Add(Host.Make("PowerupShadow" + i, null, typeof(SpriteRenderer)));
+			spawn.PowerupBubbles.Add(PowerupBubble("StrawberrySwirl", typeof(StrawberryblastEffect)));
+			spawn.PowerupBubbles.Add(PowerupBubble("MegaStarBlast", typeof(StarblastEffect)));
+			spawn.PowerupBubbles.Add(PowerupBubble("CupcakeBeam", typeof(CupcakeBlastEffect)));
+			spawn.PowerupBubbles.Add(PowerupBubble("UnicornDash", typeof(UnicornEffect)));
 			Host.FillPlaceholders(gun, "activeBubble", "nextBubble", "currentPowerupBubble", "currentPowerupShadow");
 
 			var boss = Host.Add<BossController>("BossController");
@@ -128,7 +132,14 @@ namespace Example {
 
 			var common = CommonUI(canvas.transform);
 			PurchaseEffects(canvas.transform);
-			Host.FillPlaceholders(Host.Add<PowerupUI>("PowerupUI", canvas.transform).gameObject);
+			// The power-up tray: a button, background and count for each power-up, and the ball bag.
+			var tray = Host.Add<PowerupUI>("PowerupUI", canvas.transform);
+			foreach(string slot in new[] { "PowerupA", "PowerupB", "PowerupC", "PowerupD", "Ballbag" }) {
+				typeof(PowerupUI).GetField("_btn" + slot).SetValue(tray, Host.Make(slot, tray.transform, typeof(Image)));
+				typeof(PowerupUI).GetField("_bg" + slot).SetValue(tray, Host.Make(slot + "Background", tray.transform, typeof(Image)));
+				typeof(PowerupUI).GetField("_txt" + slot).SetValue(tray, Host.Add<Text>(slot + "Count", tray.transform));
+			}
+			Host.FillPlaceholders(tray.gameObject);
 			Host.FillPlaceholders(Host.Add<EffectsUI>("EffectsUI", canvas.transform).gameObject);
 
 			// The score and progress bars hang below the top edge of the play field, in world units.
@@ -139,6 +150,49 @@ namespace Example {
 			Host.FillPlaceholders(menu.gameObject);
 
 			Preloader(canvas.transform);
+		}
+
+		/// <summary>A power-up bubble prefab: the thrown graphic and its effect, with the particle systems and objects the effect plays.</summary>
+		static GameObject PowerupBubble(string name, Type effect) {
+			GameObject prefab = Prefab(name, effect);
+			Engine.Build(() => {
+				Component fx = prefab.GetComponent(effect);
+				if(fx is StarblastEffect star) {
+					for(int i = 0; i < 4; i++) star.effects.Add(Host.Add<ParticleSystem>("Effect" + i, prefab.transform));
+					star.blasts.Add(Host.Add<ParticleSystem>("Blast", prefab.transform));
+					star._orb = Prefab("StarOrb", typeof(SpriteRenderer));
+					star._afterDust = Burst("StarDust");
+				}
+				if(fx is StrawberryblastEffect berry) {
+					berry.blasts.Add(Host.Add<ParticleSystem>("Blast", prefab.transform));
+					berry.splats.Add(Host.Add<ParticleSystem>("Splat", prefab.transform));
+				}
+				if(fx is CupcakeBlastEffect cupcake) {
+					cupcake.lasers.Add(Host.Add<ParticleSystem>("Laser", prefab.transform));
+					cupcake._orb = Prefab("CupcakeOrb", typeof(SpriteRenderer));
+					cupcake._afterDust = Burst("CupcakeDust");
+				}
+				if(fx is UnicornEffect unicorn) {
+					unicorn._prefabBurst = Burst("UnicornBurst");
+					unicorn._prefabSpark = Burst("UnicornSpark");
+					unicorn._prefabRing = Burst("UnicornRing");
+				}
+				Host.FillPlaceholders(prefab);
+				foreach(ParticleSystem ps in prefab.GetComponentsInChildren<ParticleSystem>(true)) OneShot(ps);
+			});
+			return prefab;
+		}
+
+		/// <summary>A particle burst that plays once for half a second.</summary>
+		static void OneShot(ParticleSystem ps) {
+			ps.loop = false;
+			ParticleSystem.MainModule main = ps.main;
+			main.duration = 0.5f;
+		}
+		static GameObject Burst(string name) {
+			GameObject burst = Prefab(name, typeof(ParticleSystem));
+			OneShot(burst.GetComponent<ParticleSystem>());
+			return burst;
 		}
 
 		/// <summary>The special bubble prefabs, in Specials order; the bubble itself until [specials] gives each its script.</summary>

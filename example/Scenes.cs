@@ -33,11 +33,8 @@ namespace Example {
 				assets._bubble = new Sprite { name = name + "Bubble" };
 				assets._relocate = new Sprite { name = name + "Relocate" };
 				assets._colour = pair.Value;
-				assets._smallExplosion = Prefab(name + "Explosion", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-				assets._smallExplosion.loop = false;
-				ParticleSystem.MainModule main = assets._smallExplosion.main;
-				main.duration = 0.5f;
-				assets._novaExplosion = Prefab(name + "Nova", typeof(ParticleSystem));
+				assets._smallExplosion = Burst(name + "Explosion").GetComponent<ParticleSystem>();
+				assets._novaExplosion = Burst(name + "Nova");
 			}
 		}
 

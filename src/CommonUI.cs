@@ -1192,7 +1192,12 @@ public class CommonUI : MonoBehaviour {
     StartCoroutine (FadeBackdropShop (false, null));
 
     if (_powerup_open) {
-      ShowPowerupSingularPrompt (_powerupSingularConsumables);
+      // Back to the power-up prompt the shop was opened from: the single one, or the one of all four.
+      if (_powerupSingularConsumables != null) {
+        ShowPowerupSingularPrompt (_powerupSingularConsumables);
+      } else {
+        ShowPowerupPrompt ();
+      }
     } else {
       if (!_pausePrompt.activeSelf) {
         if (!_respawn_open) {
@@ -1352,7 +1357,12 @@ public class CommonUI : MonoBehaviour {
     StartCoroutine (FadeBackdropShop (false, null));
 
     if (_powerup_open) {
-      ShowPowerupSingularPrompt (_powerupSingularConsumables);
+      // Back to the power-up prompt the shop was opened from: the single one, or the one of all four.
+      if (_powerupSingularConsumables != null) {
+        ShowPowerupSingularPrompt (_powerupSingularConsumables);
+      } else {
+        ShowPowerupPrompt ();
+      }
     } else {
       if (!_pausePrompt.activeSelf) {
         if (!_respawn_open) {
