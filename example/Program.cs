@@ -112,6 +112,8 @@ namespace Example {
 
 		static void PrintScene() {
 			Console.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s");
+			AudioSource music = AudioManager.Instance != null ? AudioManager.Instance._source : null;
+			Console.WriteLine("music " + (music != null && music.isPlaying ? music.clip.name + " at volume " + music.volume.ToString("0.00", CultureInfo.InvariantCulture) : "none") + ", listener volume " + AudioListener.volume.ToString("0.00", CultureInfo.InvariantCulture));
 			foreach(GameObject root in Engine.AllObjects().Where(g => g.transform.parent == null)) Print(root, 1);
 		}
 		static void Print(GameObject go, int depth) {

@@ -17,6 +17,9 @@ namespace Example {
 			}
 		}
 
+		/// <summary>A blank sound of the given name and length.</summary>
+		static AudioClip Clip(string name, float seconds) { return new AudioClip { name = name, length = seconds }; }
+
 		/// <summary>A prefab: an asset object outside the scene, which Instantiate copies.</summary>
 		static GameObject Prefab(string name, params Type[] components) {
 			GameObject go = null;
@@ -133,9 +136,13 @@ namespace Example {
 			audio._source = audio.gameObject.AddComponent<AudioSource>();
 			audio._source.loop = true;
 			audio._prefab = audioPrefab;
-			audio._pops = new AudioClip[3];
-			audio._swoosh = new AudioClip[2];
-			Host.FillPlaceholders(audio.gameObject);
+			audio._backgroundMenu = Clip("MenuTrack", 120);
+			audio._backgroundGame = Clip("GameTrack", 120);
+			audio._backgroundVictory = Clip("VictoryTrack", 30);
+			audio._backgroundBoss = Clip("BossTrack", 120);
+			audio._pops = new[] { Clip("Pop1", 0.3f), Clip("Pop2", 0.3f), Clip("Pop3", 0.3f) };
+			audio._swoosh = new[] { Clip("Swoosh1", 0.4f), Clip("Swoosh2", 0.4f) };
+			foreach(string sfx in new[] { "_switch", "_stuck", "_fall", "_aim", "_unlock" }) typeof(AudioManager).GetField(sfx).SetValue(audio, Clip(sfx.TrimStart('_'), 0.5f));
 
 			var levels = Host.Add<LevelManager>("LevelManager");
 			Levels.Load(levels);
@@ -197,6 +204,8 @@ namespace Example {
 
 			var ui = Host.Add<BedroomUI>("BedroomUI", canvas);
 			ui._mainWindow = Host.Make("MainWindow", ui.transform);
+			var play = Host.Add<ButtonSFX>("PlayButton", ui._mainWindow.transform);
+			play._OnClick.AddPersistentListener(ui, "ButtonPlayGame");
 			ui._chapterSelectWindow = Host.Make("ChapterWindow", ui.transform);
 			ChapterCarousel(ui._chapterSelectWindow.transform);
 			ui._chapterSelectWindow.SetActive(false);

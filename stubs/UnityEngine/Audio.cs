@@ -24,8 +24,10 @@ namespace UnityEngine {
 				return loop || (Time.time - _startedAt) * Math.Max(Math.Abs(pitch), 0.01f) < clip.length;
 			}
 		}
+		/// <summary>What has been played, in order: the clip, its volume (times the listener's) and pitch.</summary>
+		public static readonly List<(string clip, float volume, float pitch)> Played = new List<(string, float, float)>();
 		void Awake() { if(playOnAwake && clip != null) Play(); }
-		public void Play() { _startedAt = Time.time; _stoppedAt = -1; }
+		public void Play() { _startedAt = Time.time; _stoppedAt = -1; if(clip != null) Played.Add((clip.name, volume * AudioListener.volume, pitch)); }
 		public void PlayDelayed(float d) { _startedAt = Time.time + d; _stoppedAt = -1; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float v) { }

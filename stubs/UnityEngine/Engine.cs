@@ -36,6 +36,7 @@ namespace UnityEngine {
 			_all.Clear(); _coroutines.Clear(); _invokes.Clear(); _timedDestroys.Clear(); _frameDestroys.Clear();
 			_pendingScene = null; _created = null; _fixedAccumulator = 0; FrameCount = 0; QuitRequested = false;
 			Time.Reset();
+			AudioListener.volume = 1;
 			Input.Reset();
 			RemoteSettings.Reset();
 			SceneManagement.SceneManager.Reset();
