@@ -119,7 +119,8 @@ namespace Example {
 		static void Print(GameObject go, int depth) {
 			if(!go.activeSelf) return;
 			var comps = go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c =>
-				c is UnityEngine.UI.Text t && t.text != "" ? "Text \"" + t.text + "\"" : c is TextMesh m && m.text != "" ? "TextMesh \"" + m.text + "\"" : c.GetType().Name);
+				c is UnityEngine.UI.Text t && t.text != "" ? "Text \"" + t.text + "\"" : c is TextMesh m && m.text != "" ? "TextMesh \"" + m.text + "\"" :
+				c is UnityEngine.UI.Image i && i.sprite != null && i.sprite.name != "" ? "Image \"" + i.sprite.name + "\"" : c.GetType().Name);
 			Console.WriteLine(new string(' ', depth * 2) + go.name + (go.tag != "Untagged" ? " #" + go.tag : "") + " [" + string.Join(", ", comps) + "]");
 			foreach(Transform ch in go.transform) Print(ch.gameObject, depth + 1);
 		}

@@ -13,6 +13,7 @@ namespace Example {
 				case "Bedroom": Bedroom(); return true;
 				case "Levels": LevelsScene(); return true;
 				case "QRScan": QRScan(); return true;
+				case "HookADuck": HookADuck(); return true;
 				default: return false;
 			}
 		}
@@ -237,6 +238,7 @@ namespace Example {
 			}
 			Host.FillPlaceholders(picker.gameObject);
 			Host.Add<QRSequence>("QRSequence", canvas);
+			Spinner(canvas);
 
 			Decorations(canvas);
 			Preloader(canvas);

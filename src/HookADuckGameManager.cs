@@ -190,9 +190,17 @@ public class HookADuckGameManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The hook met an obstacle: a hooked duck is knocked off and lost.
+    /// </summary>
     public void FailedToPickUp()
     {
-
+        if (hooked)
+        {
+            duckHooked.GetComponent<Duck>().Unhooked();
+            Destroy(duckHooked);
+            duckHooked = null;
+        }
     }
 
     public void CaughtDuck(GameObject duck)
@@ -237,8 +245,22 @@ public class HookADuckGameManager : MonoBehaviour
         j5.connectedAnchor = new Vector2(0, length/5);
     }
 
+    /// <summary>
+    /// The start button: a game costs one token; without one nothing starts.
+    /// </summary>
     public void StartGame()
     {
+        if (PlayerManager.Instance.Tokens <= 0)
+        {
+            return;
+        }
+
+        PlayerManager.Instance.Tokens--;
+        PlayerManager.Instance.SavePlayerData();
+
+        startMenu.SetActive(false);
+        tokenAmount.text = PlayerManager.Instance.Tokens.ToString();
+        tokenPaid = true;
     }
 
     public void RecievedDuck()

@@ -69,7 +69,9 @@ public class SpinnerManager : MonoBehaviour
         iTween.RotateBy(Spinner.gameObject, iTween.Hash(
             "z", -1f/6f,
             "time", 2.5f,
-            "easetype", iTween.EaseType.easeInOutSine
+            "easetype", iTween.EaseType.easeInOutSine,
+            "oncompletetarget", gameObject,
+            "oncomplete", "AwardWon"
             ));
 
         // A nudge turns the wheel back one slot, so the prize shifts to the previous index,
@@ -86,6 +88,12 @@ public class SpinnerManager : MonoBehaviour
     
     void ChoosePrizesToShow(SpinnerType _type)
     {
+        // Every slot is chosen anew, so switching wheels leaves none of the other wheel's prizes.
+        for (int i = 0; i < prizesToShow.Length; i++)
+        {
+            prizesToShow[i] = new SpinnerPrizes { name = string.Empty };
+        }
+
         // Range(0, 101) gives 0 to 100; values above 10 (about 89%) put a tier-one prize on the
         // landing slot, otherwise tier two.
         int decider = UnityEngine.Random.Range(0, 101);
@@ -193,5 +201,15 @@ public class SpinnerManager : MonoBehaviour
         }
 
         won = prizesToShow[indexToLandOn];
+        AwardWon();
+    }
+
+    /// <summary>
+    /// The wheel has come to rest on won: its prize is awarded through the MinigamePrizes method it
+    /// names.
+    /// </summary>
+    void AwardWon()
+    {
+        MinigamePrizes.Instance.SendMessage(won.awardMethod, won.amount);
     }
 }

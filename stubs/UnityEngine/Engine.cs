@@ -37,6 +37,7 @@ namespace UnityEngine {
 			_pendingScene = null; _created = null; _fixedAccumulator = 0; FrameCount = 0; QuitRequested = false;
 			Time.Reset();
 			AudioListener.volume = 1;
+			Physics2D.Reset();
 			Input.Reset();
 			RemoteSettings.Reset();
 			SceneManagement.SceneManager.Reset();

@@ -169,8 +169,45 @@ namespace UnityEngine {
 			return b.Contains(a.Center) || a.Contains(b.Center) || (a.Center - b.Center).magnitude <= Math.Min(a.Extent, b.Extent);
 		}
 
-		/// <summary>Hooks the host can extend (joints, triggers) after bodies move.</summary>
-		public static Action<float> AfterStep;
+		/// <summary>Each jointed body hangs from its connected body along gravity: a hinge at its connected anchor's length, a distance joint at its distance.</summary>
+		static void SolveJoints() {
+			Vector2 down = gravity.sqrMagnitude > 0 ? gravity.normalized : Vector2.down;
+			var joints = new List<Joint2D>();
+			foreach(GameObject go in Engine.AllObjects())
+				if(go.activeInHierarchy) foreach(Component c in go._components) if(c is Joint2D j && j.enabled && !j._destroyed && j.connectedBody != null && !j.connectedBody._destroyed) joints.Add(j);
+			for(int pass = 0; pass < 6; pass++) {
+				foreach(Joint2D j in joints) {
+					float length;
+					if(j is HingeJoint2D h) length = h.connectedAnchor.magnitude;
+					else if(j is DistanceJoint2D d && j.GetComponent<HingeJoint2D>() == null) length = d.distance;
+					else continue;
+					Rigidbody2D body = j.GetComponent<Rigidbody2D>();
+					Transform moved = body != null ? body.transform : j.transform;
+					moved.position = (Vector3)(j.connectedBody.position + down * length) + new Vector3(0, 0, moved.position.z);
+					if(body != null) body.velocity = Vector2.zero;
+				}
+			}
+		}
+
+		static readonly HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
+		/// <summary>OnTriggerEnter2D/Exit2D to the scripts of both colliders when a trigger starts or stops overlapping another collider.</summary>
+		static void CheckTriggers() {
+			var all = Colliders().ToList();
+			var now = new HashSet<(Collider2D, Collider2D)>();
+			for(int i = 0; i < all.Count; i++)
+				for(int k = i + 1; k < all.Count; k++)
+					if((all[i].isTrigger || all[k].isTrigger) && all[i].gameObject != all[k].gameObject && Overlaps(all[i], all[k])) now.Add((all[i], all[k]));
+			foreach(var pair in now) if(!_touching.Contains(pair)) Touch(pair, "OnTriggerEnter2D");
+			foreach(var pair in _touching) if(!now.Contains(pair) && !pair.Item1._destroyed && !pair.Item2._destroyed) Touch(pair, "OnTriggerExit2D");
+			_touching.Clear();
+			_touching.UnionWith(now);
+		}
+		static void Touch((Collider2D a, Collider2D b) pair, string message) {
+			foreach(MonoBehaviour mb in pair.a.GetComponents<MonoBehaviour>()) if(!pair.b._destroyed) Engine.Call(mb, message, pair.b, true);
+			foreach(MonoBehaviour mb in pair.b.GetComponents<MonoBehaviour>()) if(!pair.a._destroyed) Engine.Call(mb, message, pair.a, true);
+		}
+		internal static void Reset() { _touching.Clear(); gravity = new Vector2(0, -9.81f); }
+
 		internal static void Simulate(float dt) {
 			foreach(GameObject go in Engine.AllObjects()) {
 				if(!go.activeInHierarchy) continue;
@@ -185,7 +222,8 @@ namespace UnityEngine {
 				rb.transform.position += (Vector3)(v * dt);
 				if((rb.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && !rb.freezeRotation && rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
 			}
-			AfterStep?.Invoke(dt);
+			SolveJoints();
+			CheckTriggers();
 		}
 	}
 
