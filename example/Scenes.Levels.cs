@@ -123,10 +123,7 @@ namespace Example {
 			tutorials._button = Host.Add<Text>("Label", Host.Make("ButtonNext", tutorials.transform).transform);
 			foreach(var field in typeof(TutorialManager).GetFields()) {
 				if(field.FieldType != typeof(TutorialModule)) continue;
-				var module = Host.Add<TutorialModule>(field.Name, tutorials.transform);
-				module._pages = new[] { Host.Make("Page", module.transform) };
-				module.gameObject.SetActive(false);
-				field.SetValue(tutorials, module);
+				field.SetValue(tutorials, TutorialModule(field.Name, tutorials.transform));
 			}
 			Host.FillPlaceholders(tutorials.gameObject);
 
@@ -150,6 +147,39 @@ namespace Example {
 			Host.FillPlaceholders(menu.gameObject);
 
 			Preloader(canvas.transform);
+		}
+
+		/// <summary>The demonstration a tutorial's first page plays, by the TutorialManager field that holds the tutorial.</summary>
+		static readonly Dictionary<string, Type> _demonstrations = new Dictionary<string, Type> {
+			{ "_aimShoot", typeof(TutorialA) }, { "_swapCancel", typeof(Tut_SwapBubbles) }, { "_arrowBubble", typeof(Tut_ArrowChange) },
+			{ "_bonusShot", typeof(Tut_BonusShot) }, { "_colourChange", typeof(Tut_ColourChange) }, { "_plusMinus", typeof(Tut_PlusMinus) }
+		};
+
+		/// <summary>A tutorial: two pages, the first with its demonstration where it has one, and the objects that moves.</summary>
+		static TutorialModule TutorialModule(string name, Transform parent) {
+			var module = Host.Add<TutorialModule>(name.TrimStart('_'), parent);
+			GameObject first = Host.Make("Page1", module.transform, typeof(Image));
+			module._pages = new[] { first, Host.Make("Page2", module.transform, typeof(Image)) };
+			if(_demonstrations.TryGetValue(name, out Type demo)) {
+				Component shown = first.AddComponent(demo);
+				if(shown is TutorialA aim) {
+					aim._hand = Host.Add<HandFollowAimer>("Hand", first.transform);
+					aim._hand.gameObject.AddComponent<Image>();
+					aim._hand._aimer = aim._aimer = Host.Make("Aimer", first.transform).transform;
+				}
+				if(shown is Tut_ArrowChange arrows)
+					foreach(string step in new[] { "_one", "_two", "_three", "_four" })
+						typeof(Tut_ArrowChange).GetField(step).SetValue(arrows, new[] { Host.Make("Arrow" + step, first.transform), Host.Make("Bubble" + step, first.transform) });
+				if(shown is Tut_ColourChange colours)
+					colours._objects = new[] { Host.Make("Red", first.transform), Host.Make("Blue", first.transform), Host.Make("Green", first.transform) };
+				if(shown is Tut_PlusMinus plusMinus) {
+					plusMinus.plus = Host.Make("Plus", first.transform, typeof(SpriteRenderer));
+					plusMinus.minus = Host.Make("Minus", first.transform, typeof(SpriteRenderer));
+				}
+			}
+			Host.FillPlaceholders(module.gameObject);
+			module.gameObject.SetActive(false);
+			return module;
 		}
 
 		/// <summary>A power-up bubble prefab: the thrown graphic and its effect, with the particle systems and objects the effect plays.</summary>

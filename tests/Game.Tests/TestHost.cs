@@ -61,8 +61,11 @@ static class Start {
 		Engine.Run(10);
 		TutorialManager.Instance.OnCallback_ButtonPlay();
 		Engine.Run(1);
-		TutorialManager.Instance.OnCallback_ButtonNext();
-		Engine.Run(1);
+		// The level's tutorial, where it has one, is paged through to its OKAY.
+		while(TutorialManager._onTutorial) {
+			TutorialManager.Instance.OnCallback_ButtonNext();
+			Engine.Run(1);
+		}
 	}
 
 	/// <summary>A press and release at a screen point, then the shot's whole turn.</summary>
