@@ -26,6 +26,8 @@ namespace Example {
 			Application.persistentDataPath = Path.GetFullPath(data);
 			Debug.Output = (type, message) => Console.WriteLine((type == LogType.Log ? "" : "[" + type + "] ") + message);
 			Engine.SceneBuilder = Scenes.Build;
+			// The level editor's scene opens as the editor opens it, in edit mode.
+			Engine.EditMode = first == "Editor";
 			Engine.LoadSceneNow(first);
 
 			TextReader input = script == null ? Console.In : new StreamReader(script);
@@ -100,6 +102,7 @@ namespace Example {
 
 		/// <summary>The board: a line a row, a letter a colour group, '.' an empty cell; then the score and the shots left.</summary>
 		static void PrintGrid() {
+			if(UnityEngine.Object.FindObjectOfType<Grid>() != null) { PrintLevelData(); return; }
 			if(InGameGrid.Instance == null) { Console.WriteLine("no board in this scene"); return; }
 			var rows = InGameGrid.Instance.gridList;
 			int last = rows.FindLastIndex(r => r.Exists(c => c.colour != GeneralScript.Groups.None));
@@ -108,6 +111,21 @@ namespace Example {
 				Console.WriteLine((y % 2 == 0 ? "" : " ") + string.Join(" ", cells));
 			}
 			Console.WriteLine("score " + GeneralScript.Instance.GetScore() + ", shots " + GameplayManager.Instance.GetRemainingBubbles());
+		}
+
+		/// <summary>In the editor: the level's cells, a colour letter ('.' empty), then ":special" and "@positional" where set.</summary>
+		static void PrintLevelData() {
+			var rows = GameObject.Find("LevelManager").GetComponent<LevelManager>()._Level.bubbles;
+			for(int y = 0; y < rows.Count; y++) {
+				var cells = rows[y].row.ConvertAll(b => {
+					GridItem g = b.gridItem;
+					string c = g.colour == GeneralScript.Groups.None ? "." : g.colour == GeneralScript.Groups.Random ? "?" : g.colour.ToString();
+					if(g.special != GeneralScript.Specials.None) c += ":" + g.special;
+					if(g.positional != GeneralScript.Positional.None) c += "@" + g.positional;
+					return c;
+				});
+				Console.WriteLine((y % 2 == 0 ? "" : " ") + string.Join(" ", cells));
+			}
 		}
 
 		static void PrintScene() {

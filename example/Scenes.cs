@@ -14,6 +14,7 @@ namespace Example {
 				case "Levels": LevelsScene(); return true;
 				case "QRScan": QRScan(); return true;
 				case "HookADuck": HookADuck(); return true;
+				case "Editor": Editor(); return true;
 				default: return false;
 			}
 		}

@@ -41,7 +41,7 @@ public class BubbleScript : MonoBehaviour {
 		}
 
 		// Cells below the last playable row cannot be edited.
-		if(positionInGrid.y > gridScript.numberOfRows) 
+		if(positionInGrid.y >= gridScript.numberOfRows) 
 			return;
 
 	// How to cycle

@@ -25,6 +25,12 @@ namespace UnityEngine {
 		public static Func<string, bool> SceneBuilder;
 		/// <summary>Runs once a frame before Update, for the host's input (mouse messages).</summary>
 		public static Action BeforeUpdate;
+		/// <summary>
+		/// The editor's edit mode: only scripts marked [ExecuteInEditMode] get their lifecycle messages
+		/// (Awake, OnEnable, Start, Update ...); methods called on the others still run.
+		/// </summary>
+		public static bool EditMode;
+		static bool Runs(MonoBehaviour mb) { return !EditMode || mb.GetType().IsDefined(typeof(ExecuteInEditMode), true); }
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested;
 		public static int FrameCount { get; private set; }
@@ -34,7 +40,7 @@ namespace UnityEngine {
 			// What the last run made is gone: Unity's null rules apply to every reference still held.
 			foreach(GameObject go in _all) { go._destroyed = true; foreach(Component c in go._components) c._destroyed = true; }
 			_all.Clear(); _coroutines.Clear(); _invokes.Clear(); _timedDestroys.Clear(); _frameDestroys.Clear();
-			_pendingScene = null; _created = null; _fixedAccumulator = 0; FrameCount = 0; QuitRequested = false;
+			_pendingScene = null; _created = null; _fixedAccumulator = 0; FrameCount = 0; QuitRequested = false; EditMode = false;
 			Time.Reset();
 			AudioListener.volume = 1;
 			Physics2D.Reset();
@@ -65,7 +71,7 @@ namespace UnityEngine {
 		// --- lifecycle ---
 
 		internal static void Awaken(Component c) {
-			if(_created != null || !(c is MonoBehaviour mb) || mb._awoken || c._destroyed || !IsLive(c.gameObject) || !c.gameObject.activeInHierarchy) return;
+			if(_created != null || !(c is MonoBehaviour mb) || mb._awoken || c._destroyed || !IsLive(c.gameObject) || !c.gameObject.activeInHierarchy || !Runs(mb)) return;
 			mb._awoken = true;
 			Call(mb, "Awake", null, false);
 			if(mb._enabled && !mb._destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null, false);
@@ -316,7 +322,7 @@ namespace UnityEngine {
 			foreach(GameObject go in AllObjects()) {
 				if(!go.activeInHierarchy) continue;
 				foreach(Component c in go._components.ToArray())
-					if(c is MonoBehaviour mb && mb._awoken && mb._enabled && !mb._destroyed && go.activeInHierarchy) act(mb);
+					if(c is MonoBehaviour mb && mb._awoken && mb._enabled && !mb._destroyed && go.activeInHierarchy && Runs(mb)) act(mb);
 			}
 		}
 
