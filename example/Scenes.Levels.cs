@@ -16,7 +16,7 @@ namespace Example {
 		static GameObject BubblePrefab() {
 			GameObject bubble = Prefab("BubblePrefab", typeof(CircleCollider2D), typeof(BubbleBaseScript), typeof(BubbleFXs));
 			Engine.Build(() => {
-				Host.Make("BubbleGraphic", bubble.transform, typeof(SpriteRenderer));
+				Host.Make("BubbleGraphic", bubble.transform, typeof(SpriteRenderer), typeof(SphereCollider));
 				var fx = bubble.GetComponent<BubbleFXs>();
 				fx._bubble = bubble.transform.Find("BubbleGraphic").GetComponent<SpriteRenderer>();
 				fx._score = Host.Make("Score", bubble.transform, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
@@ -71,6 +71,7 @@ namespace Example {
 
 			GameObject grid = Tagged(Host.Make("GridSetup", null, typeof(InGameGrid)), "GridSetup");
 			var inGameGrid = grid.GetComponent<InGameGrid>();
+			PositionalPrefabs(inGameGrid, managers.GetComponent<Common>());
 			inGameGrid.cam = cam;
 			inGameGrid.cam1 = cam.transform;
 			inGameGrid.background = background.transform;
@@ -136,6 +137,8 @@ namespace Example {
 				typeof(PowerupUI).GetField("_bg" + slot).SetValue(tray, Host.Make(slot + "Background", tray.transform, typeof(Image)));
 				typeof(PowerupUI).GetField("_txt" + slot).SetValue(tray, Host.Add<Text>(slot + "Count", tray.transform));
 			}
+			tray._vfxText = Host.Make("BallbagChange", tray.transform, typeof(Text), typeof(OnEnableFX_Move)).GetComponent<Text>();
+			tray._vfxText.gameObject.SetActive(false);
 			Host.FillPlaceholders(tray.gameObject);
 			Host.FillPlaceholders(Host.Add<EffectsUI>("EffectsUI", canvas.transform).gameObject);
 
@@ -225,11 +228,120 @@ namespace Example {
 			return burst;
 		}
 
-		/// <summary>The special bubble prefabs, in Specials order; the bubble itself until [specials] gives each its script.</summary>
+		/// <summary>The script each special bubble carries, in Specials order.</summary>
+		static readonly Type[] _specialScripts = {
+			typeof(BubbleLineExplode), typeof(BubbleSurroundExplode), typeof(BubbleChangeColour), typeof(BubbleCantPopOtherTurn), typeof(PopContained),
+			typeof(PopAllOfSourceColour), typeof(PopAllOfStuckColour), typeof(AbsorbStuckColour), typeof(Blocker), typeof(BubbleWaterBomb),
+			typeof(ClownBubble), typeof(BalloonBubble), typeof(BubbleIceBomb), typeof(BonusBubblesBubble), typeof(PlusMinusBubble),
+			typeof(DeathBubble), typeof(ArrowBubble)
+		};
+
+		/// <summary>
+		/// A special bubble prefab: the bubble's parts, its special's script with the children and sounds that script reads,
+		/// and the events the prefab wires. The colour specials (SwitchColour, CloseEachOtherTurn, ReleaseTrapped) are matched
+		/// like any bubble, and SwitchColour and ReleaseTrapped act when popped; the others are set off by a shot stuck beside
+		/// them or a neighbour popped.
+		/// </summary>
 		static GameObject SpecialBubble(GeneralScript.Specials special) {
 			GameObject prefab = BubblePrefab();
 			prefab.name = special + "Bubble";
+			Engine.Build(() => {
+				Transform graphic = prefab.transform.Find("BubbleGraphic");
+				Component script = prefab.AddComponent(_specialScripts[(int)special]);
+				var bubble = prefab.GetComponent<BubbleBaseScript>();
+				switch(script) {
+					case BubbleLineExplode line: Host.Make("lineBlastEffect", prefab.transform); break;
+					case BubbleChangeColour change: change.graphicHolder = Host.Make("Graphics", graphic).transform; break;
+					case BubbleCantPopOtherTurn locked: locked.lockGraphic = Host.Make("Lock", prefab.transform, typeof(SpriteRenderer)).transform; break;
+					case PopContained trapped:
+						trapped.graphicHolder = Host.Make("Creature", graphic).transform;
+						trapped._prefabPickup = FoxPickupPrefab();
+						foreach(var f in typeof(PopContained.TrappedSpines).GetFields()) f.SetValue(trapped.spines, Prefab("Trapped" + f.Name, typeof(SkeletonAnimation)));
+						break;
+					case PopAllOfSourceColour all:
+						all.graphicContainer = Host.Make("Graphics", graphic).transform;
+						foreach(var f in typeof(PopAllOfSourceColour.PopAllColourLibrary).GetFields()) f.SetValue(all.colours, Prefab("PopAll" + f.Name, typeof(SpriteRenderer)));
+						break;
+					case Blocker blocker: blocker._sfx = new[] { Clip("Bricks", 0.5f) }; blocker.bricks = Host.Add<ParticleSystem>("Bricks", prefab.transform); break;
+					case BubbleWaterBomb water: water._waterJet = WaterJetPrefab(); break;
+					case ClownBubble clown: clown._sfx = new[] { Clip("Laugh", 0.5f) }; break;
+					case BalloonBubble balloon: balloon._sfxDeflate = new[] { Clip("Deflate", 0.5f) }; balloon._sfxPops = new[] { Clip("BalloonPop", 0.3f) }; break;
+					case BubbleIceBomb ice: ice._sfx = new[] { Clip("Crack", 0.5f) }; break;
+					case DeathBubble death: death.deathScreen = Prefab("DeathScreen", typeof(SpriteRenderer)); break;
+				}
+				foreach(var f in typeof(BubbleChangeColour.ChangeColourLibrary).GetFields()) if(script is BubbleChangeColour c) f.SetValue(c.colours, Prefab("Switch" + f.Name, typeof(SpriteRenderer)));
+				bool matched = script is BubbleChangeColour || script is BubbleCantPopOtherTurn || script is PopContained;
+				bubble.useColour = matched;
+				bubble.CanBeMatched = matched;
+				if(script is BubbleChangeColour) bubble.Popped.AddPersistentListener(script, "OnPopped");
+				else if(script is PopContained) bubble.Popped.AddPersistentListener(script, "Released");
+				else if(!matched) {
+					bubble.StuckNextTo.AddPersistentListener(script, "OnPopped");
+					bubble.PoppedNextTo.AddPersistentListener(script, "OnPopped");
+				}
+				Host.FillPlaceholders(prefab, "_sparkle", "sprite", "dropBubble", "graphic");
+				foreach(ParticleSystem ps in prefab.GetComponentsInChildren<ParticleSystem>(true)) OneShot(ps);
+			});
 			return prefab;
+		}
+
+		/// <summary>The water jet a water bomb sends to each bubble it hits.</summary>
+		static GameObject WaterJetPrefab() {
+			GameObject jet = Prefab("WaterJet", typeof(WaterJetEffect));
+			Engine.Build(() => {
+				var effect = jet.GetComponent<WaterJetEffect>();
+				effect._jet = Host.Add<SkeletonAnimation>("Jet", jet.transform);
+				effect._waterBlast = Burst("WaterBlast");
+				effect._thresh = 7;
+				Host.FillPlaceholders(jet);
+			});
+			return jet;
+		}
+
+		/// <summary>The drone that carries a freed creature off, with its creature in each colour.</summary>
+		static GameObject FoxPickupPrefab() {
+			GameObject fox = Prefab("FoxPickup", typeof(FoxPickup));
+			Engine.Build(() => {
+				var pickup = fox.GetComponent<FoxPickup>();
+				pickup._drone = Host.Add<SkeletonAnimation>("Drone", fox.transform);
+				pickup._container = Host.Make("Container", fox.transform);
+				pickup._pop = Burst("FoxPop");
+				Host.FillPlaceholders(fox);
+				foreach(ParticleSystem ps in fox.GetComponentsInChildren<ParticleSystem>(true)) OneShot(ps);
+			});
+			return fox;
+		}
+
+		/// <summary>The positionals' prefabs: the anchor, the relocating creature, the padlock and the chain link.</summary>
+		static void PositionalPrefabs(InGameGrid grid, Common common) {
+			GameObject anchor = Prefab("Anchor", typeof(AnchorGraphic));
+			Engine.Build(() => {
+				var graphic = anchor.GetComponent<AnchorGraphic>();
+				graphic.mainBody = Host.Make("Body", anchor.transform).transform;
+				for(int i = 0; i < 6; i++) {
+					var tendril = new AnchorGraphic.Tendril { worldPos = Host.Make("TendrilEnd" + i, anchor.transform).transform, obj = Host.Make("Tendril" + i, anchor.transform, typeof(SpriteRenderer)) };
+					tendril.worldPos.localPosition = Quaternion.Euler(0, 0, 60 * i) * Vector3.up;
+					graphic.tendrils.Add(tendril);
+				}
+				Host.FillPlaceholders(anchor);
+			});
+			grid.anchorPrefab = anchor;
+
+			GameObject creature = Prefab("RelocatePrefab", typeof(LineRenderer));
+			Engine.Build(() => {
+				Host.Make("lineFrom", creature.transform);
+				Host.Make("lineTo", creature.transform);
+				OneShot(Host.Add<ParticleSystem>("Splat", creature.transform));
+				Host.Make("Graphic", creature.transform, typeof(SpriteRenderer));
+			});
+			Resources.Register("Prefabs/SpecialBubbles/RelocatePrefab", creature);
+
+			common.padlock = Prefab("Padlock", typeof(SpriteRenderer));
+			Engine.Build(() => {
+				Host.Make("PadlockGraphic", common.padlock.transform, typeof(SkeletonAnimation));
+				Host.Make("Cover", common.padlock.transform, typeof(SpriteRenderer));
+			});
+			common.chainLink = Prefab("ChainLink", typeof(SpriteRenderer), typeof(ChainLink));
 		}
 
 		/// <summary>The purchase effects: the flying gummy and life icons (a body, the module, a graphic two deep) and their targets on the consumer bar.</summary>

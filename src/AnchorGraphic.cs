@@ -152,7 +152,8 @@ public class AnchorGraphic : MonoBehaviour
             GridHelpers.GetBubbleScript(linkedLoc).PoppedNextTo.RemoveListener(CheckTendrils);
         }
 
-        iTween.ScaleTo(gameObject, iTween.Hash( "scale", Vector3.zero, "time", 0.5f, "oncomplete", "Destroy", "oncompleteparams", gameObject ));
+        iTween.ScaleTo(gameObject, iTween.Hash( "scale", Vector3.zero, "time", 0.5f ));
+        Destroy(gameObject, 0.5f);
 
         float _r = Random.Range( 0.9f, 1.1f );
 

@@ -34,8 +34,8 @@ public class ArrowBubble : MonoBehaviour
         currentIndex = Random.Range(0, 6);
         GetRandomPosition();
 
-        // Range(-1, 3) gives -1, 0, 1 or 2, so clockwise (1) comes up twice as often as
-        // anticlockwise (-1).
+        // Range(-1, 3) gives -1, 0, 1 or 2: 1 and 2 turn clockwise (1), -1 and 0 anticlockwise
+        // (-1), so both directions are equally likely.
         direction = Random.Range(-1, 3);
         if (direction >= 1)
             direction = 1;

@@ -132,7 +132,7 @@ namespace UnityEngine {
 		public static MethodInfo FindMethod(Type t, string name) {
 			if(_methods.TryGetValue((t, name), out MethodInfo m)) return m;
 			for(Type k = t; k != null && m == null; k = k.BaseType)
-				m = k.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+				m = k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethod).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
 			_methods[(t, name)] = m;
 			return m;
@@ -145,7 +145,7 @@ namespace UnityEngine {
 			var ps = m.GetParameters();
 			object[] args = ps.Length == 0 ? null : new[] { withArg || arg != null ? ConvertArg(arg, ps[0].ParameterType) : (ps[0].HasDefaultValue ? ps[0].DefaultValue : null) };
 			try {
-				object r = m.Invoke(m.IsStatic ? null : target, args);
+				object r = m.Invoke(target, args);
 				if(r is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e);
 			} catch(TargetInvocationException ex) {
 				Debug.LogException(ex.InnerException);
