@@ -142,6 +142,9 @@ namespace Example {
 			Host.FillPlaceholders(tray.gameObject);
 			Host.FillPlaceholders(Host.Add<EffectsUI>("EffectsUI", canvas.transform).gameObject);
 
+			// The in-level shop: the foam freeze and ten more shots.
+			Host.Add<ShopHandler>("Shop", canvas.transform);
+
 			// The score and progress bars hang below the top edge of the play field, in world units.
 			var menu = Host.Add<GameMenuUI>("GameMenuUI");
 			menu.transform.position = new Vector3(0, CameraSize - 1.2f, 0);
@@ -304,7 +307,7 @@ namespace Example {
 			Engine.Build(() => {
 				var pickup = fox.GetComponent<FoxPickup>();
 				pickup._drone = Host.Add<SkeletonAnimation>("Drone", fox.transform);
-				pickup._container = Host.Make("Container", fox.transform);
+				pickup._container = Host.Make("Container", fox.transform, typeof(Rigidbody2D));
 				pickup._pop = Burst("FoxPop");
 				Host.FillPlaceholders(fox);
 				foreach(ParticleSystem ps in fox.GetComponentsInChildren<ParticleSystem>(true)) OneShot(ps);
