@@ -10,6 +10,7 @@ public class ModeTests {
 		Assert.Equal(2, GeneralScript.Instance.TrappedBubbles.Count);
 
 		Start.Shoot(196, 1633);
+		Engine.Run(3);
 		Assert.Equal("1/2", GameMenuUI.Instance._barReleaseText.text);
 		Assert.False(GameplayManager.Instance.win);
 
