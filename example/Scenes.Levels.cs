@@ -117,8 +117,7 @@ namespace Example {
 			spawn.PowerupBubbles.Add(PowerupBubble("UnicornDash", typeof(UnicornEffect)));
 			Host.FillPlaceholders(gun, "activeBubble", "nextBubble", "currentPowerupBubble", "currentPowerupShadow");
 
-			var boss = Host.Add<BossController>("BossController");
-			Host.FillPlaceholders(boss.gameObject);
+			Boss(cam.transform);
 
 			var tutorials = Host.Add<TutorialManager>("TutorialManager", canvas.transform);
 			tutorials._button = Host.Add<Text>("Label", Host.Make("ButtonNext", tutorials.transform).transform);
@@ -153,6 +152,36 @@ namespace Example {
 			Host.FillPlaceholders(menu.gameObject);
 
 			Preloader(canvas.transform);
+		}
+
+		/// <summary>
+		/// The boss: its graphic ("_graphic/Spine GameObject (skeleton)" with the clown's animation), the area it covers,
+		/// its lightning (a particle system with a "target") and death burst, its sounds, and the older fly-in shooter.
+		/// </summary>
+		static void Boss(Transform cam) {
+			var boss = Host.Add<BossController>("BossController");
+			boss._graphicContainer = Host.Make("_graphic", boss.transform);
+			boss._clown = Host.Add<SkeletonAnimation>("Spine GameObject (skeleton)", boss._graphicContainer.transform);
+			boss.area = Host.Make("Area", boss.transform, typeof(SpriteRenderer)).transform;
+			boss.LightningPrefab = Prefab("Lightning", typeof(ParticleSystem));
+			OneShot(boss.LightningPrefab.GetComponent<ParticleSystem>());
+			Engine.Build(() => Host.Make("target", boss.LightningPrefab.transform));
+			boss._prefabDeath = Burst("BossDeath");
+			boss.painSounds.Add(Clip("Ouch", 0.5f));
+			foreach(string sound in new[] { "_laughA", "_laughB", "lightning", "_audioDeath", "_audioEnter" })
+				typeof(BossController).GetField(sound).SetValue(boss, Clip(sound.TrimStart('_'), 1));
+
+			// The older fly-in path: off screen, on stage, out; and the shooter's bone, target and fire point.
+			foreach(string place in new[] { "_resetLoc", "_stageLoc", "_outLoc" })
+				typeof(BossController).GetField(place).SetValue(boss, Host.Make(place.TrimStart('_'), cam).transform);
+			boss._resetLoc.localPosition = new Vector3(8, 6, 10);
+			boss._stageLoc.localPosition = new Vector3(3, 6, 10);
+			boss._outLoc.localPosition = new Vector3(-8, 6, 10);
+			boss._shooter = Host.Add<BossShooter>("Shooter", boss.transform);
+			boss._shooter._bone = Host.Make("Bone", boss._shooter.transform).transform;
+			boss._shooter._target = Host.Make("Target", null).transform;
+			boss._shooter._fireFrom = Host.Make("FireFrom", boss._shooter.transform).transform;
+			Host.FillPlaceholders(boss.gameObject, "_bubble", "_currentAttackType");
 		}
 
 		/// <summary>The demonstration a tutorial's first page plays, by the TutorialManager field that holds the tutorial.</summary>
