@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 
 namespace Example {
 	static class Program {
-		const string Usage = "commands: wait S | press X Y | move X Y | release [X Y] | tap X Y | click OBJECT METHOD [ARG] | scene | grid | scan TEXT | quit";
+		const string Usage = "commands: wait S | press X Y | move X Y | release [X Y] | tap X Y | click OBJECT METHOD [ARG] | scene | grid | scan TEXT | tilt X Y | quit";
 
 		static int Main(string[] args) {
 			string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".bubblegame");
@@ -60,6 +60,7 @@ namespace Example {
 				case "scene": PrintScene(); break;
 				case "grid": PrintGrid(); break;
 				case "scan": Scan(string.Join(" ", w.Skip(1))); break;
+				case "tilt": Input.acceleration = new Vector3(F(w[1]), F(w[2]), 0); Engine.Step(); break;
 				case "quit": Application.Quit(); break;
 				default: Console.WriteLine(Usage); break;
 			}
