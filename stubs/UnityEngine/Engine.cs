@@ -207,7 +207,6 @@ namespace UnityEngine {
 				case WaitForSeconds _: return Time.time >= co._until;
 				case WaitForEndOfFrame _: return false;
 				case WaitForFixedUpdate _: return false;
-				case CustomYieldInstruction c: return !c.keepWaiting;
 				case Coroutine other: return other._done;
 				case AsyncOperation op: return op.isDone;
 				default: return true;
