@@ -15,8 +15,6 @@ public class QRCodeDecodeController : MonoBehaviour {
 	public delegate void QRScanFinished(string str);
 	public event QRScanFinished onQRScanFinished;
 	public bool IsWorking { get; private set; } = true;
-	public void StartWork() { IsWorking = true; }
-	public void StopWork() { IsWorking = false; }
 	public void Reset() { IsWorking = true; }
 	/// <summary>What the camera would read: the text of a scanned code.</summary>
 	public void Scan(string text) { if(IsWorking) onQRScanFinished?.Invoke(text); }
@@ -24,13 +22,11 @@ public class QRCodeDecodeController : MonoBehaviour {
 
 namespace UnityEngine.Video {
 	public enum VideoSource { VideoClip = 0, Url = 1 }
-	public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
 	/// <summary>Prepares on the next frame and plays; its texture is a blank placeholder.</summary>
 	public class VideoPlayer : Behaviour {
 		public VideoSource source;
 		public string url = "";
 		public bool playOnAwake = true, isLooping;
-		public VideoRenderMode renderMode;
 		public bool isPrepared { get; private set; }
 		public bool isPlaying { get; private set; }
 		public Texture texture { get { return isPrepared ? _texture : null; } }

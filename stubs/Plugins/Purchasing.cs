@@ -15,14 +15,13 @@ namespace UnityEngine.Purchasing {
 		public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
 	}
 	public class ProductMetadata {
-		public string localizedPriceString = "", localizedTitle = "", localizedDescription = "", isoCurrencyCode = "";
+		public string isoCurrencyCode = "";
 		public decimal localizedPrice;
 	}
 	public class Product {
 		public ProductDefinition definition;
 		public ProductMetadata metadata = new ProductMetadata();
 		public bool availableToPurchase = true;
-		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 		public string receipt, transactionID;
 		public Product(ProductDefinition definition) { this.definition = definition; }
 		public override string ToString() { return definition.id; }
@@ -31,7 +30,6 @@ namespace UnityEngine.Purchasing {
 		internal List<Product> _products = new List<Product>();
 		public Product[] all { get { return _products.ToArray(); } }
 		public Product WithID(string id) { return _products.FirstOrDefault(p => p.definition.id == id); }
-		public Product WithStoreSpecificID(string id) { return _products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
 	}
 	public class PurchaseEventArgs {
 		public Product purchasedProduct { get; private set; }

@@ -28,7 +28,6 @@ namespace Facebook.Unity {
 	/// <summary>No Facebook service is reached: Init succeeds at once, requests answer cancelled.</summary>
 	public static class FB {
 		public static bool IsInitialized { get; private set; }
-		public static bool IsLoggedIn { get { return false; } }
 		public static void Init(InitDelegate onInit) { IsInitialized = true; onInit?.Invoke(); }
 		public static void ActivateApp() { }
 		public static class Mobile {

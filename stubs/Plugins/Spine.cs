@@ -37,15 +37,6 @@ namespace Spine {
 			e.RaiseStart(); Start?.Invoke(e);
 			return e;
 		}
-		public TrackEntry AddAnimation(int track, string animationName, bool loop, float delay) {
-			if(!_tracks.ContainsKey(track)) return SetAnimation(track, animationName, loop);
-			TrackEntry e = SetAnimation(track, animationName, loop);
-			e.Delay = delay;
-			return e;
-		}
-		public TrackEntry GetCurrent(int track) { return _tracks.TryGetValue(track, out TrackEntry e) ? e : null; }
-		public void ClearTracks() { _tracks.Clear(); }
-		public void ClearTrack(int track) { _tracks.Remove(track); }
 		/// <summary>Advances every track; Complete is raised each time a loop ends.</summary>
 		public void Update(float delta) {
 			foreach(TrackEntry e in new List<TrackEntry>(_tracks.Values)) {
@@ -58,39 +49,16 @@ namespace Spine {
 			}
 		}
 	}
-	public class Skeleton {
-		public float R = 1, G = 1, B = 1, A = 1;
-		public bool FlipX, FlipY;
-		public float ScaleX = 1, ScaleY = 1;
-		public void SetSkin(string name) { }
-		public void SetToSetupPose() { }
-		public void SetSlotsToSetupPose() { }
-		public void SetColor(Color c) { R = c.r; G = c.g; B = c.b; A = c.a; }
-	}
 }
 
 namespace Spine.Unity {
-	public class SkeletonRenderer : MonoBehaviour {
-		public Skeleton skeleton = new Skeleton();
-		public Skeleton Skeleton { get { return skeleton; } }
-		public string initialSkinName;
-		public void Initialize(bool overwrite) { }
-	}
 	/// <summary>Plays its AnimationState on the scaled clock, at its own timeScale.</summary>
-	public class SkeletonAnimation : SkeletonRenderer {
+	public class SkeletonAnimation : MonoBehaviour {
 		public float timeScale = 1;
 		public bool loop;
-		public string _animationName;
 		Spine.AnimationState _state = new Spine.AnimationState();
 		public Spine.AnimationState AnimationState { get { return _state; } }
 		public Spine.AnimationState state { get { return _state; } }
-		public string AnimationName {
-			get { TrackEntry e = _state.GetCurrent(0); return e == null ? null : e.animation.name; }
-			set { _animationName = value; if(!string.IsNullOrEmpty(value)) _state.SetAnimation(0, value, loop); }
-		}
 		void Update() { _state.Update(Time.deltaTime * timeScale); }
 	}
-	public class SkeletonGraphic : SkeletonAnimation { }
-	public class SkeletonUtility : MonoBehaviour { }
-	public class BoneFollower : MonoBehaviour { }
 }

@@ -115,20 +115,12 @@ public class iTween : MonoBehaviour {
 			tw._apply = p => tw.transform.position = PointOnPath(path, p);
 		});
 	}
-	public static void MoveFrom(GameObject target, Hashtable args) {
-		Transform tr = target.transform; bool local = Local(args);
-		Vector3 to = local ? tr.localPosition : tr.position, from = Target(args, "position", to);
-		if(local) tr.localPosition = from; else tr.position = from;
-		args["position"] = to;
-		MoveTo(target, args);
-	}
 	public static void MoveAdd(GameObject target, Hashtable args) {
 		Launch(target, args, "move", tw => {
 			Transform tr = tw.transform; Vector3 from = tr.position, to = from + Amount(args);
 			tw._apply = p => tr.position = Vector3.LerpUnclamped(from, to, p);
 		});
 	}
-	public static void MoveBy(GameObject target, Hashtable args) { MoveAdd(target, args); }
 	public static void MoveUpdate(GameObject target, Vector3 position, float time) { MoveUpdate(target, Hash("position", position, "time", time)); }
 	/// <summary>Called every frame: moves a step of the way toward the position.</summary>
 	public static void MoveUpdate(GameObject target, Hashtable args) {
@@ -147,12 +139,6 @@ public class iTween : MonoBehaviour {
 			Transform tr = tw.transform; Vector3 from = tr.localScale, to = Target(args, "scale", from);
 			tw._apply = p => tr.localScale = Vector3.LerpUnclamped(from, to, p);
 		});
-	}
-	public static void ScaleFrom(GameObject target, Hashtable args) {
-		Transform tr = target.transform; Vector3 to = tr.localScale;
-		tr.localScale = Target(args, "scale", to);
-		args["scale"] = to;
-		ScaleTo(target, args);
 	}
 	public static void ScaleAdd(GameObject target, Hashtable args) {
 		Launch(target, args, "scale", tw => {
@@ -266,6 +252,5 @@ public class iTween : MonoBehaviour {
 	public static void Stop(GameObject target) { foreach(iTween t in target.GetComponents<iTween>()) { t.enabled = false; Destroy(t); } }
 	public static void Stop(GameObject target, bool includechildren) { foreach(iTween t in includechildren ? target.GetComponentsInChildren<iTween>() : target.GetComponents<iTween>()) { t.enabled = false; Destroy(t); } }
 	public static void Stop(GameObject target, string type) { foreach(iTween t in target.GetComponents<iTween>().Where(x => x.type == type.ToLowerInvariant())) { t.enabled = false; Destroy(t); } }
-	public static void StopByName(string name) { foreach(iTween t in FindObjectsOfType<iTween>().Where(x => x._name == name)) { t.enabled = false; Destroy(t); } }
 	public static int Count(GameObject target) { return target.GetComponents<iTween>().Length; }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine {
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
 		public bool loop, playOnAwake = true, mute, ignoreListenerVolume, ignoreListenerPause;
-		public float spatialBlend, panStereo;
 		public int priority = 128;
 		float _startedAt = -1, _stoppedAt = -1;
 		public float time { get { return isPlaying ? (Time.time - _startedAt) * Math.Abs(pitch) : 0; } set { _startedAt = Time.time - value; } }
@@ -28,12 +27,10 @@ namespace UnityEngine {
 		public static readonly List<(string clip, float volume, float pitch)> Played = new List<(string, float, float)>();
 		void Awake() { if(playOnAwake && clip != null) Play(); }
 		public void Play() { _startedAt = Time.time; _stoppedAt = -1; if(clip != null) Played.Add((clip.name, volume * AudioListener.volume, pitch)); }
-		public void PlayDelayed(float d) { _startedAt = Time.time + d; _stoppedAt = -1; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float v) { }
 		public void Stop() { _stoppedAt = Time.time; }
 		public void Pause() { _stoppedAt = Time.time; }
-		public void UnPause() { _stoppedAt = -1; }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p, float v) { }
 	}
@@ -130,15 +127,11 @@ namespace UnityEngine {
 		public float startDelay { get { return _settings.startDelay; } set { _settings.startDelay = value; } }
 		public float simulationSpeed { get { return _settings.simulationSpeed; } set { _settings.simulationSpeed = value; } }
 		public int maxParticles { get { return _settings.maxParticles; } set { _settings.maxParticles = value; } }
-		public float emissionRate { get { return _settings.rateOverTime.constant; } set { _settings.rateOverTime = value; } }
-		public bool enableEmission { get { return _settings.emissionEnabled; } set { _settings.emissionEnabled = value; } }
 
 		bool AutoPlay() { if(!_awoke && gameObject.activeInHierarchy) { _awoke = true; if(_settings.playOnAwake) Play(); } return true; }
 		public float time { get { AutoPlay(); return _startedAt < 0 ? 0 : (Time.time - _startedAt) * _settings.simulationSpeed; } set { _startedAt = Time.time - value / Math.Max(_settings.simulationSpeed, 0.0001f); } }
 		public bool isPlaying { get { AutoPlay(); return !_stopped && gameObject.activeInHierarchy && (_settings.loop || time < _settings.duration); } }
-		public bool isStopped { get { return !isPlaying; } }
 		public bool isEmitting { get { return isPlaying && _settings.emissionEnabled; } }
-		public bool isPaused { get { return false; } }
 		public int particleCount { get { return isPlaying ? Math.Min(_settings.maxParticles, Math.Max(_particles.Length, (int)(_settings.rateOverTime.constant * Math.Min(time, _settings.startLifetime.constant)))) : _particles.Length; } }
 
 		public void Play() { Play(true); }
@@ -150,16 +143,10 @@ namespace UnityEngine {
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { _particles = new Particle[0]; if(withChildren) foreach(ParticleSystem c in Children()) c.Clear(false); }
 		public void Simulate(float t) { time = t; }
-		public void Emit(int count) {
-			var list = new List<Particle>(_particles);
-			for(int i = 0; i < count && list.Count < _settings.maxParticles; i++) list.Add(new Particle { position = transform.position, remainingLifetime = _settings.startLifetime.constant, startLifetime = _settings.startLifetime.constant, startSize = _settings.startSize.constant, startColor = _settings.startColor.color });
-			_particles = list.ToArray();
-		}
 		public int GetParticles(Particle[] p) { int n = Math.Min(p.Length, _particles.Length); Array.Copy(_particles, p, n); return n; }
 		public void SetParticles(Particle[] p, int n) { _particles = new Particle[n]; Array.Copy(p, _particles, n); }
 		public bool IsAlive() { return isPlaying || _particles.Length > 0; }
 		public bool IsAlive(bool withChildren) { return IsAlive(); }
 		IEnumerable<ParticleSystem> Children() { foreach(ParticleSystem c in GetComponentsInChildren<ParticleSystem>(true)) if(c != this) yield return c; }
 	}
-	public class ParticleSystemRenderer : Renderer { }
 }

@@ -6,12 +6,8 @@ namespace UnityEngine {
 	public class Texture : Object { public int width = 1, height = 1; }
 	public class Texture2D : Texture {
 		public Texture2D(int w, int h) { width = w; height = h; }
-		public void SetPixel(int x, int y, Color c) { }
-		public Color GetPixel(int x, int y) { return Color.white; }
 		public void Apply() { }
 	}
-	public class RenderTexture : Texture { }
-	public class WebCamTexture : Texture { public void Play() { } public void Stop() { } public bool isPlaying; }
 	/// <summary>A sprite asset; the stand-in's are blank placeholders with a name.</summary>
 	public class Sprite : Object {
 		public Texture2D texture = new Texture2D(1, 1);
@@ -26,18 +22,12 @@ namespace UnityEngine {
 		public Color color = Color.white;
 		public Shader shader;
 		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
-		public Texture mainTexture;
 		public Material(Shader s) { shader = s; }
 		public Material(Material m) { color = m.color; shader = m.shader; _props = new Dictionary<string, object>(m._props); }
 		public void SetFloat(string n, float v) { _props[n] = v; }
 		public float GetFloat(string n) { return _props.TryGetValue(n, out object v) ? (float)v : 0; }
 		public void SetColor(string n, Color c) { _props[n] = c; if(n == "_Color") color = c; }
-		public Color GetColor(string n) { return _props.TryGetValue(n, out object v) ? (Color)v : color; }
-		public void SetTexture(string n, Texture t) { _props[n] = t; }
-		public void SetTextureOffset(string n, Vector2 o) { mainTextureOffset = o; }
 		public void SetTextureScale(string n, Vector2 s) { mainTextureScale = s; }
-		public void SetVector(string n, Vector4 v) { _props[n] = v; }
-		public bool HasProperty(string n) { return true; }
 	}
 	public class Font : Object { }
 	public class TextAsset : Object {
@@ -47,8 +37,6 @@ namespace UnityEngine {
 		public string text { get { return _text; } }
 		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
 	}
-	public class Mesh : Object { }
-	public class GameObjectAsset : Object { }
 
 	public enum GradientMode { Blend = 0, Fixed = 1 }
 	[Serializable] public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color c, float t) { color = c; time = t; } }
@@ -56,9 +44,7 @@ namespace UnityEngine {
 	[Serializable]
 	public class Gradient {
 		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
 		public GradientMode mode;
-		public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
 		public Color Evaluate(float t) { return colorKeys.Length > 0 ? colorKeys[0].color : Color.white; }
 	}
 	[Serializable] public struct Keyframe { public float time, value; public Keyframe(float t, float v) { time = t; value = v; } }
@@ -73,86 +59,47 @@ namespace UnityEngine {
 			for(int i = 1; i < keys.Length; i++) if(t <= keys[i].time) return Mathf.Lerp(keys[i - 1].value, keys[i].value, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, t));
 			return keys[keys.Length - 1].value;
 		}
-		public static AnimationCurve Linear(float ts, float vs, float te, float ve) { return new AnimationCurve(new Keyframe(ts, vs), new Keyframe(te, ve)); }
-		public static AnimationCurve EaseInOut(float ts, float vs, float te, float ve) { return Linear(ts, vs, te, ve); }
 	}
 
 	public class Renderer : Component {
 		public bool enabled = true;
 		public Material material = new Material((Shader)null);
 		public Material sharedMaterial;
-		public Material[] materials = new Material[0];
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		public int sortingLayerID;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 		public Vector2 size = Vector2.one;
 	}
 	public class MeshRenderer : Renderer { }
-	public class MeshFilter : Component { public Mesh mesh; }
-	public class TrailRenderer : Renderer { public float time = 5; public void Clear() { } public bool emitting = true; }
-	public enum LineTextureMode { Stretch = 0, Tile = 1 }
 	public class LineRenderer : Renderer {
 		Vector3[] _points = new Vector3[2];
-		public bool useWorldSpace = true;
-		public float startWidth = 1, endWidth = 1, widthMultiplier = 1;
 		public Color startColor = Color.white, endColor = Color.white;
-		public Gradient colorGradient = new Gradient();
-		public LineTextureMode textureMode;
 		public int positionCount { get { return _points.Length; } set { Array.Resize(ref _points, value); } }
-		public int numPositions { get { return positionCount; } set { positionCount = value; } }
 		public void SetPosition(int i, Vector3 p) { _points[i] = p; }
-		public Vector3 GetPosition(int i) { return _points[i]; }
 		public void SetPositions(Vector3[] p) { _points = (Vector3[])p.Clone(); }
 		public int GetPositions(Vector3[] p) { Array.Copy(_points, p, Math.Min(p.Length, _points.Length)); return _points.Length; }
-		public void SetVertexCount(int n) { positionCount = n; }
-		public void SetWidth(float s, float e) { startWidth = s; endWidth = e; }
-		public void SetColors(Color s, Color e) { startColor = s; endColor = e; }
 	}
 	public class TextMesh : Component {
 		public string text = "";
 		public Color color = Color.white;
 		public int fontSize;
-		public float characterSize = 1;
 	}
 
-	public class Light : Behaviour { public Color color = Color.white; public float intensity = 1; }
-	public class Animator : Behaviour {
-		Dictionary<string, object> _params = new Dictionary<string, object>();
-		public float speed = 1;
-		public void SetTrigger(string n) { _params[n] = true; }
-		public void ResetTrigger(string n) { _params.Remove(n); }
-		public void SetBool(string n, bool v) { _params[n] = v; }
-		public bool GetBool(string n) { return _params.TryGetValue(n, out object v) && (bool)v; }
-		public void SetInteger(string n, int v) { _params[n] = v; }
-		public void SetFloat(string n, float v) { _params[n] = v; }
-		public void Play(string state) { _params["state"] = state; }
-	}
-	public class Animation : Behaviour { public bool isPlaying; public void Play() { isPlaying = true; } public void Play(string n) { isPlaying = true; } public void Stop() { isPlaying = false; } }
 
 	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2, CustomAxis = 3 }
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	/// <summary>An orthographic camera over the 1080x1920 screen.</summary>
 	public class Camera : Behaviour {
 		public bool orthographic = true;
 		public float orthographicSize = 5;
-		public float fieldOfView = 60;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000;
 		public float depth;
 		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
 		public TransparencySortMode transparencySortMode;
-		public int cullingMask = -1;
-		public RenderTexture targetTexture;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		public static Camera main {
 			get {
 				foreach(GameObject go in Engine.AllObjects()) {
@@ -163,7 +110,6 @@ namespace UnityEngine {
 				return null;
 			}
 		}
-		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
 		float HalfW { get { return orthographicSize * aspect; } }
 		public Vector3 ViewportToWorldPoint(Vector3 v) {
 			Vector3 local = new Vector3((v.x - 0.5f) * 2 * HalfW, (v.y - 0.5f) * 2 * orthographicSize, v.z);
@@ -179,12 +125,9 @@ namespace UnityEngine {
 		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
 		public Ray ScreenPointToRay(Vector3 s) { Vector3 o = ScreenToWorldPoint(new Vector3(s.x, s.y, 0)); return new Ray(o, transform.forward); }
-		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
 	}
 	public class AudioListener : Behaviour {
 		public static float volume = 1;
 		public static bool pause;
 	}
-	public class GUILayer : Behaviour { }
-	public class FlareLayer : Behaviour { }
 }

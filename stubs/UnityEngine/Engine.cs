@@ -387,19 +387,14 @@ namespace UnityEngine {
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - _levelStart; } }
-		public static float fixedTime { get { return time; } }
 		public static float fixedDeltaTime = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float timeScale = 1;
 		public static int frameCount { get { return Engine.FrameCount; } }
 		public static bool inFixedTimeStep { get; internal set; }
-		static float _levelStart;
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = _levelStart = 0; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0; timeScale = 1; }
 		internal static void Advance(float dt) {
 			unscaledDeltaTime = dt; unscaledTime += dt; realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale; time += deltaTime;
 		}
-		internal static void LevelLoaded() { _levelStart = time; }
 	}
 }

@@ -14,9 +14,6 @@ namespace UnityEngine.Events {
 		/// <summary>What the inspector wires: calls METHOD on TARGET (with ARG when given) each time the event is raised.</summary>
 		public void AddPersistentListener(Object target, string method) { _persistent.Add((target, method, null, false)); }
 		public void AddPersistentListener(Object target, string method, object arg) { _persistent.Add((target, method, arg, true)); }
-		public int GetPersistentEventCount() { return _persistent.Count; }
-		public string GetPersistentMethodName(int i) { return _persistent[i].method; }
-		public Object GetPersistentTarget(int i) { return _persistent[i].target; }
 		protected void InvokePersistent() {
 			foreach(var p in _persistent.ToArray()) if(p.target != null) Engine.Call(p.target, p.method, p.arg, p.hasArg);
 		}
@@ -55,10 +52,6 @@ namespace UnityEngine.EventSystems {
 	public class BaseEventData { }
 	public class PointerEventData : BaseEventData {
 		public Vector2 position;
-		public int clickCount = 1;
-		public GameObject pointerPress;
-		public InputButton button;
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 	}
 	public interface IEventSystemHandler { }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }

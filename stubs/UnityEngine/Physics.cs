@@ -8,9 +8,6 @@ namespace UnityEngine {
 		public int value;
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		public static int GetMask(params string[] names) { int m = 0; foreach(string n in names) { int l = NameToLayer(n); if(l >= 0) m |= 1 << l; } return m; }
-		public static int NameToLayer(string n) { switch(n) { case "Default": return 0; case "TransparentFX": return 1; case "Ignore Raycast": return 2; case "Water": return 4; case "UI": return 5; default: return -1; } }
-		public static string LayerToName(int l) { switch(l) { case 0: return "Default"; case 2: return "Ignore Raycast"; case 5: return "UI"; default: return ""; } }
 	}
 
 	public class Collider2D : Behaviour {
@@ -24,7 +21,6 @@ namespace UnityEngine {
 		internal virtual float Intersect(Vector2 o, Vector2 d, out Vector2 normal) { normal = Vector2.zero; return -1; }
 		internal virtual bool Contains(Vector2 p) { return false; }
 		public bool OverlapPoint(Vector2 p) { return Contains(p); }
-		public bool IsTouching(Collider2D other) { return Physics2D.Overlaps(this, other); }
 	}
 	public class CircleCollider2D : Collider2D {
 		public float radius = 0.5f;
@@ -72,8 +68,6 @@ namespace UnityEngine {
 			return tmin;
 		}
 	}
-	public class PolygonCollider2D : Collider2D { }
-	public class EdgeCollider2D : Collider2D { }
 
 	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
 	[Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
@@ -88,26 +82,14 @@ namespace UnityEngine {
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
 		public void AddForce(Vector2 f, ForceMode2D mode) { if(mode == ForceMode2D.Impulse) velocity += f / mass; else _force += f; }
-		public void AddTorque(float t) { angularVelocity += t / mass; }
-		public void MovePosition(Vector2 p) { position = p; }
-		public void MoveRotation(float a) { rotation = a; }
-		public bool IsSleeping() { return false; }
-		public void WakeUp() { }
-		public void Sleep() { velocity = Vector2.zero; }
 	}
 	public class Joint2D : Behaviour {
 		public Rigidbody2D connectedBody;
-		public bool enableCollision;
-		public float breakForce = float.PositiveInfinity;
 		public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
 	}
 	public class AnchoredJoint2D : Joint2D { public Vector2 anchor, connectedAnchor; public bool autoConfigureConnectedAnchor = true; }
 	public class DistanceJoint2D : AnchoredJoint2D { public float distance = 1; public bool autoConfigureDistance = true, maxDistanceOnly; }
-	[Serializable] public struct JointAngleLimits2D { public float min, max; }
-	[Serializable] public struct JointMotor2D { public float motorSpeed, maxMotorTorque; }
-	public class HingeJoint2D : AnchoredJoint2D { public bool useLimits, useMotor; public JointAngleLimits2D limits; public JointMotor2D motor; }
-	public class SpringJoint2D : AnchoredJoint2D { public float distance = 1, frequency = 1, dampingRatio; }
-	public class FixedJoint2D : AnchoredJoint2D { }
+	public class HingeJoint2D : AnchoredJoint2D { }
 
 	public struct RaycastHit2D {
 		public Vector2 point, normal, centroid;
@@ -120,8 +102,6 @@ namespace UnityEngine {
 
 	public static class Physics2D {
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int AllLayers = -1;
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		public static bool queriesHitTriggers = true;
 		public static bool queriesStartInColliders = true;
@@ -151,10 +131,8 @@ namespace UnityEngine {
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask) { return Raycast(origin, direction, distance, layerMask); }
 		public static Collider2D OverlapPoint(Vector2 p) { return OverlapPoint(p, DefaultRaycastLayers); }
 		public static Collider2D OverlapPoint(Vector2 p, int layerMask) { return Colliders().FirstOrDefault(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.Contains(p)); }
-		public static Collider2D[] OverlapPointAll(Vector2 p) { return Colliders().Where(c => c.Contains(p)).ToArray(); }
 		public static Collider2D[] OverlapCircleAll(Vector2 p, float r) { return OverlapCircleAll(p, r, DefaultRaycastLayers); }
 		public static Collider2D[] OverlapCircleAll(Vector2 p, float r, int layerMask) {
 			return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (c.Contains(p) || (c.Center - p).magnitude <= r + c.Extent)).ToArray();
@@ -163,7 +141,6 @@ namespace UnityEngine {
 		public static Collider2D OverlapCircle(Vector2 p, float r, int layerMask) { return OverlapCircleAll(p, r, layerMask).FirstOrDefault(); }
 		public static void IgnoreCollision(Collider2D a, Collider2D b) { }
 		public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore) { }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore) { }
 		internal static bool Overlaps(Collider2D a, Collider2D b) {
 			if(a is CircleCollider2D ca && b is CircleCollider2D cb) return (ca.Center - cb.Center).magnitude <= ca.WorldRadius + cb.WorldRadius;
 			return b.Contains(a.Center) || a.Contains(b.Center) || (a.Center - b.Center).magnitude <= Math.Min(a.Extent, b.Extent);
@@ -270,8 +247,6 @@ namespace UnityEngine {
 			return tmin * transform.lossyScale.x;
 		}
 	}
-	public class MeshCollider : Collider { }
-	public class Rigidbody : Component { public bool isKinematic, useGravity = true; public Vector3 velocity; public void AddForce(Vector3 f) { velocity += f; } }
 	public static class Physics {
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);

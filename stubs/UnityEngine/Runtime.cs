@@ -12,15 +12,12 @@ namespace UnityEngine {
 	public static class Debug {
 		/// <summary>Each line the game logs, with its level; the host prints it.</summary>
 		public static Action<LogType, string> Output = (t, m) => Console.WriteLine("[" + t + "] " + m);
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object m) { Output(LogType.Log, m?.ToString() ?? "Null"); }
 		public static void Log(object m, Object context) { Log(m); }
-		public static void LogFormat(string f, params object[] a) { Log(string.Format(f, a)); }
 		public static void LogWarning(object m) { Output(LogType.Warning, m?.ToString() ?? "Null"); }
 		public static void LogWarning(object m, Object context) { LogWarning(m); }
 		public static void LogError(object m) { Output(LogType.Error, m?.ToString() ?? "Null"); }
 		public static void LogError(object m, Object context) { LogError(m); }
-		public static void LogErrorFormat(string f, params object[] a) { LogError(string.Format(f, a)); }
 		public static void LogException(Exception e) { Output(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
@@ -28,7 +25,6 @@ namespace UnityEngine {
 		public static void DrawRay(Vector3 a, Vector3 d) { }
 		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 		public static void DrawRay(Vector3 a, Vector3 d, Color c, float t) { }
-		public static void Break() { }
 	}
 
 	public static class Application {
@@ -38,26 +34,16 @@ namespace UnityEngine {
 			get { if(_data == null) persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".bubblegame"); return _data; }
 			set { _data = value; Directory.CreateDirectory(value); }
 		}
-		public static string dataPath { get { return persistentDataPath; } }
-		public static string streamingAssetsPath { get { return persistentDataPath; } }
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static string version = "1.0";
 		public static string identifier = "com.example.bubbles";
-		public static string productName = "Bubbles";
 		public static int targetFrameRate = 60;
 		public static bool runInBackground;
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
 		/// <summary>Opening a page is the host's business: it is logged.</summary>
 		public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
 		public static void Quit() { Engine.QuitRequested = true; }
-		public static event Action<string, string, LogType> logMessageReceived;
 	}
-	public enum SystemLanguage { English = 10 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
 	/// <summary>A real key-value store, kept in the data folder as JSON.</summary>
 	public static class PlayerPrefs {
@@ -71,9 +57,7 @@ namespace UnityEngine {
 		}
 		internal static void Forget() { _values = null; }
 		static void Set(string key, object v) { Values[key] = JsonSerializer.SerializeToElement(v); Save(); }
-		public static void SetInt(string key, int v) { Set(key, v); }
 		public static void SetFloat(string key, float v) { Set(key, v); }
-		public static void SetString(string key, string v) { Set(key, v); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int d) { return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : d; }
 		public static float GetFloat(string key) { return GetFloat(key, 0); }
@@ -81,7 +65,6 @@ namespace UnityEngine {
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string d) { return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : d; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 	}
@@ -94,25 +77,14 @@ namespace UnityEngine {
 		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 		public static Object Load(string path, Type t) { Object o = Load(path); return o != null && t.IsInstanceOfType(o) ? o : null; }
 		public static T[] LoadAll<T>(string path) where T : Object { return _assets.Where(p => p.Key.StartsWith(path)).Select(p => p.Value).OfType<T>().ToArray(); }
-		public static void UnloadUnusedAssets() { }
 	}
 
-	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 	public static class Screen {
 		public static int width = 1080;
 		public static int height = 1920;
-		public static float dpi = 440;
-		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-		public static int sleepTimeout;
-		public static bool fullScreen = true;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-	public struct Touch { public Vector2 position; public TouchPhase phase; public int fingerId; public Vector2 deltaPosition; }
 	public class Gyroscope { public bool enabled; public Vector3 gravity = new Vector3(0, -1, 0); public Quaternion attitude = Quaternion.identity; public Vector3 rotationRate; public Vector3 userAcceleration; }
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, Mouse0 = 323 }
 
 	/// <summary>Input the host sets: pointer position and button 0, acceleration, gyro.</summary>
 	public static class Input {
@@ -120,19 +92,10 @@ namespace UnityEngine {
 		public static Vector3 mousePosition;
 		public static Vector3 acceleration = new Vector3(0, -1, 0);
 		public static Gyroscope gyro = new Gyroscope();
-		public static bool multiTouchEnabled;
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int i) { return new Touch(); }
-		public static Touch[] touches { get { return new Touch[0]; } }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && _down; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && _up; }
 		public static bool GetMouseButton(int b) { return b == 0 && _held; }
 		public static bool GetButton(string name) { return name == "Fire1" && _held; }
-		public static bool GetButtonDown(string name) { return name == "Fire1" && _down; }
-		public static bool GetButtonUp(string name) { return name == "Fire1" && _up; }
-		public static bool GetKeyDown(KeyCode k) { return false; }
-		public static bool GetKey(KeyCode k) { return false; }
-		public static bool anyKeyDown { get { return _down; } }
 		/// <summary>The host presses or releases button 0; GetMouseButtonDown/Up hold for the next frame only.</summary>
 		public static void SetButton(bool held) { if(held && !_held) _down = true; if(!held && _held) _up = true; _held = held; }
 		internal static void EndFrame() { _down = _up = false; }
@@ -165,7 +128,6 @@ namespace UnityEngine {
 		internal static void Reset() { _over = _pressed = null; _held = _down = _up = false; mousePosition = Vector3.zero; acceleration = new Vector3(0, -1, 0); }
 	}
 
-	public static class Handheld { public static void Vibrate() { } }
 	public static class SystemInfo { public static string deviceUniqueIdentifier = "stand-in-device"; public static string deviceModel = "stand-in"; public static string operatingSystem = "Linux"; }
 }
 
@@ -174,9 +136,7 @@ namespace UnityEngine.SceneManagement {
 	public struct Scene {
 		internal string _name; internal int _handle;
 		public string name { get { return _name; } }
-		public int buildIndex { get { return _handle; } }
 		public bool isLoaded { get { return _name != null; } }
-		public bool IsValid() { return _name != null; }
 		public int handle { get { return _handle; } }
 		public static bool operator ==(Scene a, Scene b) { return a._handle == b._handle; }
 		public static bool operator !=(Scene a, Scene b) { return a._handle != b._handle; }
@@ -189,7 +149,6 @@ namespace UnityEngine.SceneManagement {
 		public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
 		public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
-		public static int sceneCount { get { return 1; } }
 		public static Scene GetActiveScene() { return _active; }
 		/// <summary>Loads at the end of this frame, as Unity does.</summary>
 		public static void LoadScene(string name) { Engine.RequestScene(name); }
@@ -204,7 +163,6 @@ namespace UnityEngine.SceneManagement {
 		public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) { return LoadSceneAsync(name); }
 		internal static Scene SetActive(string name) { _active = new Scene { _name = name, _handle = _next++ }; return _active; }
 		internal static void RaiseLoaded(Scene prev, Scene scene) {
-			Time.LevelLoaded();
 			if(prev.isLoaded) sceneUnloaded?.Invoke(prev);
 			sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
 			activeSceneChanged?.Invoke(prev, scene);
@@ -218,7 +176,6 @@ namespace UnityEngine {
 	public static class Gizmos {
 		public static Color color;
 		public static void DrawWireSphere(Vector3 c, float r) { }
-		public static void DrawSphere(Vector3 c, float r) { }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawIcon(Vector3 c, string name, bool allowScaling) { }
 	}
@@ -243,7 +200,6 @@ namespace UnityEngine {
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue; }
-		public static bool GetBool(string key, bool defaultValue) { return Values.TryGetValue(key, out JsonElement e) && (e.ValueKind == JsonValueKind.True || e.ValueKind == JsonValueKind.False) ? e.GetBoolean() : defaultValue; }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		static bool _answered;

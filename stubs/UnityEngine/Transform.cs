@@ -46,7 +46,6 @@ namespace UnityEngine {
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
@@ -64,7 +63,6 @@ namespace UnityEngine {
 			bool nowActive = gameObject.activeInHierarchy;
 			if(wasActive != nowActive) Engine.ActiveChanged(gameObject, nowActive);
 		}
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
 		public Transform Find(string path) {
 			Transform t = this;
@@ -76,14 +74,10 @@ namespace UnityEngine {
 			}
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
-		public bool IsChildOf(Transform p) { for(Transform t = this; t != null; t = t._parent) if(t == p) return true; return false; }
 
 		public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
 		public void SetSiblingIndex(int i) { if(_parent == null) return; _parent._children.Remove(this); _parent._children.Insert(Mathf.Clamp(i, 0, _parent._children.Count), this); }
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { if(_parent != null) SetSiblingIndex(_parent._children.Count); }
-		public void DetachChildren() { foreach(Transform c in _children.ToArray()) c.SetParent(null); }
 
 		public void Translate(Vector3 v) { Translate(v, Space.Self); }
 		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? TransformDirection(v) : v; }
@@ -114,13 +108,9 @@ namespace UnityEngine {
 
 	public class RectTransform : Transform {
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin, offsetMax;
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { if(axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-		public enum Axis { Horizontal = 0, Vertical = 1 }
 		/// <summary>Corners in world units, which for the full-screen canvas are screen pixels.</summary>
 		public void GetWorldCorners(Vector3[] corners) {
 			Rect r = rect;
