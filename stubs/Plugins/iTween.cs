@@ -174,11 +174,11 @@ public class iTween : MonoBehaviour {
 
 	// --- punch and shake: they end where they began ---
 	static void Wobble(GameObject target, Hashtable args, string type, Func<Transform, Vector3> get, Action<Transform, Vector3> set, bool shake) {
+		args["easetype"] = EaseType.linear;
 		Launch(target, args, type, tw => {
 			Transform tr = tw.transform; Vector3 start = get(tr), amount = Amount(args);
 			tw._apply = p => set(tr, p >= 1 ? start : start + amount * (shake ? (1 - p) * UnityEngine.Random.Range(-1f, 1f) : (float)Math.Sin(p * Math.PI * 4) * (1 - p)));
 		});
-		target.GetComponents<iTween>().Last()._args["easetype"] = EaseType.linear;
 	}
 	public static void PunchScale(GameObject target, Vector3 amount, float time) { PunchScale(target, Hash("amount", amount, "time", time)); }
 	public static void PunchScale(GameObject target, Hashtable args) { Wobble(target, args, "punch", t => t.localScale, (t, v) => t.localScale = v, false); }

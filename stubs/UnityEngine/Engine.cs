@@ -61,9 +61,13 @@ namespace UnityEngine {
 			finally {
 				if(outer) {
 					var made = _created; _created = null;
-					foreach(GameObject go in made) if(IsLive(go) && go.activeInHierarchy) foreach(Component c in go._components.ToArray()) Awaken(c);
+					Wake(made);
 				}
 			}
+		}
+		/// <summary>Awake and OnEnable for what was made while nothing woke, as a loaded scene wakes.</summary>
+		static void Wake(List<GameObject> made) {
+			foreach(GameObject go in made) if(IsLive(go) && go.activeInHierarchy) foreach(Component c in go._components.ToArray()) Awaken(c);
 		}
 		/// <summary>Makes an object a prefab: an asset outside the scene that Instantiate copies.</summary>
 		public static T MarkAsset<T>(T go) where T : Object { GameObject g = go as GameObject ?? (go as Component).gameObject; g._asset = true; return go; }
@@ -236,7 +240,6 @@ namespace UnityEngine {
 			if(src == null) return Serializer.CopyAsset(original);
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = null;
-			bool outer = _created == null;
 			var made = new List<GameObject>();
 			var saved = _created;
 			_created = made;
@@ -251,7 +254,7 @@ namespace UnityEngine {
 				else if(parent != null && !worldStays) { t.localPosition = src.transform.localPosition; t.localRotation = src.transform.localRotation; t.localScale = src.transform.localScale; }
 			} finally { _created = saved; }
 			if(saved != null) saved.AddRange(made);
-			else foreach(GameObject go in made) if(IsLive(go) && go.activeInHierarchy) foreach(Component c in go._components.ToArray()) Awaken(c);
+			else Wake(made);
 			return original is GameObject ? (Object)copy : (Object)map[original];
 		}
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map) {

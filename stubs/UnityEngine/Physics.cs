@@ -171,9 +171,11 @@ namespace UnityEngine {
 		static void CheckTriggers() {
 			var all = Colliders().ToList();
 			var now = new HashSet<(Collider2D, Collider2D)>();
-			for(int i = 0; i < all.Count; i++)
-				for(int k = i + 1; k < all.Count; k++)
-					if((all[i].isTrigger || all[k].isTrigger) && all[i].gameObject != all[k].gameObject && Overlaps(all[i], all[k])) now.Add((all[i], all[k]));
+			foreach(Collider2D trigger in all.Where(c => c.isTrigger))
+				foreach(Collider2D other in all)
+					// A pair of two triggers is taken once, in the order of their ids.
+					if(other.gameObject != trigger.gameObject && (!other.isTrigger || trigger._id < other._id) && Overlaps(trigger, other))
+						now.Add(trigger._id < other._id ? (trigger, other) : (other, trigger));
 			foreach(var pair in now) if(!_touching.Contains(pair)) Touch(pair, "OnTriggerEnter2D");
 			foreach(var pair in _touching) if(!now.Contains(pair) && !pair.Item1._destroyed && !pair.Item2._destroyed) Touch(pair, "OnTriggerExit2D");
 			_touching.Clear();
