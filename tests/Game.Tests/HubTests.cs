@@ -3,8 +3,6 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 public class HubTests {
-	static T Named<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-
 	[Fact]
 	public void FromPlayThroughAChapterAndItsMapToALevel() {
 		Start.Bedroom();
@@ -20,7 +18,7 @@ public class HubTests {
 		Engine.Run(1);
 		Assert.Equal(0, PlayerManager.Instance._PlayerSaveData.latestMapReveal);
 
-		Named<LevelSelectionButton>("Level_0_0").OnClick();
+		Start.Named<LevelSelectionButton>("Level_0_0").OnClick();
 		Assert.True(CommonUI.Instance._levelInfoPromp.activeSelf);
 		CommonUI.Instance.OnCallback_LevelInfo_Play();
 		Engine.Run(3);
@@ -30,8 +28,6 @@ public class HubTests {
 }
 
 public class HubRuleTests {
-	static T Named<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-
 	static void OpenMap(int chapter) {
 		BedroomUI.Instance.LevelWindowOpenOverride(chapter);
 		Engine.Step();
@@ -43,8 +39,8 @@ public class HubRuleTests {
 		PlayerManager.Instance.GameFinishedAndUpdate(600, 1, new ChapterLevel(0, 0));
 		OpenMap(0);
 
-		Assert.False(Named<LevelSelectionButton>("Level_0_1").IsLocked());
-		var locked = Named<LevelSelectionButton>("Level_0_2");
+		Assert.False(Start.Named<LevelSelectionButton>("Level_0_1").IsLocked());
+		var locked = Start.Named<LevelSelectionButton>("Level_0_2");
 		Assert.True(locked.IsLocked());
 		locked.OnClick();
 		Assert.False(CommonUI.Instance._levelInfoPromp.activeSelf);
@@ -54,14 +50,14 @@ public class HubRuleTests {
 	public void AChapterOpensWhenTheOneBeforeIsFinished() {
 		Start.Bedroom();
 		BedroomUI.Instance.ChapterWindowOpen();
-		Assert.False(Named<ChapterSelectionButton>("Chapter_0")._isLocked);
-		Assert.True(Named<ChapterSelectionButton>("Chapter_1")._isLocked);
+		Assert.False(Start.Named<ChapterSelectionButton>("Chapter_0")._isLocked);
+		Assert.True(Start.Named<ChapterSelectionButton>("Chapter_1")._isLocked);
 
 		int last = LevelManager.Instance._chapters[0]._levels.Count - 1;
 		PlayerManager.Instance.GameFinishedAndUpdate(600, 1, new ChapterLevel(0, last));
 		BedroomUI.Instance.ChapterWindowOpen();
-		Assert.False(Named<ChapterSelectionButton>("Chapter_1")._isLocked);
-		Assert.True(Named<ChapterSelectionButton>("Chapter_2")._isLocked);
+		Assert.False(Start.Named<ChapterSelectionButton>("Chapter_1")._isLocked);
+		Assert.True(Start.Named<ChapterSelectionButton>("Chapter_2")._isLocked);
 	}
 
 	[Fact]
@@ -70,7 +66,7 @@ public class HubRuleTests {
 		PlayerManager.Instance.Lives = 0;
 		OpenMap(0);
 
-		Named<LevelSelectionButton>("Level_0_0").OnClick();
+		Start.Named<LevelSelectionButton>("Level_0_0").OnClick();
 
 		Assert.False(CommonUI.Instance._levelInfoPromp.activeSelf);
 		Assert.True(CommonUI.Instance._livesContainer.activeSelf);

@@ -93,5 +93,8 @@ static class Start {
 		Engine.Run(3);
 	}
 
+	/// <summary>A component of the active object of that name.</summary>
+	public static T Named<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
 	public static GeneralScript.Groups Cell(int row, int x) { return InGameGrid.Instance.gridList[row][x].colour; }
 }
