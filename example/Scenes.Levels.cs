@@ -21,6 +21,7 @@ namespace Example {
 				fx._bubble = bubble.transform.Find("BubbleGraphic").GetComponent<SpriteRenderer>();
 				fx._score = Host.Make("Score", bubble.transform, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
 				bubble.GetComponent<BubbleBaseScript>().scoreTxt = fx._score;
+				bubble.GetComponent<BubbleBaseScript>().Special = GeneralScript.Specials.None;
 				Host.FillPlaceholders(bubble, "_sparkle", "sprite", "dropBubble");
 			});
 			bubble.tag = "Bubble";
@@ -126,6 +127,8 @@ namespace Example {
 				field.SetValue(tutorials, TutorialModule(field.Name, tutorials.transform));
 			}
 			Host.FillPlaceholders(tutorials.gameObject);
+			// The mode panels and the tutorial's button start off: ShowGameType and OpenTutorialWindow turn them on.
+			foreach(GameObject off in new[] { tutorials._modeBubbles, tutorials._modeFoxes, tutorials._modeBoss, tutorials._button.transform.parent.gameObject }) off.SetActive(false);
 
 			var common = CommonUI(canvas.transform);
 			PurchaseEffects(canvas.transform);
@@ -299,11 +302,16 @@ namespace Example {
 					case ClownBubble clown: clown._sfx = new[] { Clip("Laugh", 0.5f) }; break;
 					case BalloonBubble balloon: balloon._sfxDeflate = new[] { Clip("Deflate", 0.5f) }; balloon._sfxPops = new[] { Clip("BalloonPop", 0.3f) }; break;
 					case BubbleIceBomb ice: ice._sfx = new[] { Clip("Crack", 0.5f) }; break;
+					case PlusMinusBubble sign:
+						sign.Plus = Host.Make("Plus", graphic, typeof(SpriteRenderer));
+						sign.Minus = Host.Make("Minus", graphic, typeof(SpriteRenderer));
+						break;
 					case DeathBubble death: death.deathScreen = Prefab("DeathScreen", typeof(SpriteRenderer)); break;
 				}
 				foreach(var f in typeof(BubbleChangeColour.ChangeColourLibrary).GetFields()) if(script is BubbleChangeColour c) f.SetValue(c.colours, Prefab("Switch" + f.Name, typeof(SpriteRenderer)));
 				bool matched = script is BubbleChangeColour || script is BubbleCantPopOtherTurn || script is PopContained;
-				bubble.useColour = matched;
+				// The ice keeps its colour: cracked, it is a normal bubble of that colour.
+				bubble.useColour = matched || script is BubbleIceBomb;
 				bubble.CanBeMatched = matched;
 				if(script is BubbleChangeColour) bubble.Popped.AddPersistentListener(script, "OnPopped");
 				else if(script is PopContained) bubble.Popped.AddPersistentListener(script, "Released");

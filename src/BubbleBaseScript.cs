@@ -658,6 +658,8 @@ public class BubbleBaseScript : MonoBehaviour
 
     private void OnDestroy()
     {
+        // A bubble never fired or stuck (the gun's) holds no cell, so it leaves the board alone.
+        if (!isStuck && !isMoving) return;
         NukeBubble();
         inGameGrid.gridList[(int)positionInGrid.y][(int)positionInGrid.x] = new GridItem(inGameGrid.gridList[(int)positionInGrid.y][(int)positionInGrid.x].location);
 

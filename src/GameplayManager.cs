@@ -1273,7 +1273,12 @@ public class GameplayManager : MonoBehaviour
         // needs to undo the "lose" state and reset back to a playing state.
         // called from the 'no bubbles remaining' state and the endgame displayed moment in the UI
         bubblesRemaining = GlobalController.bubblesRespawn;
+        hasContinued = true;
         SpawnScript.Instance.Continue();
+        if (general.GameModeType == GeneralScript.GameMode.Foam)
+        {
+            FoamScript.Instance.Continue();
+        }
         SelnorioSad.SetActive(false);
         SelnorioInGame.SetActive(true);
         InGameGrid.Instance.CheckLowestPosition();

@@ -39,6 +39,21 @@ public class EndLevelRuleTests {
 	}
 
 	[Fact]
+	public void AContinueLeavesTheBoardAsItWasAndScoresNoMore() {
+		Start.LoseFirstLevel();
+		PlayerManager.Instance.Gummies = 20;
+		int score = GeneralScript.Instance.GetScore();
+
+		CommonUI.Instance.OnCallback_ShowRespawnPrompt_Confirm();
+		Engine.Run(1);
+
+		// The gun's unfired bubble is replaced; the board's first cell keeps its A.
+		Assert.Equal(GeneralScript.Groups.A, Start.Cell(0, 0));
+		GameplayManager.Instance.AddScore();
+		Assert.Equal(score, GeneralScript.Instance.GetScore());
+	}
+
+	[Fact]
 	public void ALostLifeComesBackAfterItsMinutes() {
 		Start.Bedroom();
 		LivesManager.Instance.LoseLife();

@@ -41,6 +41,22 @@ public class ModeRuleTests {
 	}
 
 	[Fact]
+	public void AContinueAfterTheFoamBringsItBack() {
+		Start.Level(2, 1);
+		Engine.Run(25);
+		PlayerManager.Instance.Gummies = 20;
+
+		CommonUI.Instance.OnCallback_ShowRespawnPrompt_Confirm();
+		Engine.Run(1);
+		float after = FoamScript.Instance.transform.position.y;
+		Engine.Run(2);
+
+		Assert.True(FoamScript.Instance.transform.position.y > after);
+		Engine.Run(20);
+		Assert.True(CommonUI.Instance._respawnPrompt.activeSelf);
+	}
+
+	[Fact]
 	public void TheShopsExtraShotsAddTen() {
 		Start.Level(0, 0);
 		Object.FindObjectOfType<ShopHandler>().AddBubbles();

@@ -34,6 +34,8 @@ public class PlayRuleTests {
 
 		Assert.Equal(B, Start.Cell(0, 10));
 		Assert.Equal(B, Start.Cell(1, 9));
+		// A plain shot stays a plain bubble on the board.
+		Assert.Equal(GeneralScript.Specials.None, InGameGrid.Instance.gridList[1][9].special);
 		Assert.Equal(0, GeneralScript.Instance.GetScore());
 	}
 

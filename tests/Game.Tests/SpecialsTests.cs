@@ -36,6 +36,21 @@ public class SpecialsRuleTests {
 	}
 
 	[Fact]
+	public void CrackedIceMatchesAsABubbleOfItsColour() {
+		// Chapter 1 level 6: an ice A at row 1 x 0 under the A pair; shots B, C, D, A.
+		Start.Level(1, 6);
+		Start.Shoot(196, 1633);
+		Assert.Equal(A, Start.Cell(1, 0));
+		Start.Shoot(491, 1633);
+		Start.Shoot(687, 1633);
+
+		Start.Shoot(49, 1550);
+
+		Assert.Equal(None, Start.Cell(1, 0));
+		Assert.Equal(None, Start.Cell(0, 0));
+	}
+
+	[Fact]
 	public void APopDrivenSpecialHoldsTheTurnUntilItsEffectIsDone() {
 		Start.Level(1, 0);
 		Input.mousePosition = new Vector3(393, 1633);
