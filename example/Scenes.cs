@@ -156,10 +156,10 @@ namespace Example {
 		}
 
 		static RewardsServer _rewardsServer;
-		/// <summary>The rewards server stand-in, started with the first QRScan scene, on this machine.</summary>
+		/// <summary>The rewards server stand-in, started with the first QRScan scene, on this machine; the codes it has given are kept in the data folder.</summary>
 		public static string RewardsServerUrl {
 			get {
-				if(_rewardsServer == null) _rewardsServer = new RewardsServer(System.IO.Path.Combine(AppContext.BaseDirectory, "RewardsServer", "codes.json"));
+				if(_rewardsServer == null) _rewardsServer = new RewardsServer(System.IO.Path.Combine(AppContext.BaseDirectory, "RewardsServer", "codes.json"), System.IO.Path.Combine(Application.persistentDataPath, "RewardsServer-spent.txt"));
 				return _rewardsServer.Url;
 			}
 		}

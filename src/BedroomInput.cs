@@ -185,5 +185,6 @@ public class BedroomInput : MonoBehaviour {
 
 	public void ResetSave()
 	{
+		BedroomUI.Instance.NukeThisMother();
 	}
 }

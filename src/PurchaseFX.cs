@@ -145,6 +145,7 @@ public class PurchaseFX : MonoBehaviour {
     public void AddLives(int _difference) {
         
         _livesTxt.text = "+" + _difference.ToString();
+        _isLivesAnimating = true;
         CommonUI.Instance.AllowInteraction(false);
         Debug.Log("[PurchaseFX] Lives; " + _difference);
         StartCoroutine(Anim_Lives(_difference));
@@ -185,9 +186,7 @@ public class PurchaseFX : MonoBehaviour {
         CommonUI.Instance.ConsumerBar_LivesPoof();
 
         StartCoroutine(Anim_LivesText());
-        // Clears the gummy flag, not the lives flag; IsLivesAnimating reads a field this class
-        // never sets.
-        _isGummyAnimating = false;
+        _isLivesAnimating = false;
 
         CommonUI.Instance.AllowInteraction(true);
     }

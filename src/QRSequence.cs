@@ -30,8 +30,8 @@ public class QRSequence : MonoBehaviour {
     public void Pressed(int i)
     {
         pressed.Add(i);
-        // Checked only when exactly as many presses as sequence entries are stored; every position
-        // must match in order.
+        // Checked once as many presses as sequence entries are stored; every position must match
+        // in order, and the next press starts a new entry.
         if(pressed.Count == sequence.Count)
         {
             bool ok = true;
@@ -42,6 +42,7 @@ public class QRSequence : MonoBehaviour {
                     ok = false;
                 }
             }
+            pressed.Clear();
 
             if(ok)
             {

@@ -56,6 +56,8 @@ namespace AvoEx {
 			}
 		}
 		public static string Decrypt(string cipher) {
+			// An empty text was never encrypted, so it gives back an empty text.
+			if(cipher.Trim().Length == 0) return string.Empty;
 			byte[] all = Convert.FromBase64String(cipher.Trim());
 			using(Aes aes = Aes.Create()) {
 				aes.Key = _key;

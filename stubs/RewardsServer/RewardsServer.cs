@@ -11,16 +11,20 @@ using System.Threading;
 /// <summary>
 /// Answers GET ?udid=..&amp;qr=..&amp;appversion=.. with the JSON the game's QrReturn reads: the code's counts
 /// and "answer": true the first time a device sends a known code, "answer": false for a spent or
-/// unknown one. The codes and their rewards come from codes.json beside this file.
+/// unknown one. The codes and their rewards come from codes.json beside this file; the spent
+/// device/code pairs are kept a line each in the spent file, so they outlive the run.
 /// </summary>
 public sealed class RewardsServer : IDisposable {
 	readonly HttpListener _listener = new HttpListener();
 	readonly Dictionary<string, Dictionary<string, int>> _codes;
 	readonly HashSet<string> _spent = new HashSet<string>();
+	readonly string _spentFile;
 	public string Url { get; }
 
-	public RewardsServer(string codesFile) {
+	public RewardsServer(string codesFile, string spentFile) {
 		_codes = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, int>>>(File.ReadAllText(codesFile));
+		_spentFile = spentFile;
+		if(File.Exists(spentFile)) _spent.UnionWith(File.ReadAllLines(spentFile));
 		var probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -45,7 +49,8 @@ public sealed class RewardsServer : IDisposable {
 	string Answer(string udid, string code) {
 		var reply = new Dictionary<string, object> { ["answer"] = false };
 		lock(_spent) {
-			if(_codes.TryGetValue(code, out Dictionary<string, int> rewards) && _spent.Add(udid + "\n" + code)) {
+			if(_codes.TryGetValue(code, out Dictionary<string, int> rewards) && _spent.Add(udid + "\t" + code)) {
+				File.AppendAllText(_spentFile, udid + "\t" + code + "\n");
 				reply["answer"] = true;
 				foreach(var reward in rewards) reply[reward.Key] = reward.Value;
 			}

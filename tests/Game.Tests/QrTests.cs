@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -45,5 +48,37 @@ public class QrTests {
 		Assert.Equal(starBlasts, PlayerManager.Instance.StarBlast);
 		Assert.True(CommonUI.Instance._basicPrompt.activeSelf);
 		Assert.False(CommonUI.Instance._rewardPrompt.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AWrongTapCodeIsForgottenAndTheNextEntryOpensTheScanner() {
+		Start.Bedroom();
+		var sequence = Object.FindObjectOfType<QRSequence>();
+		foreach(int button in new[] { 1, 2, 1, 0, 1, 3, 1, 1, 2, 1, 0, 1, 3, 0 }) sequence.Pressed(button);
+		Engine.Run(2);
+
+		Assert.Equal("QRScan", SceneManager.GetActiveScene().name);
+	}
+
+	/// <summary>Two runs of the example on one data folder, each scanning the same code.</summary>
+	[Fact]
+	public void ASpentCodeStaysSpentInTheNextRun() {
+		string dir = TestHost.Fresh();
+		Directory.CreateDirectory(dir);
+		string commands = Path.Combine(dir, "scan.txt");
+		File.WriteAllText(commands, "wait 3\n" + string.Concat(new[] { 1, 2, 1, 0, 1, 3, 0 }.Select(b => "click QRSequence Pressed " + b + "\n")) + "wait 3\nscan SWEET-JAR\nwait 2\nquit\n");
+
+		Assert.Contains("server response: {\"answer\":true", RunExample(dir, commands));
+		Assert.Contains("server response: {\"answer\":false", RunExample(dir, commands));
+	}
+
+	static string RunExample(string dir, string commands) {
+		var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, WorkingDirectory = System.AppContext.BaseDirectory };
+		foreach(string arg in new[] { "exec", "Example.dll", "--data", dir, commands }) start.ArgumentList.Add(arg);
+		using(Process run = Process.Start(start)) {
+			string output = run.StandardOutput.ReadToEnd();
+			run.WaitForExit();
+			return output;
+		}
 	}
 }

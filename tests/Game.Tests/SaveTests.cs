@@ -30,4 +30,17 @@ public class SaveTests {
 		Assert.DoesNotContain("gummies", onDisk);
 		Assert.DoesNotContain("{", onDisk);
 	}
+
+	[Fact]
+	public void AnEmptySaveFileStartsABlankProfile() {
+		string dir = TestHost.Fresh();
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, "SaveData.xdi"), "");
+		TestHost.AddLevelManager(TestHost.OneLevel);
+		var manager = new GameObject("PlayerManager").AddComponent<PlayerManager>();
+		Engine.Step();
+
+		Assert.True(PlayerManager.HasLoaded);
+		Assert.Single(manager._PlayerSaveData.chapterLevelData);
+	}
 }
