@@ -20,8 +20,9 @@ namespace Example {
 				var fx = bubble.GetComponent<BubbleFXs>();
 				fx._bubble = bubble.transform.Find("BubbleGraphic").GetComponent<SpriteRenderer>();
 				fx._score = Host.Make("Score", bubble.transform, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
-				bubble.GetComponent<BubbleBaseScript>().scoreTxt = fx._score;
-				bubble.GetComponent<BubbleBaseScript>().Special = GeneralScript.Specials.None;
+				var script = bubble.GetComponent<BubbleBaseScript>();
+				script.scoreTxt = fx._score;
+				script.Special = GeneralScript.Specials.None;
 				Host.FillPlaceholders(bubble, "_sparkle", "sprite", "dropBubble");
 			});
 			bubble.tag = "Bubble";

@@ -49,8 +49,9 @@ public sealed class RewardsServer : IDisposable {
 	string Answer(string udid, string code) {
 		var reply = new Dictionary<string, object> { ["answer"] = false };
 		lock(_spent) {
-			if(_codes.TryGetValue(code, out Dictionary<string, int> rewards) && _spent.Add(udid + "\t" + code)) {
-				File.AppendAllText(_spentFile, udid + "\t" + code + "\n");
+			string pair = udid + "\t" + code;
+			if(_codes.TryGetValue(code, out Dictionary<string, int> rewards) && _spent.Add(pair)) {
+				File.AppendAllText(_spentFile, pair + "\n");
 				reply["answer"] = true;
 				foreach(var reward in rewards) reply[reward.Key] = reward.Value;
 			}

@@ -11,18 +11,21 @@ public class QrTests {
 		Engine.Run(1);
 	}
 
-	/// <summary>The secret tap code in the Bedroom opens the scanner.</summary>
-	static void OpenScanner() {
+	/// <summary>The Bedroom's secret tap code.</summary>
+	static readonly int[] TapCode = { 1, 2, 1, 0, 1, 3, 0 };
+
+	/// <summary>The buttons pressed in the Bedroom, ending in the tap code, open the scanner.</summary>
+	static void OpenScanner(params int[] presses) {
 		Start.Bedroom();
 		var sequence = Object.FindObjectOfType<QRSequence>();
-		foreach(int button in new[] { 1, 2, 1, 0, 1, 3, 0 }) sequence.Pressed(button);
+		foreach(int button in presses) sequence.Pressed(button);
 		Engine.Run(2);
 		Assert.Equal("QRScan", SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
 	public void AKnownCodesRewardsAreCreditedExactlyOnce() {
-		OpenScanner();
+		OpenScanner(TapCode);
 		Scan("SWEET-START");
 		Assert.True(CommonUI.Instance._rewardPrompt.gameObject.activeSelf);
 		CommonUI.Instance.CloseRewardPrompt();
@@ -38,7 +41,7 @@ public class QrTests {
 
 	[Fact]
 	public void ASpentCodeIsRefused() {
-		OpenScanner();
+		OpenScanner(TapCode);
 		Scan("SWEET-POWER");
 		for(int i = 0; i < 3; i++) { CommonUI.Instance.CloseRewardPrompt(); Engine.Run(1); }
 		int starBlasts = PlayerManager.Instance.StarBlast;
@@ -52,12 +55,7 @@ public class QrTests {
 
 	[Fact]
 	public void AWrongTapCodeIsForgottenAndTheNextEntryOpensTheScanner() {
-		Start.Bedroom();
-		var sequence = Object.FindObjectOfType<QRSequence>();
-		foreach(int button in new[] { 1, 2, 1, 0, 1, 3, 1, 1, 2, 1, 0, 1, 3, 0 }) sequence.Pressed(button);
-		Engine.Run(2);
-
-		Assert.Equal("QRScan", SceneManager.GetActiveScene().name);
+		OpenScanner(new[] { 1, 2, 1, 0, 1, 3, 1 }.Concat(TapCode).ToArray());
 	}
 
 	/// <summary>Two runs of the example on one data folder, each scanning the same code.</summary>
@@ -66,7 +64,7 @@ public class QrTests {
 		string dir = TestHost.Fresh();
 		Directory.CreateDirectory(dir);
 		string commands = Path.Combine(dir, "scan.txt");
-		File.WriteAllText(commands, "wait 3\n" + string.Concat(new[] { 1, 2, 1, 0, 1, 3, 0 }.Select(b => "click QRSequence Pressed " + b + "\n")) + "wait 3\nscan SWEET-JAR\nwait 2\nquit\n");
+		File.WriteAllText(commands, "wait 3\n" + string.Concat(TapCode.Select(b => "click QRSequence Pressed " + b + "\n")) + "wait 3\nscan SWEET-JAR\nwait 2\nquit\n");
 
 		Assert.Contains("server response: {\"answer\":true", RunExample(dir, commands));
 		Assert.Contains("server response: {\"answer\":false", RunExample(dir, commands));
