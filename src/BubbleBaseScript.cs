@@ -324,14 +324,13 @@ public class BubbleBaseScript : MonoBehaviour
         }
         else
             transform.gameObject.layer = 2;
-        // _initiated is never set to true here, so this branch runs on every call while the bubble
-        // is anchored.
+        // The anchor is created on the first call only.
         if (positional == GeneralScript.Positional.Anchored && !_initiated)
         {
             transform.gameObject.tag = "Anchor";
             LevelManager.Instance.GetThisBubble(this).gridItem.isAnchor = true;
             InGameGrid.Instance.CreateAnchor(positionInGrid);
-            _initiated = false;
+            _initiated = true;
         }
         else
 
@@ -538,9 +537,9 @@ public class BubbleBaseScript : MonoBehaviour
         int PopScore = GlobalController.BaseScore + (GlobalController.BaseScore * GameplayManager.Instance.consecutivePops);
 
         if (GameplayManager.Instance.bounced)
-            PopScore += (int)(PopScore * GlobalController.BounceBonus) * (int)_scoreMultiplier;
+            PopScore += (int)(PopScore * GlobalController.BounceBonus);
 
-        popScore = PopScore * (int)_scoreMultiplier;
+        popScore = (int)(PopScore * _scoreMultiplier);
 
         GeneralScript.Instance.AddScore(popScore, gameObject);
 
@@ -658,6 +657,8 @@ public class BubbleBaseScript : MonoBehaviour
 
     private void OnDestroy()
     {
+        GameplayManager.Instance.resetDropBubble.RemoveListener(EndOfRound);
+        GameplayManager.Instance.endTurn.RemoveListener(CalledOnReset);
         // A bubble never fired or stuck (the gun's) holds no cell, so it leaves the board alone.
         if (!isStuck && !isMoving) return;
         NukeBubble();
@@ -679,7 +680,8 @@ public class BubbleBaseScript : MonoBehaviour
     /// </summary>
     public void Drop(bool ignoreOverride)
     {
-        if (Special != GeneralScript.Specials.ReleaseTrapped)
+        // Drop() counts the drop itself when this forwards to it.
+        if (ignoreOverride && Special != GeneralScript.Specials.ReleaseTrapped)
         {
             GameplayManager.Instance._droppingThisRound = true;
             GameplayManager.Instance._droppingCount++;

@@ -302,14 +302,12 @@ public class GameplayManager : MonoBehaviour
 
             else
             {
-                // With specials listed and the queue empty, this branch only stops an old
-                // coroutine and starts no new sequence, so the phase waits for an outside call to
-                // move on.
                 if (co_sequence_chain != null)
                 {
                     StopCoroutine(co_sequence_chain);
                     co_sequence_chain = null;
                 }
+                co_sequence_chain = StartCoroutine(Phase_Sequence(_GamePhases.TriggerChainSpecial));
             }
         }
 
@@ -320,6 +318,7 @@ public class GameplayManager : MonoBehaviour
             if (bubblesRemaining <= 0)
             {
                 Debug.Log("[Phase 4] TriggerSpecialDrop done [5] no bubbles (" + Time.time + ")");
+                RelocatingBubbles.Clear();
                 GamePhaseNext();
                 return;
             }
@@ -791,9 +790,7 @@ public class GameplayManager : MonoBehaviour
             {
                 if (grid.gridList[(int)specialsList[bubbleIndex].y][(int)specialsList[bubbleIndex].x].obj)
                 {
-                    // This reads the popping flag through surroundList with the index into
-                    // specialsList, so the two lists are indexed together here.
-                    if (!grid.gridList[(int)surroundList[bubbleIndex].y][(int)surroundList[bubbleIndex].x].script.popping)
+                    if (!grid.gridList[(int)specialsList[bubbleIndex].y][(int)specialsList[bubbleIndex].x].script.popping)
                     {
                         grid.gridList[(int)specialsList[bubbleIndex].y][(int)specialsList[bubbleIndex].x].obj.GetComponent<BubbleBaseScript>().TriggerSpecial();
                         yield return new WaitForSeconds(_timer);
@@ -823,23 +820,21 @@ public class GameplayManager : MonoBehaviour
             int _i = 0;
             foreach (Vector2 pos in RelocatingBubbles)
             {
-                // _i moves on only for bubbles that still exist, so if an earlier bubble is gone,
-                // later bubbles take targets picked for earlier positions.
+                // _i moves on for every position, so each bubble takes the target picked for it.
                 if (GridHelpers.GetBubbleObj(pos))
                 {
                     GridHelpers.GetBubbleObj(pos).GetComponent<RelocateBubble>().DefineNewLocation(_positions[_i]);
                     GridHelpers.GetBubbleScript(pos).Drop();
-                    _i++;
                 }
+                _i++;
             }
 
             _positions.Clear();
+            RelocatingBubbles.Clear();
 
             GamePhaseComplete(_phaseType);
         }
 
-        // Runs after every phase type, not only after relocation.
-        RelocatingBubbles.Clear();
         yield break;
     }
 
@@ -1170,8 +1165,7 @@ public class GameplayManager : MonoBehaviour
             BubbleBaseScript _script = grid.gridList[(int)_position.y][(int)_position.x].obj.GetComponent<BubbleBaseScript>();
             foreach (Vector2 _surround in _script.surroundingBubbles)
             {
-                // The Anchored test reads the chain cell (_position), not the neighbour.
-                if (grid.gridList[(int)_surround.y][(int)_surround.x].special != GeneralScript.Specials.None || grid.gridList[(int)_position.y][(int)_position.x].positional == GeneralScript.Positional.Anchored)
+                if (grid.gridList[(int)_surround.y][(int)_surround.x].special != GeneralScript.Specials.None || grid.gridList[(int)_surround.y][(int)_surround.x].positional == GeneralScript.Positional.Anchored)
                 {
                     if (!poppedNextTo.Contains(_surround) && !chainList.Contains(_surround))
                     {

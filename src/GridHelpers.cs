@@ -775,14 +775,13 @@ public class GridHelpers : MonoBehaviour
             Debug.LogError("No empty slots below");
             int _y = y;
             // Raises the upper limit one row at a time until a candidate appears. It gives (-1,-1)
-            // once row 0 has been reached. A candidate found at row 0 is still dropped, because
-            // the _y check runs after the fetch.
+            // when row 0 has been searched and held none.
             while (_allEmptySlots.Count == 0)
             {
-                _y -= 1;
-                _allEmptySlots = GetAllEmptySlotsBelow(_y);
                 if (_y == 0)
                     return new Vector2(-1, -1);
+                _y -= 1;
+                _allEmptySlots = GetAllEmptySlotsBelow(_y);
             }
         }
 

@@ -398,7 +398,7 @@ public class RelocateBubble : MonoBehaviour
 		Destroy(rb);
 		lineTo.SetParent(transform);
 		gameObject.GetComponent<CircleCollider2D>().enabled = true;
-		if(td) td.GetComponent<SphereCollider>().enabled = true;
+		if(td && td.GetComponent<SphereCollider>()) td.GetComponent<SphereCollider>().enabled = true;
 
 	// wait for visible delay
 		yield return new WaitForSeconds(0.1f);

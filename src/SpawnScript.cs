@@ -538,7 +538,7 @@ public class SpawnScript : MonoBehaviour
                 // Aiming for the roof
                 hitPoint2 = tempHit.point;
 
-                wallAngle = Vector2.Angle((tempHit.point - (Vector2)transform.position) * -1, new Vector2(-1, 0));
+                wallAngle = Vector2.Angle((tempHit.point - hitPoint1) * -1, new Vector2(-1, 0));
                 wallX = 1f / Mathf.Tan(wallAngle * (Mathf.PI / 180f));
                 wallX *= general.bubbleScale / 2;
                 tempPos = new Vector2(tempHit.point.x - wallX, tempHit.point.y + tempHit.normal.y * (general.bubbleScale / 4));
@@ -650,10 +650,11 @@ public class SpawnScript : MonoBehaviour
         // Base Var
         Vector2 tempLoc = Vector2.zero;
 
-        // Wall Bounces
+        // Wall Bounces; each segment starts at the gun or at the previous bounce point.
+        Vector2 segmentStart = transform.position;
         while (tempHit.transform.CompareTag("Wall"))
         {
-            float wallX = Vector2.Angle((tempHit.point - (Vector2)transform.position) * -1, new Vector2(0, -1));
+            float wallX = Vector2.Angle((tempHit.point - segmentStart) * -1, new Vector2(0, -1));
             wallX = 1f / Mathf.Tan(wallX * (Mathf.PI / 180f));
             wallX *= general.bubbleScale / 2;
 
@@ -665,6 +666,9 @@ public class SpawnScript : MonoBehaviour
             Vector2 lastPoint = (points.Count < 2) ? (Vector2)transform.position : points[points.Count - 2];
             tempHit = Physics2D.Raycast(points[points.Count - 1],
                                       Vector2.Reflect(points[points.Count - 1] - lastPoint, tempHit.normal), 100f, tempLayerMask);
+            if (!tempHit.transform)
+                return;
+            segmentStart = points[points.Count - 1];
         }
 
 
@@ -702,7 +706,7 @@ public class SpawnScript : MonoBehaviour
         else if (tempHit.transform.CompareTag("Top"))
         {
             // Aiming for the roof
-            float roofAngle = Vector2.Angle((tempHit.point - (Vector2)transform.position) * -1, new Vector2(-1, 0));
+            float roofAngle = Vector2.Angle((tempHit.point - segmentStart) * -1, new Vector2(-1, 0));
             float roofX = 1f / Mathf.Tan(roofAngle * (Mathf.PI / 180f));
             roofX *= general.bubbleScale / 2f;
             pos = new Vector2(tempHit.point.x - roofX, tempHit.point.y + tempHit.normal.y * (general.bubbleScale / 4));

@@ -51,6 +51,16 @@ public class SpecialsRuleTests {
 	}
 
 	[Fact]
+	public void AnAnchoredBubbleKeepsOneAnchorWhenItsColourIsCheckedAgain() {
+		// Chapter 1 level 10: an anchored C at row 1 x 8.
+		Start.Level(1, 10);
+		InGameGrid.Instance.gridList[1][8].script.CheckColour();
+		Engine.Step();
+
+		Assert.Single(Object.FindObjectsOfType<AnchorGraphic>());
+	}
+
+	[Fact]
 	public void APopDrivenSpecialHoldsTheTurnUntilItsEffectIsDone() {
 		Start.Level(1, 0);
 		Input.mousePosition = new Vector3(393, 1633);
