@@ -187,7 +187,8 @@ public class AbsorbStuckColour : MonoBehaviour
         for (int i = 0; i < _surroundingChainAbsorbs.Count; i++)
         {
             // Checked again because another absorb may have triggered this one during the waits.
-            if (!GridHelpers.GetBubbleObj( _surroundingChainAbsorbs[i] ).GetComponent<AbsorbStuckColour>()._triggered)
+            // It may also be gone by now, popped or removed by another effect.
+            if (GridHelpers.GetBubbleObj( _surroundingChainAbsorbs[i] ) && !GridHelpers.GetBubbleObj( _surroundingChainAbsorbs[i] ).GetComponent<AbsorbStuckColour>()._triggered)
                 GridHelpers.GetBubbleObj(_surroundingChainAbsorbs[i]).GetComponent<AbsorbStuckColour>().AbsorbPoppedWithDelay();
         }
 

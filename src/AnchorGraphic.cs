@@ -141,6 +141,7 @@ public class AnchorGraphic : MonoBehaviour
         }
 
         transform.SetParent( null );
+        GameplayManager.Instance.endTurn.RemoveListener(CheckTendrils);
 
         // The slot may already be empty after the pop, so listeners are removed only if a bubble
         // is still there.

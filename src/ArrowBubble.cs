@@ -43,6 +43,11 @@ public class ArrowBubble : MonoBehaviour
             direction = -1;
     }
 
+    void OnDestroy ()
+    {
+        GameplayManager.Instance.endTurn.RemoveListener(GetRandomPosition);
+    }
+
 
     void GetRandomPosition()
     {

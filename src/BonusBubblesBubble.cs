@@ -88,6 +88,11 @@ public class BonusBubblesBubble : MonoBehaviour
         anim.AnimationState.SetAnimation(0, "Plus5", true);
     }
 
+    void OnDestroy()
+    {
+        GameplayManager.Instance.endTurn.RemoveListener( OnTurn );
+    }
+
 
     public void OnTurn ()
     {

@@ -136,14 +136,13 @@ public class BossController : MonoBehaviour
     }
 
     /// <summary>
-    /// Advances the index before moving. GetValidLocationIndex then compares against the row of the
-    /// new index, so it can go past the end of BossPositonCoords if the drop happens at the last
-    /// entry.
+    /// Advances the index before moving, staying on the last entry of BossPositonCoords.
+    /// GetValidLocationIndex then compares against the row of the new index.
     /// </summary>
     IEnumerator Anim_Drop()
     {
         yield return new WaitForSeconds(0.5f);
-        _locationIndex++;
+        _locationIndex = Mathf.Min(_locationIndex + 1, BossPositonCoords.Count - 1);
         MoveBossToLocation();
     }
 
@@ -242,6 +241,7 @@ public class BossController : MonoBehaviour
             StartCoroutine(Anim_Death());
             GameplayManager.Instance.WinLevelOverride();
             return; }
+        _locationIndex = index;
         Vector2 gridLocation = BossPositonCoords[index];
 
         if (LevelManager.Instance.BossFreedom > 0)
@@ -711,7 +711,7 @@ public class BossController : MonoBehaviour
         {
             // combo of bonus colour bubbles
 
-            int rando = UnityEngine.Random.Range(-1, 1);
+            int rando = UnityEngine.Random.Range(-1, 2);
             int max = 50 - 36;
             int length = Mathf.Clamp(diff + 2 + rando, 2, max);
             AddBubble(_targetLoc, length, _weaponSelected);

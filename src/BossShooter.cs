@@ -103,7 +103,7 @@ public class BossShooter : MonoBehaviour
         _curTarget = _bubble.transform;
         yield return new WaitForSeconds(.2f);
 
-        var _fire = _additionalWeapon.AnimationState.SetAnimation(0, "animation", false);
+        var _fire = _clusterWeapon.AnimationState.SetAnimation(0, "animation", false);
         _fire.TimeScale = 2f;
 
         float randpitch = Random.Range(.9f, 1.1f);

@@ -14,6 +14,10 @@ public class BubbleCantPopOtherTurn : MonoBehaviour
 
         lockGraphic.gameObject.SetActive(!transform.GetComponent<BubbleBaseScript>().CanBeMatched);
     }
+    void OnDestroy()
+    {
+        GameplayManager.Instance.endTurn.RemoveListener(SetPopping);
+    }
     void Update()
     {
     }

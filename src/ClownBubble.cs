@@ -99,6 +99,12 @@ public class ClownBubble : MonoBehaviour {
 
         yield return new WaitForSeconds(0.5f);
 
+        // Clowns popped after the count was read take their shots now.
+        if (2 * _effectTriggered > _total) {
+            GameplayManager.Instance.bubblesRemaining -= 2 * _effectTriggered - _total;
+            PowerupUI.Instance.BallbagRemove(2 * _effectTriggered - _total);
+        }
+
         // Both statics reset here, so the next clown starts a fresh laugh.
         _effectPlaying = false;
         _effectTriggered = 0;

@@ -22,12 +22,11 @@ public class DeathBubble : MonoBehaviour {
     public AudioClip _sfxLeave;
 
     public void OnPopped() {
-        // _base is set in Start, so a pop before Start would fail here.
+        _base = GetComponent<BubbleBaseScript>();
         if (_base.chained) return;
 
         if (_triggered) return;
         _triggered = true;
-        _base = GetComponent<BubbleBaseScript>();
         _base.popping = true;
 
         GameplayManager.Instance.AddSpecialToWaitingQueue(_base);

@@ -113,9 +113,11 @@ public class PlusMinusBubble : MonoBehaviour {
         _base.Destroyed ();
 	}
     /// <summary>
-    /// Makes sure the base is released if this object is destroyed some other way.
+    /// Leaves the turn event and makes sure the base is released if this object is destroyed some
+    /// other way.
     /// </summary>
     void OnDestroy() {
+        GameplayManager.Instance.endTurn.RemoveListener(OnTurn);
         if (_base) {
             _base.Destroyed();
         }

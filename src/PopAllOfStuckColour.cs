@@ -45,9 +45,9 @@ public class PopAllOfStuckColour : MonoBehaviour {
 		GameplayManager gameManager = GameplayManager.Instance;
 
 		GeneralScript.Groups colour;
-		// Uses the colour of the bubble that just stuck; with no valid stuck colour it picks a
-		// random colour on screen.
-		if (gameManager.bubbleStuckPos != new Vector2(-1, -1) || !_base._poppedViaSpecial) {
+		// Uses the colour of the bubble that just stuck; popped by a special, or with no valid
+		// stuck colour, it picks a random colour on screen.
+		if (gameManager.bubbleStuckPos != new Vector2(-1, -1) && !_base._poppedViaSpecial) {
             if(GridHelpers.IsInsideGrid(gameManager.bubbleStuckPos) && grid.gridList[(int)gameManager.bubbleStuckPos.y][(int)gameManager.bubbleStuckPos.x].colour != GeneralScript.Groups.None){
                 colour = grid.gridList[(int)gameManager.bubbleStuckPos.y][(int)gameManager.bubbleStuckPos.x].colour;
             }else{

@@ -122,8 +122,8 @@ public class UnicornEffect : MonoBehaviour
         }
         yield return new WaitForSeconds(0.5f);
 
-        BubbleBaseScript _b = _bubble.GetComponent<BubbleBaseScript>();
-        if (!_b.popping)
+        BubbleBaseScript _b = _bubble ? _bubble.GetComponent<BubbleBaseScript>() : null;
+        if (_b && !_b.popping)
         {
             _b.PopBubbleViaPowerup();
         }

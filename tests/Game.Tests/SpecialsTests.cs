@@ -36,6 +36,17 @@ public class SpecialsRuleTests {
 	}
 
 	[Fact]
+	public void APoppedTurnDrivenSpecialNoLongerAnswersTheTurnsEnd() {
+		Start.Level(1, 1);
+		InGameGrid.Instance.gridList[1][7].script.PopBubble(GeneralScript.Specials.None, true, 1f);
+		Engine.Run(2);
+
+		Start.Shoot(982, 1633);
+
+		Assert.Equal(GameplayManager._GamePhases.GunIdle, GameplayManager.Instance.GamePhase);
+	}
+
+	[Fact]
 	public void CrackedIceMatchesAsABubbleOfItsColour() {
 		// Chapter 1 level 6: an ice A at row 1 x 0 under the A pair; shots B, C, D, A.
 		Start.Level(1, 6);
