@@ -19,9 +19,8 @@ public class LevelManager : MonoBehaviour
 
     public ChapterLevel GetCurrentChapterLevel()
     {
-        // Uses &&, so the error is logged only when both chapter and level differ; a mismatch in
-        // just one of them passes silently.
-        if (_Level.chapterLevelBelong.chapter != _selectedChapterLevel.chapter && _Level.chapterLevelBelong.level != _selectedChapterLevel.level)
+        // The error is logged when either the chapter or the level differs.
+        if (_Level.chapterLevelBelong.chapter != _selectedChapterLevel.chapter || _Level.chapterLevelBelong.level != _selectedChapterLevel.level)
         {
             Debug.LogError("[LevelManager] The loaded ChapterLevel does not match the Json ChapterLevel (request: " + _selectedChapterLevel.chapter + " " + _selectedChapterLevel.level + ", belong: " + _Level.chapterLevelBelong.chapter + " " + _Level.chapterLevelBelong.level + ")");
         }
@@ -52,8 +51,7 @@ public class LevelManager : MonoBehaviour
         // The duplicate returns before this line, so only the first instance is kept across scene
         // loads and builds the overview.
         DontDestroyOnLoad(this);
-        // Parses every level asset once at start-up. Through GetLevelData this also leaves
-        // _selectedChapterLevel at the last level of the last chapter.
+        // Parses every level asset once at start-up, leaving _selectedChapterLevel as it was.
         GetChapterLevelOverview();
     }
 
@@ -299,7 +297,7 @@ public class LevelManager : MonoBehaviour
             List<OverviewLevel> _level = new List<OverviewLevel>();
             for (int l = 0; l < _chapters[c]._levels.Count; l++)
             {
-                string _text = GetLevelData(new ChapterLevel(c, l)).text;
+                string _text = _chapters[c]._levels[l].text;
                 // Instantiate
                 Level _data = JsonUtility.FromJson<Level>(_text);
 

@@ -301,6 +301,7 @@ public class PlayerManager : MonoBehaviour {
 				sr = new StreamReader(Application.persistentDataPath + "/SaveData.xdi");
 				
 				string ecstring = sr.ReadToEnd();
+				sr.Close();
 				// Decrypts in the same count as SavePlayerData encrypts, peeling the outermost
 				// layer first.
 				for(int i = 0; i < _encryptionCycle; i++) {
@@ -315,6 +316,7 @@ public class PlayerManager : MonoBehaviour {
 			if(File.Exists(Application.persistentDataPath + "/SaveData.json")) {
 				sr = new StreamReader(Application.persistentDataPath + "/SaveData.json");
 				str = sr.ReadToEnd();
+				sr.Close();
 			}
 		}
         
@@ -417,7 +419,7 @@ public class PlayerManager : MonoBehaviour {
 		// Is this user save BEHIND? That's an error.
 		if(lmn < _PlayerSaveData.chapterLevelData.Count) {
 			Debug.LogError("[PlayerManager] PlayerData has more Chapters than the Game ... this isn't possible!"); 
-			return;
+			InvokeLoadedData(); return;
 			
 		}
 		
@@ -511,7 +513,8 @@ public class PlayerManager : MonoBehaviour {
 			Debug.Log("[PlayerManager] Highest score! Well done.");
 			
 			// Checked before the stars are overwritten below, so the check still sees the stars
-			// from earlier runs.
+			// from earlier runs. Fewer than three stars earn no reward.
+			_PlayerSaveData.progressionRecovery.didBetter = false;
 			if(_finalStar >= 3) {
 				// Check whether the reward for this level has already been given
 				if(AlreadyHaveReward(_current)) {

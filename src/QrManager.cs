@@ -77,7 +77,14 @@ public class QRManager : MonoBehaviour
         yield return _www;
 
         print("server response: " + _www.text);
-        _response = JsonUtility.FromJson<QrReturn>(_www.text);
+        // A failed request has no answer to read.
+        _response = string.IsNullOrEmpty(_www.error) ? JsonUtility.FromJson<QrReturn>(_www.text) : null;
+        _www.Dispose();
+        if (_response == null)
+        {
+            CommonUI.Instance.ShowBasicPrompt("Oh no!", "The code could not be checked. Try again later!");
+            yield break;
+        }
         SetRewards();
     }
 

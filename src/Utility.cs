@@ -9,7 +9,7 @@ public class Utility {
 	// TEST: IS URL FORMAT
 	public static bool CheckIsUrlFormat(string strValue)
 	{
-		return CheckIsFormat("(http://)?([\\w-]+\\.)+[\\w-]+(/[\\w- ./?%&=]*)?", strValue);
+		return CheckIsFormat("^(http://)?([\\w-]+\\.)+[\\w-]+(/[\\w- ./?%&=]*)?$", strValue);
 	}
 
 	// TEST: IS FORMAT

@@ -99,6 +99,11 @@ public class EndLevelRuleTests {
 
 		PlayerManager.Instance.GameFinishedAndUpdate(7000, 3, level);
 		Assert.False(PlayerManager.Instance.GetLatestProgression().didBetter);
+
+		// After a rewarded level, a better score short of three stars earns nothing.
+		PlayerManager.Instance.GameFinishedAndUpdate(6000, 3, new ChapterLevel(0, 1));
+		PlayerManager.Instance.GameFinishedAndUpdate(600, 1, new ChapterLevel(0, 2));
+		Assert.False(PlayerManager.Instance.GetLatestProgression().didBetter);
 	}
 
 	[Fact]

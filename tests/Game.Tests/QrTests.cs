@@ -54,6 +54,17 @@ public class QrTests {
 	}
 
 	[Fact]
+	public void AnUnreachableServerCreditsNothingAndSaysSo() {
+		OpenScanner(TapCode);
+		Object.FindObjectOfType<QRManager>()._serverUrl = "http://127.0.0.1:9/";
+
+		Scan("SWEET-JAR");
+
+		Assert.Equal(0, PlayerManager.Instance.Gummies);
+		Assert.True(CommonUI.Instance._basicPrompt.activeSelf);
+	}
+
+	[Fact]
 	public void AWrongTapCodeIsForgottenAndTheNextEntryOpensTheScanner() {
 		OpenScanner(new[] { 1, 2, 1, 0, 1, 3, 1 }.Concat(TapCode).ToArray());
 	}
