@@ -91,13 +91,12 @@ public class BedroomUI : MonoBehaviour
 
     /// <summary>
     /// This sets systemNotification to true just as the confirm path does, so the prompt is shown
-    /// only once.
+    /// only once, but starts no notifications.
     /// </summary>
     public void OnCallback_Notifications_Cancelled()
     {
         PlayerManager.Instance._PlayerSaveData.systemNotification = true;
         PlayerManager.Instance.SavePlayerData();
-        Common.Instance.Notifications_Initiate();
 
         // The flag is now set, so this call opens the chapter window instead of prompting again.
         ButtonPlayGame();

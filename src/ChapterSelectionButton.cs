@@ -98,9 +98,8 @@ public class ChapterSelectionButton : MonoBehaviour
 
     private IEnumerator WaitAndShow()
     {
-        // Only positive x velocity is checked, so scrolling the other way does not hold the
-        // coroutine here.
-        while (_scroll.velocity.x > 100) // Wait until scrolling STOPS
+        // Scrolling either way holds the coroutine here.
+        while (Mathf.Abs(_scroll.velocity.x) > 100) // Wait until scrolling STOPS
         {
             yield return null;
         }

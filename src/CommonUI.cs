@@ -636,6 +636,7 @@ public class CommonUI : MonoBehaviour {
   }
   public void OnCallback_ShowRetryPrompt_Close() {
     _retryPrompt.SetActive (false);
+    _retry_open = false;
 
     if (_retryCallback != null) {
       _retryCallback.SendMessage (_retryCallbackMethod + "_Cancelled");
@@ -655,6 +656,7 @@ public class CommonUI : MonoBehaviour {
     }
 
     _retryPrompt.SetActive (false);
+    _retry_open = false;
 
     if (_retryCallback != null) {
       _retryCallback.SendMessage (_retryCallbackMethod + "_Confirm");
@@ -936,12 +938,13 @@ public class CommonUI : MonoBehaviour {
     PlayerManager.Instance.SavePlayerData ();
 
     Common.Instance.Notifications_Initiate ();
+    ScenePreloader.Instance.BeginLoadScene ("Levels");
   }
   public void OnCallback_Notifications_Cancelled() {
     PlayerManager.Instance._PlayerSaveData.systemNotification = true;
     PlayerManager.Instance.SavePlayerData ();
 
-    Common.Instance.Notifications_Initiate ();
+    ScenePreloader.Instance.BeginLoadScene ("Levels");
   }
 
 #endregion
@@ -964,6 +967,8 @@ public class CommonUI : MonoBehaviour {
     _consumersBar.SetActive (true);
 
     _powerup_open = true;
+    // This prompt, not a single power-up's, is the one a shop opened from here returns to.
+    _powerupSingularConsumables = null;
 
     _powerupCosts [0].text = GlobalController.costPowerupA.ToString ();
     _powerupCosts [1].text = GlobalController.costPowerupB.ToString ();

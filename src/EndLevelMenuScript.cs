@@ -124,8 +124,6 @@ public class EndLevelMenuScript : MonoBehaviour {
 			LivesManager.Instance.LoseLife();
 		}
 
-		StampLevelTracker();
-
 		ExitToLevelSelect();
 
 	}

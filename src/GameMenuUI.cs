@@ -153,7 +153,7 @@ public class GameMenuUI : MonoBehaviour {
 				// After a removal the scan restarts from 0, so no null entry is skipped.
 				if(GeneralScript.Instance.TrappedBubbles[i] == null){
 					GeneralScript.Instance.TrappedBubbles.RemoveAt(i);
-					i = 0;
+					i = -1;
 				}
 			}
 

@@ -6,6 +6,7 @@ public class OnEnableFX_Move : MonoBehaviour {
 
     public bool _playOnEnable = false;
     Vector3 c_position;
+    bool c_stored;
     public float _time = 1f;
     public Vector3 _moveTo;
     public float _delay;
@@ -13,12 +14,13 @@ public class OnEnableFX_Move : MonoBehaviour {
     public bool _loop;
 
     /// <summary>
-    /// Remembers the first local position, with zero meaning "not stored", and snaps back to it on
-    /// later enables so each move starts from the same place.
+    /// Remembers the first local position and snaps back to it on later enables so each move starts
+    /// from the same place.
     /// </summary>
     private void OnEnable() {
-        if (c_position == Vector3.zero) {
+        if (!c_stored) {
             c_position = transform.localPosition;
+            c_stored = true;
         }
         else {
             transform.localPosition = c_position;

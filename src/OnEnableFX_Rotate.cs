@@ -4,14 +4,16 @@ public class OnEnableFX_Rotate : MonoBehaviour {
 
     public bool _playOnEnable = false;
     Vector3 c_rotation;
+    bool c_stored;
     public float _time = 1f;
     public Vector3 _rotateTo;
     public float _delay;
     public bool _onUpdate = true;
 
     private void OnEnable() {
-        if (c_rotation == Vector3.zero) {
+        if (!c_stored) {
             c_rotation = transform.localEulerAngles;
+            c_stored = true;
         }
         else {
             transform.localEulerAngles = c_rotation;
@@ -38,12 +40,14 @@ public class OnEnableFX_Rotate : MonoBehaviour {
     }
 
     void iTween_RotateTo() {
-        iTween.RotateTo(gameObject, iTween.Hash("rotate", _rotateTo, "time", _time, "delay", _delay, "islocal", true));
+        iTween.RotateTo(gameObject, iTween.Hash("rotation", _rotateTo, "time", _time, "delay", _delay, "islocal", true));
     }
 
     void Update() {
-        // Spins continuously at _rotateTo degrees per second scaled by _time, so _time acts as a
-        // speed multiplier here.
+        // With _onUpdate set, spins continuously at _rotateTo degrees per second scaled by _time,
+        // so _time acts as a speed multiplier here.
+        if (!_onUpdate)
+            return;
         transform.Rotate(_rotateTo * (_time * Time.deltaTime));
     }
 

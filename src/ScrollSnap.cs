@@ -38,8 +38,8 @@ public class ScrollSnap : MonoBehaviour
 	public void SnapToIndex(int _index)
 	{
 		print("scroll; snapping to index " + _index);
-		// Maps a chapter index to a normalised scroll value: with 5 buttons, index 2 gives 0.4.
-		var _cal = (1f / _Bttn.Length) * _index;
+		// Maps a chapter index to a normalised scroll value: with 5 buttons, index 2 gives 0.5.
+		var _cal = (1f / (_Bttn.Length - 1)) * _index;
 		_RectPanel.horizontalNormalizedPosition = _cal;
 	}
 
@@ -59,9 +59,8 @@ public class ScrollSnap : MonoBehaviour
 
 		for (int i = 0; i < _Bttn.Length; i++)
 		{
-			// Mixes the centre's anchored x with the buttons' world x, so the closest button
-			// depends on how the two spaces line up.
-			_distance[i] = Mathf.Abs(_center.anchoredPosition.x - _Bttn[i].transform.position.x);
+			// Both in world space, so the closest button is the one nearest the centre.
+			_distance[i] = Mathf.Abs(_center.position.x - _Bttn[i].transform.position.x);
 		}
 
 		float minDistance = Mathf.Min(_distance);

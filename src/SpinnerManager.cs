@@ -31,6 +31,7 @@ public class SpinnerManager : MonoBehaviour
     public int nudgeGummyPrice;
 
     private SpinnerPrizes won;
+    private Coroutine spinning;
 
     private void Start()
     {
@@ -55,7 +56,10 @@ public class SpinnerManager : MonoBehaviour
 
     public void Spin()
     {
-        StartCoroutine(SpinSpinner());
+        // A press while the wheel is still spinning is ignored.
+        if (spinning != null)
+            return;
+        spinning = StartCoroutine(SpinSpinner());
     }
 
     public void Nudge()
@@ -74,16 +78,17 @@ public class SpinnerManager : MonoBehaviour
             "oncomplete", "AwardWon"
             ));
 
-        // A nudge turns the wheel back one slot, so the prize shifts to the previous index,
-        // wrapping 0 to 5.
+        // A nudge turns the wheel back one slot, so the landing index and its prize shift to the
+        // previous index, wrapping 0 to 5.
         if(indexToLandOn > 0)
         {
-            won = prizesToShow[indexToLandOn - 1];
+            indexToLandOn--;
         }
         else
         {
-            won = prizesToShow[5];
+            indexToLandOn = 5;
         }
+        won = prizesToShow[indexToLandOn];
     }
     
     void ChoosePrizesToShow(SpinnerType _type)
@@ -188,9 +193,9 @@ public class SpinnerManager : MonoBehaviour
         // The int overload of Range returns 2 or 3 only.
         float secondsToSpin = UnityEngine.Random.Range(2, 4);
         Debug.Log(secondsToSpin);
-        float angleRemaining = Vector3.Angle(points[indexToLandOn].transform.up, new Vector3( 0,1,0));
-        // Adds 980 degrees of extra spin on top of the angle to the landing point.
-        angleRemaining += 980;
+        // The clockwise angle that brings the landing point to the top, then three whole turns.
+        float angleRemaining = Vector3.SignedAngle(new Vector3(0, 1, 0), points[indexToLandOn].transform.up, new Vector3(0, 0, 1));
+        angleRemaining = (angleRemaining + 360) % 360 + 1080;
         while ( angleRemaining > 15)
         {
             // Turns by a share of the remaining angle each frame, so the spin eases out; it stops
@@ -201,6 +206,7 @@ public class SpinnerManager : MonoBehaviour
         }
 
         won = prizesToShow[indexToLandOn];
+        spinning = null;
         AwardWon();
     }
 

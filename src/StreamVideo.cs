@@ -24,12 +24,10 @@ public class StreamVideo : MonoBehaviour {
 
 		videoPlayer.Prepare();
 		WaitForSeconds waitTime = new WaitForSeconds(1);
-		// The loop breaks after one wait, so playback starts after at most one second whether or
-		// not preparation has finished.
+		// Checks once a second until preparation has finished, so the texture is there to show.
 		while (!videoPlayer.isPrepared)
 		{
 			yield return waitTime;
-			break;
 		}
 		image.texture = videoPlayer.texture;
 		videoPlayer.Play();

@@ -107,6 +107,17 @@ public class EndLevelRuleTests {
 	}
 
 	[Fact]
+	public void QuittingALevelCountsOneDeparture() {
+		Start.Level(0, 0);
+		LevelUI.Instance.PauseGame();
+		CommonUI.Instance.OnCallback_ShowPausePrompt_Menu();
+		CommonUI.Instance.OnCallback_ShowConfirmPrompt_Confirm();
+		Engine.Run(1);
+
+		Assert.Equal(1, PlayerManager.Instance._PlayerSaveData.levelTracker.levelConsecutiveCount);
+	}
+
+	[Fact]
 	public void CancellingTheMenuOrRestartPromptLogsNoError() {
 		Start.Level(0, 0);
 		var errors = new List<string>();

@@ -34,6 +34,24 @@ public class HubRuleTests {
 	}
 
 	[Fact]
+	public void DecliningNotificationsStartsNoneAndGoesOnToTheChapter() {
+		Start.Bedroom();
+		var logged = new System.Text.StringBuilder();
+		var output = Debug.Output;
+		Debug.Output = (type, message) => logged.AppendLine(message);
+		try {
+			BedroomUI.Instance.ButtonPlayGame();
+			CommonUI.Instance.OnCallback_ShowConfirmPrompt_Close();
+			Engine.Run(2);
+		} finally {
+			Debug.Output = output;
+		}
+
+		Assert.DoesNotContain("[OneSignal] initialised", logged.ToString());
+		Assert.True(CommonUI.Instance._chapterInfoPromp.activeSelf);
+	}
+
+	[Fact]
 	public void APedestalOpensWhenTheLevelBeforeHasStars() {
 		Start.Bedroom();
 		PlayerManager.Instance.GameFinishedAndUpdate(600, 1, new ChapterLevel(0, 0));

@@ -67,6 +67,25 @@ public class SpinnerTests {
 	}
 
 	[Fact]
+	public void TheWheelRestsOnTheSlotItAwardsAfterASecondPressAndTwoNudges() {
+		Start.Bedroom();
+		var spinner = Object.FindObjectOfType<SpinnerManager>();
+		bool Landed() { return Vector3.Angle(spinner.points[spinner.indexToLandOn].transform.up, Vector3.up) < 30; }
+
+		spinner.Spin();
+		Engine.Step();
+		spinner.Spin();
+		Engine.Run(20);
+		Assert.True(Landed());
+
+		spinner.Nudge();
+		Engine.Run(3);
+		spinner.Nudge();
+		Engine.Run(3);
+		Assert.True(Landed());
+	}
+
+	[Fact]
 	public void SwitchingToThePremiumWheelRefillsEverySlotFromItsTiers() {
 		Start.Bedroom();
 		var spinner = Object.FindObjectOfType<SpinnerManager>();
