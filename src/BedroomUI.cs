@@ -91,11 +91,12 @@ public class BedroomUI : MonoBehaviour
 
     /// <summary>
     /// This sets systemNotification to true just as the confirm path does, so the prompt is shown
-    /// only once, but starts no notifications.
+    /// only once, and records the refusal so no notifications start.
     /// </summary>
     public void OnCallback_Notifications_Cancelled()
     {
         PlayerManager.Instance._PlayerSaveData.systemNotification = true;
+        PlayerManager.Instance._PlayerSaveData.systemNotificationDeclined = true;
         PlayerManager.Instance.SavePlayerData();
 
         // The flag is now set, so this call opens the chapter window instead of prompting again.

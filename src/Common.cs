@@ -296,8 +296,8 @@ public class Common : MonoBehaviour
 
     public void Notifications_Initiate()
     {
-        //If not allowed, don't even start notifiations
-        if (!PlayerManager.Instance._PlayerSaveData.systemNotification)
+        //If not allowed, or declined, don't even start notifiations
+        if (!PlayerManager.Instance._PlayerSaveData.systemNotification || PlayerManager.Instance._PlayerSaveData.systemNotificationDeclined)
         {
             return;
         }

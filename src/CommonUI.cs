@@ -942,6 +942,7 @@ public class CommonUI : MonoBehaviour {
   }
   public void OnCallback_Notifications_Cancelled() {
     PlayerManager.Instance._PlayerSaveData.systemNotification = true;
+    PlayerManager.Instance._PlayerSaveData.systemNotificationDeclined = true;
     PlayerManager.Instance.SavePlayerData ();
 
     ScenePreloader.Instance.BeginLoadScene ("Levels");

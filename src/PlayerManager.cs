@@ -23,6 +23,7 @@ public class PlayerManager : MonoBehaviour {
 		public int lives;
 		
 		public bool systemNotification;
+		public bool systemNotificationDeclined;
 		public long timestamp;
 		
 		[Header("Core")]

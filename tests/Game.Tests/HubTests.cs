@@ -43,6 +43,8 @@ public class HubRuleTests {
 			BedroomUI.Instance.ButtonPlayGame();
 			CommonUI.Instance.OnCallback_ShowConfirmPrompt_Close();
 			Engine.Run(2);
+			// The save is read again at each scene load.
+			PlayerManager.Instance.LoadPlayerData();
 		} finally {
 			Debug.Output = output;
 		}
