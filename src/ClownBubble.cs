@@ -100,9 +100,10 @@ public class ClownBubble : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
 
         // Clowns popped after the count was read take their shots now.
-        if (2 * _effectTriggered > _total) {
-            GameplayManager.Instance.bubblesRemaining -= 2 * _effectTriggered - _total;
-            PowerupUI.Instance.BallbagRemove(2 * _effectTriggered - _total);
+        int _late = 2 * _effectTriggered - _total;
+        if (_late > 0) {
+            GameplayManager.Instance.bubblesRemaining -= _late;
+            PowerupUI.Instance.BallbagRemove(_late);
         }
 
         // Both statics reset here, so the next clown starts a fresh laugh.

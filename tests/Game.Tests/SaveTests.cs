@@ -49,15 +49,7 @@ public class LevelManagerStartTests {
 	[Fact]
 	public void TheSelectedLevelSurvivesTheOverviewBuiltAtStart() {
 		TestHost.Fresh();
-		LevelManager lm = null;
-		Engine.Build(() => {
-			lm = new GameObject("LevelManager").AddComponent<LevelManager>();
-			lm._selectedChapterLevel = new ChapterLevel(0, 0);
-			var chapter = new LevelManager.Levels();
-			chapter._levels.Add(new TextAsset(TestHost.OneLevel));
-			chapter._levels.Add(new TextAsset(TestHost.OneLevel));
-			lm._chapters.Add(chapter);
-		});
+		LevelManager lm = TestHost.AddLevelManager(TestHost.OneLevel, TestHost.OneLevel);
 
 		Assert.Equal(2, lm._OverviewChapter[0]._level.Count);
 		Assert.Equal(0, lm._selectedChapterLevel.level);
