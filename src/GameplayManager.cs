@@ -607,7 +607,7 @@ public class GameplayManager : MonoBehaviour
         {
             foreach (GridItem item in list)
             {
-                // Any cell whose colour is not Null counts as a live bubble, whether or not it
+                // Any cell whose colour is not None counts as a live bubble, whether or not it
                 // holds an object.
                 if (item.colour != GeneralScript.Groups.None)
                 {
@@ -1189,10 +1189,9 @@ public class GameplayManager : MonoBehaviour
     public void SetDropped(List<Vector2> _staying)
     {
         // move from grid 'getchaincalculations'
-        int _gridAwareness = grid._stayingCount;
         dropped = _staying;
 
-        print("*** Phase 5 done. List count; " + _staying.Count + " Grid count; " + _gridAwareness + " Dropping; " + _droppingThisRound);
+        print("*** Phase 5 done. List count; " + _staying.Count + " Grid count; " + grid._stayingCount + " Dropping; " + _droppingThisRound);
 
         foreach (Vector2 _pos in dropped)
         {
@@ -1291,7 +1290,7 @@ public class GameplayManager : MonoBehaviour
     {
         // score = base + {base * consecutive popped} + {modifier * {modifier used from how many"cut bubbles" poped in a row in phase 1}}
 
-        int _scoreToAdd = (GlobalController.BaseScore);
+        int _scoreToAdd = GlobalController.BaseScore;
         _scoreToAdd += GlobalController.BaseScore * Instance.consecutivePops;
         _scoreToAdd += GlobalController.ChainLengthModifier * Instance.scoreIncrements;
         GeneralScript.Instance.AddScore(_scoreToAdd, this.gameObject);

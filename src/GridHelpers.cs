@@ -170,25 +170,25 @@ public class GridHelpers : MonoBehaviour
         else
         {
 
-            foreach (Vector2 _loca in _bubbles)
+            foreach (Vector2 _bubbleLoc in _bubbles)
             {
-                if (!IsEmpty(_loca))
+                if (!IsEmpty(_bubbleLoc))
                 {
 
                     if (_filter == FilterType.Positionals)
                     {
-                        if (GetBubbleScript(_loca).positional == GeneralScript.Positional.None)
-                            _returnList.Add(_loca);
+                        if (GetBubbleScript(_bubbleLoc).positional == GeneralScript.Positional.None)
+                            _returnList.Add(_bubbleLoc);
                     }
                     else if (_filter == FilterType.Specials)
                     {
-                        if (GetBubbleScript(_loca).Special == GeneralScript.Specials.None)
-                            _returnList.Add(_loca);
+                        if (GetBubbleScript(_bubbleLoc).Special == GeneralScript.Specials.None)
+                            _returnList.Add(_bubbleLoc);
                     }
                     else if (_filter == FilterType.SpecialsAndPositionals)
                     {
-                        if (GetBubbleScript(_loca).Special == GeneralScript.Specials.None && GetBubbleScript(_loca).positional == GeneralScript.Positional.None)
-                            _returnList.Add(_loca);
+                        if (GetBubbleScript(_bubbleLoc).Special == GeneralScript.Specials.None && GetBubbleScript(_bubbleLoc).positional == GeneralScript.Positional.None)
+                            _returnList.Add(_bubbleLoc);
                     }
                 }
             }
@@ -525,8 +525,7 @@ public class GridHelpers : MonoBehaviour
         {
             // The upper bound of the int Random.Range is exclusive, so every index from 0 to Count
             // - 1 can be chosen.
-            Vector2 _loc = _returnList[Random.Range(0, _returnList.Count)];
-            return _loc;
+            return _returnList[Random.Range(0, _returnList.Count)];
 
         }
     }
@@ -701,8 +700,7 @@ public class GridHelpers : MonoBehaviour
             {
                 if (InGameGrid.Instance.gridList[j][i].colour == GeneralScript.Groups.None)
                 {
-                    List<Vector2> _list = GetBubblesAroundPoint(new Vector2(i, j), BubblesToGet.Filled);
-                    if (_list.Count == 0)
+                    if (GetBubblesAroundPoint(new Vector2(i, j), BubblesToGet.Filled).Count == 0)
                         continue;
                     _returnList.Add(new Vector2(i, j));
                 }
@@ -725,8 +723,7 @@ public class GridHelpers : MonoBehaviour
             {
                 if (InGameGrid.Instance.gridList[j][i].colour == GeneralScript.Groups.None)
                 {
-                    List<Vector2> _list = GetBubblesAroundPoint(new Vector2(i, j), BubblesToGet.Filled);
-                    if (_list.Count == 0)
+                    if (GetBubblesAroundPoint(new Vector2(i, j), BubblesToGet.Filled).Count == 0)
                         continue;
                     if (IsInsideGrid(new Vector2(i, j)))
                         _returnList.Add(new Vector2(i, j));
@@ -743,8 +740,7 @@ public class GridHelpers : MonoBehaviour
             {
                 if (InGameGrid.Instance.gridList[y][i].colour == GeneralScript.Groups.None)
                 {
-                    List<Vector2> _list = GetBubblesAroundPoint(new Vector2(i, y), BubblesToGet.Filled);
-                    if (_list.Count == 0)
+                    if (GetBubblesAroundPoint(new Vector2(i, y), BubblesToGet.Filled).Count == 0)
                         continue;
                     _returnList.Add(new Vector2(i, y));
                 }
@@ -762,8 +758,7 @@ public class GridHelpers : MonoBehaviour
         List<Vector2> _allEmptySlots = GetAllEmptySlots();
         if (_allEmptySlots.Count == 0)
             return Vector2.zero;
-        int index = Random.Range(0, _allEmptySlots.Count);
-        return _allEmptySlots[index];
+        return _allEmptySlots[Random.Range(0, _allEmptySlots.Count)];
     }
     public static Vector2 GetRandomEmptySlotBelow(int y)
     {
@@ -1042,8 +1037,6 @@ public class GridHelpers : MonoBehaviour
         // The rays ignore layers 8 and 2; all other layers are hit.
         int layer = (1 << 8) | (1 << 2);
         layer = ~layer;
-        int maxY = InGameGrid.Instance.lowestY;
-        int minY = (InGameGrid.Instance.lowestY > GeneralScript.Instance.RowsOnScreen ? InGameGrid.Instance.lowestY - GeneralScript.Instance.RowsOnScreen : 0);
         Vector2 _topRightArrowVector = RotateVector(new Vector2(0, 1), -30);
         Vector2 _topLeftArrowVector = RotateVector(new Vector2(0, 1), 30);
         Vector2 _bottomRightVector = RotateVector(new Vector2(0, -1), -30);
@@ -1120,9 +1113,9 @@ public class GridHelpers : MonoBehaviour
 
         // Standard 2D rotation, counter-clockwise for a positive angle. For example, rotating
         // (0,1) by -30 gives about (0.5, 0.866).
-        float aggregate_cos = original.x * Mathf.Cos(angle * Mathf.PI / 180) - original.y * Mathf.Sin(angle * Mathf.PI / 180);
-        float aggregate_sin = original.x * Mathf.Sin(angle * Mathf.PI / 180) + original.y * Mathf.Cos(angle * Mathf.PI / 180);
-        return new Vector2(aggregate_cos, aggregate_sin);
+        float rotatedX = original.x * Mathf.Cos(angle * Mathf.PI / 180) - original.y * Mathf.Sin(angle * Mathf.PI / 180);
+        float rotatedY = original.x * Mathf.Sin(angle * Mathf.PI / 180) + original.y * Mathf.Cos(angle * Mathf.PI / 180);
+        return new Vector2(rotatedX, rotatedY);
     }
     public static List<Vector2> GetBubblesInUnicorn(Vector2 _centerLoc)
     {
