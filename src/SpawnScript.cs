@@ -421,7 +421,7 @@ public class SpawnScript : MonoBehaviour
             float roofAngle = Vector2.Angle((tempHit.point - (Vector2)transform.position) * -1, new Vector2(-1, 0));
             // The cotangent grows without bound as the angle nears 0 or 180, so near-horizontal
             // shots into the roof give very large offsets.
-            float roofX = 1f / Mathf.Tan(roofAngle * (Mathf.PI / 180f));
+            float roofX = 1f / Mathf.Tan(roofAngle * Mathf.Deg2Rad);
             roofX *= general.bubbleScale / 2f;
             tempPos = new Vector2(tempHit.point.x - roofX, tempHit.point.y + tempHit.normal.y * (general.bubbleScale / 4));
 
@@ -461,7 +461,7 @@ public class SpawnScript : MonoBehaviour
         {
             // Aiming for a wall
             float wallAngle = Vector2.Angle((tempHit.point - (Vector2)transform.position) * -1, new Vector2(0, -1));
-            float wallX = 1f / Mathf.Tan(wallAngle * (Mathf.PI / 180f));
+            float wallX = 1f / Mathf.Tan(wallAngle * Mathf.Deg2Rad);
 
             // Get hitpoint and fix depending on wallx
             wallX *= general.bubbleScale / 2f;
@@ -484,7 +484,7 @@ public class SpawnScript : MonoBehaviour
             if (tempHit.transform.CompareTag("Wall"))
             {
                 wallAngle = Vector2.Angle((tempHit.point - hitPoint1) * -1, new Vector2(0, -1));
-                wallX = 1f / Mathf.Tan(wallAngle * (Mathf.PI / 180f));
+                wallX = 1f / Mathf.Tan(wallAngle * Mathf.Deg2Rad);
 
                 // Get second hitpoint
                 wallX *= general.bubbleScale / 2;
@@ -539,7 +539,7 @@ public class SpawnScript : MonoBehaviour
                 hitPoint2 = tempHit.point;
 
                 wallAngle = Vector2.Angle((tempHit.point - hitPoint1) * -1, new Vector2(-1, 0));
-                wallX = 1f / Mathf.Tan(wallAngle * (Mathf.PI / 180f));
+                wallX = 1f / Mathf.Tan(wallAngle * Mathf.Deg2Rad);
                 wallX *= general.bubbleScale / 2;
                 tempPos = new Vector2(tempHit.point.x - wallX, tempHit.point.y + tempHit.normal.y * (general.bubbleScale / 4));
 
@@ -623,7 +623,7 @@ public class SpawnScript : MonoBehaviour
             yield return null;
         }
         SelnorioHoldThrow.timeScale = 0.5f;
-        Spine.TrackEntry Idle = SelnorioHoldThrow.AnimationState.SetAnimation(0, "Hold_idle", true);
+        SelnorioHoldThrow.AnimationState.SetAnimation(0, "Hold_idle", true);
         
         // The short wait after going back to idle stops a new shot landing on the end of the
         // throw.
@@ -655,7 +655,7 @@ public class SpawnScript : MonoBehaviour
         while (tempHit.transform.CompareTag("Wall"))
         {
             float wallX = Vector2.Angle((tempHit.point - segmentStart) * -1, new Vector2(0, -1));
-            wallX = 1f / Mathf.Tan(wallX * (Mathf.PI / 180f));
+            wallX = 1f / Mathf.Tan(wallX * Mathf.Deg2Rad);
             wallX *= general.bubbleScale / 2;
 
             // Send him to the wall
@@ -707,7 +707,7 @@ public class SpawnScript : MonoBehaviour
         {
             // Aiming for the roof
             float roofAngle = Vector2.Angle((tempHit.point - segmentStart) * -1, new Vector2(-1, 0));
-            float roofX = 1f / Mathf.Tan(roofAngle * (Mathf.PI / 180f));
+            float roofX = 1f / Mathf.Tan(roofAngle * Mathf.Deg2Rad);
             roofX *= general.bubbleScale / 2f;
             pos = new Vector2(tempHit.point.x - roofX, tempHit.point.y + tempHit.normal.y * (general.bubbleScale / 4));
 
@@ -899,58 +899,58 @@ public class SpawnScript : MonoBehaviour
     /// <returns></returns>
     GeneralScript.Groups GetBubbleBasedOnPrevious()
     {
-        List<GeneralScript.Groups> missingColours = GridHelpers.GetAllGroupsOnScreen();
+        List<GeneralScript.Groups> coloursOnScreen = GridHelpers.GetAllGroupsOnScreen();
         List<GeneralScript.Groups> bubblesMissing = new List<GeneralScript.Groups>();
 
         // A full cycle is one more than the number of colours on the grid: with 4 colours, the
         // last 5 generated bubbles are checked.
-        int checkBubbles = missingColours.Count + 1;
+        int checkBubbles = coloursOnScreen.Count + 1;
 
         // If we havent reached a full cycle yet, get a random bubble colour from the ones are on screen
         if (bubblesGenerated.Count < checkBubbles)
         {
             Debug.LogWarning("[BUBBLE COLOUR DEBUG] Not reached full cycle yet, getting bubble on screen");
-            var ranBubCol = missingColours[UnityEngine.Random.Range(0, missingColours.Count)];
+            var ranBubCol = coloursOnScreen[UnityEngine.Random.Range(0, coloursOnScreen.Count)];
             if (bubblesGenerated.Count < 2)
             {
-                return missingColours[UnityEngine.Random.Range(0, missingColours.Count)];
+                return coloursOnScreen[UnityEngine.Random.Range(0, coloursOnScreen.Count)];
             }
 
             // If We are about to reuse a colour and we have more than one colour to choose from, guarantee a new one
             if (ranBubCol == bubblesGenerated[bubblesGenerated.Count - 1] && ranBubCol == bubblesGenerated[bubblesGenerated.Count - 2])
             {
-                while (ranBubCol == bubblesGenerated[bubblesGenerated.Count - 1] && missingColours.Count > 1)
+                while (ranBubCol == bubblesGenerated[bubblesGenerated.Count - 1] && coloursOnScreen.Count > 1)
                 {
-                    ranBubCol = missingColours[UnityEngine.Random.Range(0, missingColours.Count)]; // Keep checking and getting a new one until we get one that isnt a problem
+                    ranBubCol = coloursOnScreen[UnityEngine.Random.Range(0, coloursOnScreen.Count)]; // Keep checking and getting a new one until we get one that isnt a problem
                 }
             }
             return ranBubCol;
         }
 
         // If there are less than 3 colours remaining on screen but more than 0, get a random colour from those on screen
-        else if (missingColours.Count <= 2 && missingColours.Count > 0)
+        else if (coloursOnScreen.Count <= 2 && coloursOnScreen.Count > 0)
         {
-            Debug.LogWarning("[BUBBLE COLOUR DEBUG] Two or less colours on screen: Count - " + missingColours.Count);
-            var ranBubCol = missingColours[UnityEngine.Random.Range(0, missingColours.Count)];
+            Debug.LogWarning("[BUBBLE COLOUR DEBUG] Two or less colours on screen: Count - " + coloursOnScreen.Count);
+            var ranBubCol = coloursOnScreen[UnityEngine.Random.Range(0, coloursOnScreen.Count)];
             if (bubblesGenerated.Count < 2)
             {
-                return missingColours[UnityEngine.Random.Range(0, missingColours.Count)];
+                return coloursOnScreen[UnityEngine.Random.Range(0, coloursOnScreen.Count)];
             }
 
 
             // If we are about to reuse a colour and we have more than one colour to choose from, guarantee a new one
             if (ranBubCol == bubblesGenerated[bubblesGenerated.Count - 1] && ranBubCol == bubblesGenerated[bubblesGenerated.Count - 2])
             {
-                while (ranBubCol == bubblesGenerated[bubblesGenerated.Count - 1] && missingColours.Count > 1)
+                while (ranBubCol == bubblesGenerated[bubblesGenerated.Count - 1] && coloursOnScreen.Count > 1)
                 {
-                    ranBubCol = missingColours[UnityEngine.Random.Range(0, missingColours.Count)];
+                    ranBubCol = coloursOnScreen[UnityEngine.Random.Range(0, coloursOnScreen.Count)];
                 }
             }
             return ranBubCol;
         }
 
         // If there are no colours left on screen, get a random one
-        else if (missingColours.Count == 0)
+        else if (coloursOnScreen.Count == 0)
         {
             Debug.LogWarning("[BUBBLE COLOUR DEBUG] No colours on screen, picking random");
             return Common.Instance.GenerateRandomGroup();
@@ -968,7 +968,7 @@ public class SpawnScript : MonoBehaviour
 
         // Every grid colour already came up in the cycle, so any grid colour may come next, with
         // the same no-three-in-a-row limit.
-        if (missingColours.Count == recentlyUsed.Count)
+        if (coloursOnScreen.Count == recentlyUsed.Count)
         {
             var ranBubCol = GridHelpers.GetRandomGroupOnScreen();
 
@@ -999,7 +999,7 @@ public class SpawnScript : MonoBehaviour
         }
 
         // Add any missed bubbles to the list of bubbles missing
-        foreach (GeneralScript.Groups group in missingColours)
+        foreach (GeneralScript.Groups group in coloursOnScreen)
         {
             if (!recentlyUsed.Contains(group))
             {
@@ -1059,9 +1059,9 @@ public class SpawnScript : MonoBehaviour
             // grid colour is used.
             if (bubblesGenerated.Count >= (GridHelpers.GetAllGroupsOnScreen().Count + 1))
             {
-                var get = GetBubbleBasedOnPrevious();
-                bubblesGenerated.Add(get);
-                return get;
+                var nextColour = GetBubbleBasedOnPrevious();
+                bubblesGenerated.Add(nextColour);
+                return nextColour;
             }
             else
             {
@@ -1084,10 +1084,10 @@ public class SpawnScript : MonoBehaviour
         else
         {
             // For the first few bubbles, use the level's starting colours
-            GeneralScript.Groups ran = LevelManager.Instance.StartingColours[_fireCount];
+            GeneralScript.Groups startingColour = LevelManager.Instance.StartingColours[_fireCount];
 
             // Hacky fix to a bug with starting colours
-            if (!InGameGrid.Instance.coloursRemaining.Contains(ran))
+            if (!InGameGrid.Instance.coloursRemaining.Contains(startingColour))
             {
                 GeneralScript.Groups ranBubCol = GridHelpers.GetRandomGroupOnScreen();
                 if (bubblesGenerated.Count > 1 && InGameGrid.Instance.coloursRemaining.Count >= 2)
@@ -1105,8 +1105,8 @@ public class SpawnScript : MonoBehaviour
                 return ranBubCol;
             }
             
-            bubblesGenerated.Add(ran);
-            return ran;
+            bubblesGenerated.Add(startingColour);
+            return startingColour;
         }
 
     }
@@ -1393,7 +1393,7 @@ public class SpawnScript : MonoBehaviour
             yield return null;
         }
         SelnorioHoldThrow.timeScale = 0.5f;
-        Spine.TrackEntry Idle = SelnorioHoldThrow.AnimationState.SetAnimation(0, "Hold_idle", true);
+        SelnorioHoldThrow.AnimationState.SetAnimation(0, "Hold_idle", true);
         
     }
 
