@@ -175,7 +175,7 @@ public class InGameGrid : MonoBehaviour {
         {
             if (GameplayManager.Instance.GamePhase != GameplayManager._GamePhases.Finish)
             {
-                cam.transform.position = Vector3.MoveTowards(cam.transform.position, camPos, (5) * Time.deltaTime);
+                cam.transform.position = Vector3.MoveTowards(cam.transform.position, camPos, 5 * Time.deltaTime);
             }
         }
     }
@@ -235,7 +235,7 @@ public class InGameGrid : MonoBehaviour {
             {
                 // Each further row lowers the camera by one row spacing. With a scale of 1, each
                 // step is 0.85.
-                yPosForCam.Add(yPosForCam[i - 1] - (general.bubbleScale - (general.bubbleScale * 0.15f)));
+                yPosForCam.Add(yPosForCam[i - 1] - (general.bubbleScale - ySpacing));
             }
         }
 
@@ -304,30 +304,30 @@ public class InGameGrid : MonoBehaviour {
     /// <returns></returns>
     private float CalculateAnimationTime()
     {
-        int _while_check = 2;
+        int per_col = 2;
         float deltaTime = 0.3f;
 
         float modifier = 0.10f;
-        float _ceiling_score = 0;
+        float _animation_time = 0;
 
         for (int i = 0; i < gridList.Count; i++)
         {
-            int _inner_while_check = 0;
-            int _this_while_check = 0;
+            int _col = 0;
+            int _number_in_row = 0;
             for (int j = 0; j < gridList[i].Count; j++)
             {
                 GridItem item = gridList[i][j];
                 if (item.obj != null)
                 {
-                    _this_while_check++;
+                    _number_in_row++;
                 }
             }
 
             // Sparse rows add more time. A row with 3 bubbles scores 7, which adds 7/150, or about
             // 0.047.
-            float _this_score = Mathf.Clamp(10 - (_this_while_check), 0, 10);
+            float _row_score = Mathf.Clamp(10 - _number_in_row, 0, 10);
 
-            _ceiling_score += _this_score / 150;
+            _animation_time += _row_score / 150;
 
             for (int j = 0; j < gridList[i].Count; j++)
             {
@@ -336,24 +336,24 @@ public class InGameGrid : MonoBehaviour {
                 {
                     // In rows with fewer than 4 bubbles each bubble adds 0.03. In fuller rows,
                     // 0.03 is added after roughly every third bubble.
-                    if (_this_while_check < 4)
+                    if (_number_in_row < 4)
                     {
 
-                        _ceiling_score += (modifier * deltaTime);
-                        _inner_while_check = 0;
+                        _animation_time += (modifier * deltaTime);
+                        _col = 0;
                     }
-                    else if (_inner_while_check > _while_check)
+                    else if (_col > per_col)
                     {
-                        _ceiling_score += (modifier * deltaTime);
-                        _inner_while_check = 0;
+                        _animation_time += (modifier * deltaTime);
+                        _col = 0;
                     }
 
-                    _inner_while_check++;
+                    _col++;
                 }
             }
         }
 
-        return _ceiling_score;
+        return _animation_time;
     }
 
     /// <summary>
@@ -477,7 +477,7 @@ public class InGameGrid : MonoBehaviour {
             }
 
             // Rows with fewer bubbles wait longer, up to 10/150 of a second for an empty row.
-            float _overall_wait = Mathf.Clamp(10 - (_number_in_row), 0, 10);
+            float _overall_wait = Mathf.Clamp(10 - _number_in_row, 0, 10);
 
             yield return new WaitForSeconds(_overall_wait / deltaOver);
 
@@ -1060,11 +1060,11 @@ public class InGameGrid : MonoBehaviour {
 
         foreach (GridItem item in gridList[gridList.Count - 3])
         {
-            gridList[gridList.Count - 1].Add(new GridItem(new Vector2(item.location.x, item.location.y - ((general.bubbleScale - (general.bubbleScale * 0.15f)) * 2))));
+            gridList[gridList.Count - 1].Add(new GridItem(new Vector2(item.location.x, item.location.y - ((general.bubbleScale - ySpacing) * 2))));
         }
 
         // Keeps yPosForCam the same length as gridList, one spacing below the previous row.
-        yPosForCam.Add(yPosForCam[yPosForCam.Count-1] - (general.bubbleScale - (general.bubbleScale * 0.15f)));
+        yPosForCam.Add(yPosForCam[yPosForCam.Count-1] - (general.bubbleScale - ySpacing));
     }
 
     public List<GeneralScript.Groups> coloursRemaining = new List<GeneralScript.Groups>();
@@ -1128,11 +1128,9 @@ public class InGameGrid : MonoBehaviour {
                         }
                     }
 
-                    GeneralScript.Groups check = item.colour;
-
-                    if (!coloursRemaining.Contains(check))
+                    if (!coloursRemaining.Contains(item.colour))
                     {
-                        coloursRemaining.Add(check);
+                        coloursRemaining.Add(item.colour);
                     }
                 }
             }
