@@ -534,12 +534,12 @@ public class BubbleBaseScript : MonoBehaviour
 
         // Each consecutive pop adds another BaseScore. With a base of 10 and 2 consecutive pops,
         // the score is 10 + 20 = 30.
-        int PopScore = GlobalController.BaseScore + (GlobalController.BaseScore * GameplayManager.Instance.consecutivePops);
+        int score = GlobalController.BaseScore + (GlobalController.BaseScore * GameplayManager.Instance.consecutivePops);
 
         if (GameplayManager.Instance.bounced)
-            PopScore += (int)(PopScore * GlobalController.BounceBonus);
+            score += (int)(score * GlobalController.BounceBonus);
 
-        popScore = (int)(PopScore * _scoreMultiplier);
+        popScore = (int)(score * _scoreMultiplier);
 
         GeneralScript.Instance.AddScore(popScore, gameObject);
 

@@ -45,38 +45,38 @@ public class BubbleScript : MonoBehaviour {
 			return;
 
 	// How to cycle
-		if(colour == 0)
+		if(colour == GeneralScript.Groups.None)
 		{
 			colour = GeneralScript.Groups.A;
 		}
 		else if(colour == GeneralScript.Groups.A)
 		{
-			if(gridScript.groupColours.groupBColour == 0) colour = GeneralScript.Groups.Random;
+			if(gridScript.groupColours.groupBColour == Common.LibraryColours.NONE) colour = GeneralScript.Groups.Random;
 			else colour = GeneralScript.Groups.B;
 		}
 		else if(colour == GeneralScript.Groups.B)
 		{
-			if(gridScript.groupColours.groupCColour == 0) colour = GeneralScript.Groups.Random;
+			if(gridScript.groupColours.groupCColour == Common.LibraryColours.NONE) colour = GeneralScript.Groups.Random;
 			else colour = GeneralScript.Groups.C;
 		}
 		else if(colour == GeneralScript.Groups.C)
 		{
-			if(gridScript.groupColours.groupDColour == 0) colour = GeneralScript.Groups.Random;
+			if(gridScript.groupColours.groupDColour == Common.LibraryColours.NONE) colour = GeneralScript.Groups.Random;
 			else colour = GeneralScript.Groups.D;
 		}
 		else if(colour == GeneralScript.Groups.D)
 		{
-			if(gridScript.groupColours.groupEColour == 0) colour = GeneralScript.Groups.Random;
+			if(gridScript.groupColours.groupEColour == Common.LibraryColours.NONE) colour = GeneralScript.Groups.Random;
 			else colour = GeneralScript.Groups.E;
 		}
 		else if(colour == GeneralScript.Groups.E)
 		{
-			if(gridScript.groupColours.groupFColour == 0) colour = GeneralScript.Groups.Random;
+			if(gridScript.groupColours.groupFColour == Common.LibraryColours.NONE) colour = GeneralScript.Groups.Random;
 			else colour = GeneralScript.Groups.F;
 		}
 		else if(colour == GeneralScript.Groups.F)
 		{
-			if(gridScript.groupColours.groupGColour == 0) colour = GeneralScript.Groups.Random;
+			if(gridScript.groupColours.groupGColour == Common.LibraryColours.NONE) colour = GeneralScript.Groups.Random;
 			else colour = GeneralScript.Groups.G;
 		}	
 		else if(colour == GeneralScript.Groups.G)
@@ -98,7 +98,7 @@ public class BubbleScript : MonoBehaviour {
 		}
 
 	// update the visual (for editor mode)
-		if(colour == GeneralScript.Groups.A || colour == 0)
+		if(colour == GeneralScript.Groups.A || colour == GeneralScript.Groups.None)
 			UpdateBubbleColour(gridScript.groupColours.groupAColour);
 		if(colour == GeneralScript.Groups.B)
 			UpdateBubbleColour(gridScript.groupColours.groupBColour);
@@ -119,7 +119,7 @@ public class BubbleScript : MonoBehaviour {
 	public void CheckColour()
 	{
 	// update the visual (for editor mode)
-		if(colour == GeneralScript.Groups.A || colour == 0)
+		if(colour == GeneralScript.Groups.A || colour == GeneralScript.Groups.None)
 			UpdateBubbleColour(gridScript.groupColours.groupAColour);
 		if(colour == GeneralScript.Groups.B)
 			UpdateBubbleColour(gridScript.groupColours.groupBColour);
@@ -141,16 +141,15 @@ public class BubbleScript : MonoBehaviour {
 	{
 		print("SPECIAL SELECTED");
 	// How to cycle
-		int _s = (int)special;
 		// Arrow is treated as the last special. Adding specials after it in the enum keeps them
 		// out of the cycle.
 		if(special == GeneralScript.Specials.Arrow) 
 			special = GeneralScript.Specials.None;
 		else
-			special = (GeneralScript.Specials)(_s+1);
+			special = (GeneralScript.Specials)((int)special+1);
 
 	// don't allow for a no-colour bubble to have specials		
-		if(colour == 0 && gameObject.name != "Predef")
+		if(colour == GeneralScript.Groups.None && gameObject.name != "Predef")
 		{
 			colour = GeneralScript.Groups.A;
 		}
@@ -168,7 +167,7 @@ public class BubbleScript : MonoBehaviour {
 	public void CyclePositional()
 	{
 		// don't allow for a no-colour bubble to have specials		
-		if(colour == 0 && gameObject.name != "Predef")
+		if(colour == GeneralScript.Groups.None && gameObject.name != "Predef")
 		{
 			colour = GeneralScript.Groups.A;
 		}
@@ -211,7 +210,7 @@ public class BubbleScript : MonoBehaviour {
 			return;
 		}
 		// NO ids disable
-		else if(colour == 0 || colour == 0)
+		else if(colour == GeneralScript.Groups.None)
 		{
 			sprite.color = new Color(1f,1f,1f,0.1f);
 			sprite.sprite = _null;
@@ -220,13 +219,13 @@ public class BubbleScript : MonoBehaviour {
 		}
 
 	// if this colour group has not yet been selected
-		if(colour == GeneralScript.Groups.A && gridScript.groupColours.groupAColour == 0) _error = true;
-		else if(colour == GeneralScript.Groups.B && gridScript.groupColours.groupBColour == 0) _error = true;
-		else if(colour == GeneralScript.Groups.C && gridScript.groupColours.groupCColour == 0) _error = true;
-		else if(colour == GeneralScript.Groups.D && gridScript.groupColours.groupDColour == 0) _error = true;
-		else if(colour == GeneralScript.Groups.E && gridScript.groupColours.groupEColour == 0) _error = true;
-		else if(colour == GeneralScript.Groups.F && gridScript.groupColours.groupFColour == 0) _error = true;
-		else if(colour == GeneralScript.Groups.G && gridScript.groupColours.groupGColour == 0) _error = true;
+		if(colour == GeneralScript.Groups.A && gridScript.groupColours.groupAColour == Common.LibraryColours.NONE) _error = true;
+		else if(colour == GeneralScript.Groups.B && gridScript.groupColours.groupBColour == Common.LibraryColours.NONE) _error = true;
+		else if(colour == GeneralScript.Groups.C && gridScript.groupColours.groupCColour == Common.LibraryColours.NONE) _error = true;
+		else if(colour == GeneralScript.Groups.D && gridScript.groupColours.groupDColour == Common.LibraryColours.NONE) _error = true;
+		else if(colour == GeneralScript.Groups.E && gridScript.groupColours.groupEColour == Common.LibraryColours.NONE) _error = true;
+		else if(colour == GeneralScript.Groups.F && gridScript.groupColours.groupFColour == Common.LibraryColours.NONE) _error = true;
+		else if(colour == GeneralScript.Groups.G && gridScript.groupColours.groupGColour == Common.LibraryColours.NONE) _error = true;
 		else _error = false;
 
 		if(_error) return;

@@ -230,20 +230,20 @@ public class GeneralScript : MonoBehaviour
 
         //Place walls
         //Left
-        GameObject wall = Instantiate(wallPrefab, InGameGrid.Instance.transform);
-        wall.name = "Wall_Left";
+        GameObject wallLeft = Instantiate(wallPrefab, InGameGrid.Instance.transform);
+        wallLeft.name = "Wall_Left";
         // Walls are one unit thick, so the 0.5 offset puts the inner face exactly on the screen
         // edge.
-        wall.transform.position = new Vector2(-topRight.x - 0.5f, 0);
+        wallLeft.transform.position = new Vector2(-topRight.x - 0.5f, 0);
         // Height reaches the top edge of the first row and mirrors it below the origin, so the
         // wall still covers the field when the first row is off screen.
-        wall.transform.localScale = new Vector2(1, (startPoint.y + bubbleScale / 2) * 2);
+        wallLeft.transform.localScale = new Vector2(1, (startPoint.y + bubbleScale / 2) * 2);
 
         //Right
-        GameObject wall2 = Instantiate(wallPrefab, InGameGrid.Instance.transform);
-        wall2.name = "Wall_Right";
-        wall2.transform.position = new Vector2(topRight.x + 0.5f, 0);
-        wall2.transform.localScale = new Vector2(1, (startPoint.y + bubbleScale / 2) * 2);
+        GameObject wallRight = Instantiate(wallPrefab, InGameGrid.Instance.transform);
+        wallRight.name = "Wall_Right";
+        wallRight.transform.position = new Vector2(topRight.x + 0.5f, 0);
+        wallRight.transform.localScale = new Vector2(1, (startPoint.y + bubbleScale / 2) * 2);
 
         if (GameModeType == GameMode.Foam)
         {
@@ -251,12 +251,12 @@ public class GeneralScript : MonoBehaviour
         }
 
         //Top
-        GameObject wall3 = Instantiate(wallPrefab, InGameGrid.Instance.transform);
-        wall3.name = "Wall_Top";
-        wall3.transform.position = new Vector2(0, startPoint.y + bubbleScale / 2 + 0.5f);
-        wall3.transform.localScale = new Vector2(topRight.x * 2, 1);
+        GameObject wallTop = Instantiate(wallPrefab, InGameGrid.Instance.transform);
+        wallTop.name = "Wall_Top";
+        wallTop.transform.position = new Vector2(0, startPoint.y + bubbleScale / 2 + 0.5f);
+        wallTop.transform.localScale = new Vector2(topRight.x * 2, 1);
         // Other scripts can tell the ceiling from the side walls by this tag.
-        wall3.tag = "Top";
+        wallTop.tag = "Top";
 
         topGraphic.position = new Vector2(0, startPoint.y + (bubbleScale / 2));
     }

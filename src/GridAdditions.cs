@@ -15,27 +15,26 @@ public class GridAdditions : MonoBehaviour {
     /// </summary>
     public static void Effects_JellyImpact(Vector2 _location) {
         List<List<GridItem>> _grid = InGameGrid.Instance.gridList;
-        Vector2 _c = _location;
 
-        FXInnerCircle( _grid, _c, "A");
-        FXInnerCircle( _grid, _c, "B");
-        FXInnerCircle( _grid, _c, "C");
-        FXInnerCircle( _grid, _c, "D");
-        FXInnerCircle( _grid, _c, "E");
-        FXInnerCircle( _grid, _c, "F");
+        FXInnerCircle( _grid, _location, "A");
+        FXInnerCircle( _grid, _location, "B");
+        FXInnerCircle( _grid, _location, "C");
+        FXInnerCircle( _grid, _location, "D");
+        FXInnerCircle( _grid, _location, "E");
+        FXInnerCircle( _grid, _location, "F");
 
-        FXOuterCircle(_grid, _c, "A");
-        FXOuterCircle(_grid, _c, "B");
-        FXOuterCircle(_grid, _c, "C");
-        FXOuterCircle(_grid, _c, "D");
-        FXOuterCircle(_grid, _c, "E");
-        FXOuterCircle(_grid, _c, "F");
-        FXOuterCircle(_grid, _c, "G");
-        FXOuterCircle(_grid, _c, "H");
-        FXOuterCircle(_grid, _c, "I");
-        FXOuterCircle(_grid, _c, "J");
-        FXOuterCircle(_grid, _c, "K");
-        FXOuterCircle(_grid, _c, "L");
+        FXOuterCircle(_grid, _location, "A");
+        FXOuterCircle(_grid, _location, "B");
+        FXOuterCircle(_grid, _location, "C");
+        FXOuterCircle(_grid, _location, "D");
+        FXOuterCircle(_grid, _location, "E");
+        FXOuterCircle(_grid, _location, "F");
+        FXOuterCircle(_grid, _location, "G");
+        FXOuterCircle(_grid, _location, "H");
+        FXOuterCircle(_grid, _location, "I");
+        FXOuterCircle(_grid, _location, "J");
+        FXOuterCircle(_grid, _location, "K");
+        FXOuterCircle(_grid, _location, "L");
     }
 
     /// <summary>
@@ -76,12 +75,12 @@ public class GridAdditions : MonoBehaviour {
 
     static bool IsInnerBubbleValid(List<List<GridItem>> _grid, Vector2 _c, string _b) {
         Vector2 _v = InnerIntoVector(_b);
-        int a = (int)_v.x;
-        int b = (int)_v.y;
+        int _dx = (int)_v.x;
+        int _dy = (int)_v.y;
 
         // On row 0 or above only same-row neighbours are allowed, so nothing is looked up above
         // the top row.
-        if (_c.y <= 0 && b != 0) {
+        if (_c.y <= 0 && _dy != 0) {
             return false;
         }
 
@@ -93,12 +92,12 @@ public class GridAdditions : MonoBehaviour {
         }
 
         // Only rows one step away take the shift.
-        if (b == 0 || b == 2 || b == -2) {
+        if (_dy == 0 || _dy == 2 || _dy == -2) {
             _letOdd = 0;
         }
 
-        int _subX = (int)_c.x + (a + _letOdd);
-        int _subY = (int)_c.y + b;
+        int _subX = (int)_c.x + (_dx + _letOdd);
+        int _subY = (int)_c.y + _dy;
 
         if (_subY >= _grid.Count) {
             return false;
@@ -135,11 +134,11 @@ public class GridAdditions : MonoBehaviour {
 
     static bool IsOuterBubbleValid(List<List<GridItem>> _grid, Vector2 _c, string _b) {
         Vector2 _v = OuterIntoVector(_b);
-        int a = (int)_v.x;
-        int b = (int)_v.y;
+        int _dx = (int)_v.x;
+        int _dy = (int)_v.y;
 
         //Test to verify Y isn't off the top of the grid
-        if (_c.y <= 0 && b != 0) {
+        if (_c.y <= 0 && _dy != 0) {
             return false;
         }
 
@@ -148,12 +147,12 @@ public class GridAdditions : MonoBehaviour {
             _letOdd = 1;
         }
 
-        if (b == 0 || b == 2 || b == -2) {
+        if (_dy == 0 || _dy == 2 || _dy == -2) {
             _letOdd = 0;
         }
 
-        int _subX = (int)_c.x + (a + _letOdd);
-        int _subY = (int)_c.y + b;
+        int _subX = (int)_c.x + (_dx + _letOdd);
+        int _subY = (int)_c.y + _dy;
 
         if (_subY >= _grid.Count) {
             return false;
@@ -228,8 +227,8 @@ public class GridAdditions : MonoBehaviour {
 
     static void FXInnerCircle(List<List<GridItem>> _grid, Vector2 _c, string _b) {
         Vector2 _v = InnerIntoVector(_b);
-        int a = (int)_v.x;
-        int b = (int)_v.y;
+        int _dx = (int)_v.x;
+        int _dy = (int)_v.y;
 
         int _letOdd = 0;
         if (_c.y % 2 != 0) {
@@ -238,13 +237,13 @@ public class GridAdditions : MonoBehaviour {
 
         // This must match the shift rule in IsInnerBubbleValid, or the tweened cell would differ
         // from the one that was checked.
-        if (b == 0) {
+        if (_dy == 0) {
             _letOdd = 0;
         }
 
         // Neighbour x,y co-ords
-        int _subX = (int)_c.x + (a + _letOdd);
-        int _subY = (int)_c.y + b;
+        int _subX = (int)_c.x + (_dx + _letOdd);
+        int _subY = (int)_c.y + _dy;
         
         //Check valid
         if (IsInnerBubbleValid(_grid, _c, _b) == false) {
@@ -253,31 +252,27 @@ public class GridAdditions : MonoBehaviour {
 
         GameObject _go = _grid[_subY][_subX].obj;
 
-        float _amount = _jellyAmount;
-        float _time = _jellySpeed;
-        Vector3 _tweenV = InnerToTweenVector(_b);
-
         // The tween is named by letter, so each neighbour's punch is identified by its direction.
-        iTween.PunchPosition(_go, iTween.Hash("amount", _tweenV * _amount, "time", _time, "name", _b));
+        iTween.PunchPosition(_go, iTween.Hash("amount", InnerToTweenVector(_b) * _jellyAmount, "time", _jellySpeed, "name", _b));
     }
 
     static void FXOuterCircle(List<List<GridItem>> _grid, Vector2 _c, string _b) {
         Vector2 _v = OuterIntoVector(_b);
-        int a = (int)_v.x;
-        int b = (int)_v.y;
+        int _dx = (int)_v.x;
+        int _dy = (int)_v.y;
 
         int _letOdd = 0;
         if (_c.y % 2 != 0) {
             _letOdd = 1;
         }
 
-        if (b == 0 || b == 2 || b == -2) {
+        if (_dy == 0 || _dy == 2 || _dy == -2) {
             _letOdd = 0;
         }
 
         // Neighbour x,y co-ords
-        int _subX = (int)_c.x + (a + _letOdd);
-        int _subY = (int)_c.y + b;
+        int _subX = (int)_c.x + (_dx + _letOdd);
+        int _subY = (int)_c.y + _dy;
 
         //Check valid
         if (IsOuterBubbleValid(_grid, _c, _b) == false) {
@@ -338,11 +333,7 @@ public class GridAdditions : MonoBehaviour {
         }
 
         // The outer ring moves half as far: 0.375 against 0.75.
-        float _amount = _jellyAmount/2;
-        float _time = _jellySpeed;
-        Vector3 _tweenV = OuterToTweenVector(_b);
-
-        iTween.PunchPosition(_go, iTween.Hash("amount", _tweenV * _amount, "time", _time, "name", _b));
+        iTween.PunchPosition(_go, iTween.Hash("amount", OuterToTweenVector(_b) * (_jellyAmount / 2), "time", _jellySpeed, "name", _b));
     }
     #endregion
 }
