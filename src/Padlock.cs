@@ -81,10 +81,10 @@ public class Padlock : MonoBehaviour
       }
     }
     _base.SetChained();
-    foreach (Vector2 affBubl in affectedBubbles)
+    foreach (Vector2 affectedBubble in affectedBubbles)
     {
-      GridHelpers.GetBubbleScript(affBubl).CanBeMatched = false;
-      GridHelpers.GetBubbleScript(affBubl).SetChained();
+      GridHelpers.GetBubbleScript(affectedBubble).CanBeMatched = false;
+      GridHelpers.GetBubbleScript(affectedBubble).SetChained();
     }
     foreach (ChainObj chain in chains)
     {
@@ -94,14 +94,14 @@ public class Padlock : MonoBehaviour
         // and has one entry fewer than the locations.
         if (b < chain.chainLocs.Count - 1)
         {
-          GameObject cha = Instantiate(this.chain);
-          cha.transform.up = (GridHelpers.GetSlotWorldLoc(chain.chainLocs[b + 1]) -
+          GameObject link = Instantiate(this.chain);
+          link.transform.up = (GridHelpers.GetSlotWorldLoc(chain.chainLocs[b + 1]) -
             GridHelpers.GetSlotWorldLoc(chain.chainLocs[b])).normalized;
-          cha.transform.position = GridHelpers.GetSlotWorldLoc(chain.chainLocs[b]);
-          cha.transform.SetParent(GridHelpers.GetBubbleObj(chain.chainLocs[b]).transform);
-          cha.transform.localScale = Vector3.one;
-          chain.chainLocObjs.Add(cha);
-          chainLinkObjs.Add(cha);
+          link.transform.position = GridHelpers.GetSlotWorldLoc(chain.chainLocs[b]);
+          link.transform.SetParent(GridHelpers.GetBubbleObj(chain.chainLocs[b]).transform);
+          link.transform.localScale = Vector3.one;
+          chain.chainLocObjs.Add(link);
+          chainLinkObjs.Add(link);
         }
         GridHelpers.GetBubbleScript(chain.chainLocs[b]).Popped.AddListener(CheckForChainBreaks);
       }
@@ -117,13 +117,13 @@ public class Padlock : MonoBehaviour
     GameplayManager.Instance.AddSpecialToWaitingQueue(_base);
     _base.StuckNextTo.RemoveListener(PadlockBroken);
     _base.Popped.RemoveListener(PadlockBroken);
-    foreach (Vector2 affBubl in affectedBubbles)
+    foreach (Vector2 affectedBubble in affectedBubbles)
     {
       // Bubbles in the chain may already have been destroyed.
-      if (GridHelpers.GetBubbleScript(affBubl) != null)
+      if (GridHelpers.GetBubbleScript(affectedBubble) != null)
       {
-        GridHelpers.GetBubbleScript(affBubl).CanBeMatched = true;
-        GridHelpers.GetBubbleScript(affBubl).chained = false;
+        GridHelpers.GetBubbleScript(affectedBubble).CanBeMatched = true;
+        GridHelpers.GetBubbleScript(affectedBubble).chained = false;
       }
     }
     _base.CanBeMatched = true;
@@ -133,7 +133,7 @@ public class Padlock : MonoBehaviour
     InGameGrid.Instance.gridList[(int)_base.positionInGrid.y][(int)_base.positionInGrid.x].positional = GeneralScript.Positional.None;
     foreach (GameObject chainLinkObj in chainLinkObjs)
     {
-      if ((bool)chainLinkObj)
+      if (chainLinkObj)
       {
         chainLinkObj.GetComponent<ChainLink>().BreakChain();
       }
@@ -161,11 +161,11 @@ public class Padlock : MonoBehaviour
   {
 		Debug.LogWarning("Checking for breaks");
 
-    for (int heatherCh = 0; heatherCh < chains.Count; heatherCh++)
+    for (int chainIndex = 0; chainIndex < chains.Count; chainIndex++)
     {
-      List<Vector2> toCheck = chains[heatherCh].chainLocs;
+      List<Vector2> toCheck = chains[chainIndex].chainLocs;
       bool broke = false;
-      int l = 0;
+      int firstBroken = 0;
       // Finds the first cell that is empty, gone or popping; everything from there to the end of
       // the chain is freed.
       for (int i = 0; i < toCheck.Count; i++)
@@ -179,11 +179,11 @@ public class Padlock : MonoBehaviour
             broke = true;
             if (i > 0)
             {
-              l = i;
+              firstBroken = i;
             }
             else
             {
-              l = 0;
+              firstBroken = 0;
             }
 
           }
@@ -191,25 +191,25 @@ public class Padlock : MonoBehaviour
       }
       if (broke)
       {
-        for (int i = l; i < toCheck.Count; i++)
+        for (int i = firstBroken; i < toCheck.Count; i++)
         {
-            Vector2 loc = chains[heatherCh].chainLocs[i];
-            if ((bool)GridHelpers.GetBubbleScript(loc))
+            Vector2 loc = chains[chainIndex].chainLocs[i];
+            if (GridHelpers.GetBubbleScript(loc))
             {
               GridHelpers.GetBubbleScript(loc).chained = false;
               GridHelpers.GetBubbleScript(loc).CanBeMatched = true;
             }
 
             // The link leading into cell i sits at index i-1, so cell 0 has none.
-            if (i - 1 < chains[heatherCh].chainLocObjs.Count &&
-                i - 1 >= 0 && (bool)chains[heatherCh].chainLocObjs[i - 1])
+            if (i - 1 < chains[chainIndex].chainLocObjs.Count &&
+                i - 1 >= 0 && chains[chainIndex].chainLocObjs[i - 1])
             {
-              chains[heatherCh].chainLocObjs[i - 1].GetComponent<ChainLink>().BreakChain();
+              chains[chainIndex].chainLocObjs[i - 1].GetComponent<ChainLink>().BreakChain();
             }
             // The final link is also broken when the last cell is reached.
-            if (i == toCheck.Count - 1 && (bool)chains[heatherCh].chainLocObjs[chains[heatherCh].chainLocObjs.Count - 1])
+            if (i == toCheck.Count - 1 && chains[chainIndex].chainLocObjs[chains[chainIndex].chainLocObjs.Count - 1])
             {
-              chains[heatherCh].chainLocObjs[chains[heatherCh].chainLocObjs.Count - 1].GetComponent<ChainLink>().BreakChain();
+              chains[chainIndex].chainLocObjs[chains[chainIndex].chainLocObjs.Count - 1].GetComponent<ChainLink>().BreakChain();
             }
         }
       }

@@ -60,7 +60,6 @@ public class PopAllOfSourceColour : MonoBehaviour {
 	IEnumerator Anim_ColourEffect() {
 
 		InGameGrid grid = InGameGrid.Instance;
-		GameplayManager gameManager = GameplayManager.Instance;
 
 		// Searches only the visible rows: from lowestY minus RowsOnScreen, clamped to 0, up to
 		// lowestY inclusive.
@@ -75,8 +74,8 @@ public class PopAllOfSourceColour : MonoBehaviour {
 
 					// Bubbles whose useColour is off are skipped even when their group matches.
 					if (grid.gridList[rows][columns].obj.GetComponent<BubbleBaseScript>().useColour) {
-						GameObject gameo = GridHelpers.GetBubbleObj(new Vector2(columns, rows));
-						if (gameo != null) {
+						GameObject bubbleObj = GridHelpers.GetBubbleObj(new Vector2(columns, rows));
+						if (bubbleObj != null) {
 							bubbles.Add(GridHelpers.GetBubbleObj(new Vector2(columns, rows)));
 						}
 					}

@@ -64,10 +64,10 @@ public class PopAllOfStuckColour : MonoBehaviour {
 		for (int rows = min; rows < max; rows++) {
 			for (int columns = 0; columns < grid.gridList[rows].Count; columns++) {
 
-				GameObject gobj = GridHelpers.GetBubbleObj(new Vector2(columns, rows));
-				BubbleBaseScript _base2 = GridHelpers.GetBubbleScript(new Vector2(columns, rows));
-				if (gobj != null) {
-                    if(!_base2.chained){
+				GameObject bubbleObj = GridHelpers.GetBubbleObj(new Vector2(columns, rows));
+				BubbleBaseScript _bubbleScript = GridHelpers.GetBubbleScript(new Vector2(columns, rows));
+				if (bubbleObj != null) {
+                    if(!_bubbleScript.chained){
                         BubbleBaseScript _b = GridHelpers.GetBubbleScript (new Vector2(columns, rows));
                         if (_b.colour == colour &&
                             !_b.popping) {
@@ -76,7 +76,7 @@ public class PopAllOfStuckColour : MonoBehaviour {
                             if (_b.Special == GeneralScript.Specials.None || 
                             _b.Special == GeneralScript.Specials.ReleaseTrapped ||
                             _b.Special == GeneralScript.Specials.PopAllOfThisColour) {
-                                bubbles.Add (gobj);
+                                bubbles.Add (bubbleObj);
                             }
                         }
                     }

@@ -277,7 +277,7 @@ public class RelocateBubble : MonoBehaviour
 		for(int i = 1; i < numberOfPlots; i++)
 		{
 		// The y axis pushes from the top to the middle
-			plottedPoints.Add((Vector2)Random.insideUnitCircle * (ScreenView.x * 0.8f) + new Vector2(0, (ScreenView.y/2)));
+			plottedPoints.Add(Random.insideUnitCircle * (ScreenView.x * 0.8f) + new Vector2(0, (ScreenView.y/2)));
 		}
 		plottedPoints.Add(_finish);
 
@@ -285,29 +285,29 @@ public class RelocateBubble : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Grid points are stored as (row, col) in x,y but gridList is indexed [col][row]. The old slot
-	/// is cleared before the new one is filled, so moving to the same slot still leaves it filled.
+	/// Grid points are stored as (column, row) in x,y and gridList is indexed [row][column]. The old
+	/// slot is cleared before the new one is filled, so moving to the same slot still leaves it filled.
 	/// </summary>
 	void UpdateGridSystem(Vector2 _new_location)
 	{
 	// First remove from prev_location if needed
-		int prev_row = (int)_base.positionInGrid.x;
-		int prev_col = (int)_base.positionInGrid.y;
+		int prev_col = (int)_base.positionInGrid.x;
+		int prev_row = (int)_base.positionInGrid.y;
 
-		InGameGrid.Instance.gridList[prev_col][prev_row].colour = GeneralScript.Groups.None;
-		InGameGrid.Instance.gridList[prev_col][prev_row].special = GeneralScript.Specials.None;
-		InGameGrid.Instance.gridList[prev_col][prev_row].positional = GeneralScript.Positional.None;
-		InGameGrid.Instance.gridList[prev_col][prev_row].script = null;
-		InGameGrid.Instance.gridList[prev_col][prev_row].obj = null;
+		InGameGrid.Instance.gridList[prev_row][prev_col].colour = GeneralScript.Groups.None;
+		InGameGrid.Instance.gridList[prev_row][prev_col].special = GeneralScript.Specials.None;
+		InGameGrid.Instance.gridList[prev_row][prev_col].positional = GeneralScript.Positional.None;
+		InGameGrid.Instance.gridList[prev_row][prev_col].script = null;
+		InGameGrid.Instance.gridList[prev_row][prev_col].obj = null;
 
 	// Add to the new location
-		int new_row = (int)_new_location.x;
-		int new_col = (int)_new_location.y;
-		InGameGrid.Instance.gridList[new_col][new_row].colour = _base.colour;
-		InGameGrid.Instance.gridList[new_col][new_row].special = _base.Special;
-		InGameGrid.Instance.gridList[new_col][new_row].positional = _base.positional;
-		InGameGrid.Instance.gridList[new_col][new_row].script = _base;
-		InGameGrid.Instance.gridList[new_col][new_row].obj = _base.gameObject;
+		int new_col = (int)_new_location.x;
+		int new_row = (int)_new_location.y;
+		InGameGrid.Instance.gridList[new_row][new_col].colour = _base.colour;
+		InGameGrid.Instance.gridList[new_row][new_col].special = _base.Special;
+		InGameGrid.Instance.gridList[new_row][new_col].positional = _base.positional;
+		InGameGrid.Instance.gridList[new_row][new_col].script = _base;
+		InGameGrid.Instance.gridList[new_row][new_col].obj = _base.gameObject;
 		_base.popping = false;
 
 	// update script based info
@@ -354,18 +354,18 @@ public class RelocateBubble : MonoBehaviour
 		rb.mass = 0.5f;
 		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
 		gameObject.GetComponent<CircleCollider2D>().enabled = false;
-		Transform td = transform.Find("BubbleGraphic");
-		if(td && td.GetComponent<SphereCollider>()) td.GetComponent<SphereCollider>().enabled = false;
+		Transform bubbleGraphic = transform.Find("BubbleGraphic");
+		if(bubbleGraphic && bubbleGraphic.GetComponent<SphereCollider>()) bubbleGraphic.GetComponent<SphereCollider>().enabled = false;
 		
 		// ensure rigidbody is applied
 		yield return null;
 		rb.AddForce(new Vector2(Random.Range(-20, 20), 100));
 
 	// check until we've hit a certain y location
-		float a_y = Camera.main.ViewportToWorldPoint(new Vector3(0, 0.4f)).y;
+		float activateY = Camera.main.ViewportToWorldPoint(new Vector3(0, 0.4f)).y;
 		// Waits while the bubble is above 40% of the screen height. If the upward push keeps it
 		// above that point, this loop never ends.
-		while(transform.position.y > a_y)
+		while(transform.position.y > activateY)
 		{
 		// do nothing yet
 			yield return null;
@@ -398,7 +398,7 @@ public class RelocateBubble : MonoBehaviour
 		Destroy(rb);
 		lineTo.SetParent(transform);
 		gameObject.GetComponent<CircleCollider2D>().enabled = true;
-		if(td && td.GetComponent<SphereCollider>()) td.GetComponent<SphereCollider>().enabled = true;
+		if(bubbleGraphic && bubbleGraphic.GetComponent<SphereCollider>()) bubbleGraphic.GetComponent<SphereCollider>().enabled = true;
 
 	// wait for visible delay
 		yield return new WaitForSeconds(0.1f);
