@@ -206,9 +206,7 @@ public class BossController : MonoBehaviour
     /// </summary>
     private Vector2 GetValidFreedomLocation(Vector2 _current)
     {
-        List<Vector2> _locations = new List<Vector2>();
-
-        _locations = GridHelpers.GetBubblesInRadiusFiltered(_current, LevelManager.Instance.BossFreedom, GridHelpers.FilterType.SpecialsAndPositionals);
+        List<Vector2> _locations = GridHelpers.GetBubblesInRadiusFiltered(_current, LevelManager.Instance.BossFreedom, GridHelpers.FilterType.SpecialsAndPositionals);
 
         if (_locations.Count == 0)
         {
@@ -254,9 +252,8 @@ public class BossController : MonoBehaviour
         Vector3 _pos =  GridHelpers.GetSlotWorldLoc(gridLocation);
         // Indexes the grid as [y][x]. The slot must hold an object, otherwise GetComponent throws.
         // A freedom pick can differ from the validated index.
-        BubbleBaseScript _bubScript = InGameGrid.Instance.gridList[(int)gridLocation.y][(int)gridLocation.x].obj.GetComponent<BubbleBaseScript>();
-        _bubble = _bubScript;
-        _bubScript.BossIsAttached();
+        _bubble = InGameGrid.Instance.gridList[(int)gridLocation.y][(int)gridLocation.x].obj.GetComponent<BubbleBaseScript>();
+        _bubble.BossIsAttached();
         // The 2 s tween outlasts the 1 s wait below, so the turn finishes while the boss is still
         // moving.
         iTween.MoveTo(gameObject, iTween.Hash("position", _pos, "time", 2, "islocal", false));
@@ -305,7 +302,6 @@ public class BossController : MonoBehaviour
             _addedBases.Add(_shots[i].GetComponent<BubbleBaseScript>());
         }
 
-        bool isNull = false;
         // New bubbles start at zero scale and grow to the host bubble's scale as the lightning
         // lands.
         foreach (GameObject _s in _shots)
@@ -378,7 +374,7 @@ public class BossController : MonoBehaviour
             _location = GridHelpers.GetBossReplaceLoc(layerLimit);
             // The bubble is recorded before the (-1,-1) check and then nuked. It is hidden later
             // in Anim_ShootBossWeapon.
-            GameObject _prevBubble = GridHelpers.GetBubbleObj(_location)!=null?GridHelpers.GetBubbleObj(_location):null;
+            GameObject _prevBubble = GridHelpers.GetBubbleObj(_location);
             if(_prevBubble){
                 replacedBubbles.Add(_prevBubble);
                 }
@@ -390,7 +386,6 @@ public class BossController : MonoBehaviour
             }
 
         Debug.Log("Loc " + _location);
-        int lengthOfChain = 0;
         if (_currentAttackType.weaponType == BossWeaponSystem.WeaponType.Replace && GridHelpers.GetBubbleScript(_location) != null)
         {
             GridHelpers.GetBubbleScript(_location).NukeBubble();
@@ -402,10 +397,7 @@ public class BossController : MonoBehaviour
         GridHelpers.AddBubble(_location, GeneralScript.Groups.A, GeneralScript.Positional.None, _currentAttackType.bubbleType, true);
 
 
-        GameObject _bubbleObj = GridHelpers.GetBubbleObj(_location);
-
-
-        return _bubbleObj;
+        return GridHelpers.GetBubbleObj(_location);
     }
 
     /// <summary>
@@ -579,8 +571,7 @@ public class BossController : MonoBehaviour
         if (_weaponSelected == BossWeaponType.AddSingular || _weaponSelected == BossWeaponType.AddMulti)
         {
             List<Vector2> _locs = GridHelpers.GetLowestEmptyLayer();
-            int rand = Random.Range(0, _locs.Count);
-            return _locs[rand];
+            return _locs[Random.Range(0, _locs.Count)];
 
         }
         else
@@ -825,9 +816,9 @@ public class BossController : MonoBehaviour
 
         // Grid data is written first, and game objects are created only once the whole chain is
         // placed.
-        foreach (Vector2 cor in _coords)
+        foreach (Vector2 coord in _coords)
         {
-            GridHelpers.AddBubbleGameObject(cor);
+            GridHelpers.AddBubbleGameObject(coord);
         }
     }
 
