@@ -81,18 +81,17 @@ public class AbsorbStuckColour : MonoBehaviour
     void SetAbsorb ()
     {
         InGameGrid _grid = InGameGrid.Instance;
-        GameplayManager _GM = GameplayManager.Instance;
 
         if (!_base.CanBeMatched)
             _base.CanBeMatched = true;
 
-        _base.colour = _GM.colourStuck;
+        _base.colour = GameplayManager.Instance.colourStuck;
         _grid.gridList[(int)_base.positionInGrid.y][(int)_base.positionInGrid.x].SetColour(_base.colour);
         _grid.gridList[ (int)_base.positionInGrid.y ][ (int)_base.positionInGrid.x ].SetSpecial( GeneralScript.Specials.None );
 
         // update save
         LevelManager.Instance._Level.bubbles[(int)_base.positionInGrid.y].row[(int)_base.positionInGrid.x].colour = (int)_base.colour;
-        LevelManager.Instance._Level.bubbles[(int)_base.positionInGrid.y].row[(int)_base.positionInGrid.x].special = -1;
+        LevelManager.Instance._Level.bubbles[(int)_base.positionInGrid.y].row[(int)_base.positionInGrid.x].special = (int)GeneralScript.Specials.None;
 
         // reactivate
         _base.Special = GeneralScript.Specials.None;
@@ -147,8 +146,7 @@ public class AbsorbStuckColour : MonoBehaviour
 
         for (int i = 0; i < _chains.Count; i++)
         {
-            GameObject _tempObj = null;
-            _tempObj = GridHelpers.GetBubbleObj( _chains[i] );
+            GameObject _tempObj = GridHelpers.GetBubbleObj( _chains[i] );
 
             if (_tempObj != null)
             {

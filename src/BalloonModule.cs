@@ -12,7 +12,7 @@ public class BalloonModule : MonoBehaviour {
     public Transform _horizontal;
     public Transform _rotate;
 
-    float _rr;
+    float _period;
 
 	// Use this for initialization
 	void Start () {
@@ -22,34 +22,33 @@ public class BalloonModule : MonoBehaviour {
 	}
 
     /// <summary>
-    /// _rr is picked here and reused by the horizontal sway, so tilt and sway share one period; the
+    /// _period is picked here and reused by the horizontal sway, so tilt and sway share one period; the
     /// other loop starts in the same Start call and reads it afterwards.
     /// </summary>
     IEnumerator Anim_Rotate() {
-        _rr = Random.Range(0.9f, 1.8f);
+        _period = Random.Range(0.9f, 1.8f);
 
         while (true) {
-            iTween.RotateTo(_rotate.gameObject, iTween.Hash("z", 10, "time", _rr, "islocal", true, "easetype", "easeInOutSine"));
-            yield return new WaitForSeconds(_rr);
-            iTween.RotateTo(_rotate.gameObject, iTween.Hash("z", -10, "time", _rr, "islocal", true, "easetype", "easeInOutSine"));
-            yield return new WaitForSeconds(_rr);
+            iTween.RotateTo(_rotate.gameObject, iTween.Hash("z", 10, "time", _period, "islocal", true, "easetype", "easeInOutSine"));
+            yield return new WaitForSeconds(_period);
+            iTween.RotateTo(_rotate.gameObject, iTween.Hash("z", -10, "time", _period, "islocal", true, "easetype", "easeInOutSine"));
+            yield return new WaitForSeconds(_period);
         }
     }
 
     IEnumerator Anim_Horizontal() {
         while (true) {
-            iTween.MoveTo(_horizontal.gameObject, iTween.Hash("x", 40, "time", _rr, "islocal", true, "easetype", "easeInOutSine"));
-            yield return new WaitForSeconds(_rr);
-            iTween.MoveTo(_horizontal.gameObject, iTween.Hash("x", -40, "time", _rr, "islocal", true, "easetype", "easeInOutSine"));
-            yield return new WaitForSeconds(_rr);
+            iTween.MoveTo(_horizontal.gameObject, iTween.Hash("x", 40, "time", _period, "islocal", true, "easetype", "easeInOutSine"));
+            yield return new WaitForSeconds(_period);
+            iTween.MoveTo(_horizontal.gameObject, iTween.Hash("x", -40, "time", _period, "islocal", true, "easetype", "easeInOutSine"));
+            yield return new WaitForSeconds(_period);
         }
     }
 
     IEnumerator Anim_Vertical() {
-        float _r = 1000f;
         // Rises at a fixed speed rather than over a fixed time, then the balloon is switched off
         // after four seconds whether or not it has finished moving.
-        iTween.MoveTo(_vertical.gameObject, iTween.Hash("y", 1000, "speed", _r, "islocal", true, "easetype", "linear"));
+        iTween.MoveTo(_vertical.gameObject, iTween.Hash("y", 1000, "speed", 1000f, "islocal", true, "easetype", "linear"));
         yield return new WaitForSeconds(4f);
         gameObject.SetActive(false);
     }

@@ -125,7 +125,7 @@ public class BonusBubblesBubble : MonoBehaviour
 
     IEnumerator Switch()
     {
-        Spine.TrackEntry track = null;
+        Spine.TrackEntry track;
 
         switch (bonus)
         {
@@ -151,11 +151,11 @@ public class BonusBubblesBubble : MonoBehaviour
 
         switch (bonus)
         {
-            case 4: track = anim.AnimationState.SetAnimation(0, "Plus4", true); break;
-            case 3: track = anim.AnimationState.SetAnimation(0, "Plus3", true); break;
-            case 2: track = anim.AnimationState.SetAnimation(0, "Plus2", true); break;
-            case 1: track = anim.AnimationState.SetAnimation(0, "Plus1", true); break;
-            default: track = anim.AnimationState.SetAnimation(0, "Plus2", true); break;
+            case 4: anim.AnimationState.SetAnimation(0, "Plus4", true); break;
+            case 3: anim.AnimationState.SetAnimation(0, "Plus3", true); break;
+            case 2: anim.AnimationState.SetAnimation(0, "Plus2", true); break;
+            case 1: anim.AnimationState.SetAnimation(0, "Plus1", true); break;
+            default: anim.AnimationState.SetAnimation(0, "Plus2", true); break;
         }
 
         while (countdown.isEmitting)
@@ -186,8 +186,8 @@ public class BonusBubblesBubble : MonoBehaviour
 
         // setGraphics
         Vector2 loc = _base.positionInGrid;
-        int xx = (int)loc.x;
-        int yy = (int)loc.y;
+        int x = (int)loc.x;
+        int y = (int)loc.y;
 
         gameObject.name = "Normal_" + gameObject.name;
         // A colour already on screen is picked so the new bubble can be matched.
@@ -196,12 +196,12 @@ public class BonusBubblesBubble : MonoBehaviour
         _base.sprite.enabled = true;
 
         // Grid slot and script are both updated so matching sees a plain coloured bubble.
-        InGameGrid.Instance.gridList[yy][xx].colour = group;
-        InGameGrid.Instance.gridList[yy][xx].script.colour = group;
-        InGameGrid.Instance.gridList[yy][xx].special = GeneralScript.Specials.None;
-        InGameGrid.Instance.gridList[yy][xx].script.CanBeMatched = true;
-        InGameGrid.Instance.gridList[yy][xx].script.useColour = true;
-        InGameGrid.Instance.gridList[yy][xx].script.CheckColour();
+        InGameGrid.Instance.gridList[y][x].colour = group;
+        InGameGrid.Instance.gridList[y][x].script.colour = group;
+        InGameGrid.Instance.gridList[y][x].special = GeneralScript.Specials.None;
+        InGameGrid.Instance.gridList[y][x].script.CanBeMatched = true;
+        InGameGrid.Instance.gridList[y][x].script.useColour = true;
+        InGameGrid.Instance.gridList[y][x].script.CheckColour();
 
         iTween.ScaleTo(anim.gameObject, iTween.Hash("scale", Vector3.zero, "time", 1));
 

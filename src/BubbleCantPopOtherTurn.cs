@@ -40,7 +40,6 @@ public class BubbleCantPopOtherTurn : MonoBehaviour
         {
             bubbleScript.CanBeMatched = false;
         }
-        SpriteRenderer spriteRend = transform.Find("BubbleGraphic").GetComponent<SpriteRenderer>();
 
         lockGraphic.gameObject.SetActive(!bubbleScript.CanBeMatched);
     }

@@ -95,8 +95,8 @@ public class BubbleChangeColour : MonoBehaviour
     }
 
     /// <summary>
-    /// Cycles A→B→…→G→A, wrapping to A early when the next group is set to noMatch for this level.
-    /// Example: with group D set to noMatch, C returns A.
+    /// Cycles A→B→…→G→A, wrapping to A early when the next group is NONE for this level.
+    /// Example: with group D NONE, C returns A.
     /// </summary>
     public GeneralScript.Groups GetNextColour() {
         if (bubble.colour == GeneralScript.Groups.A) {

@@ -35,7 +35,7 @@ public class BubbleIceBomb : MonoBehaviour {
     IEnumerator Anim_IceEffect() {
 
         ice.timeScale = 2f;
-        Spine.TrackEntry _track = ice.AnimationState.SetAnimation(0, "crush", false);
+        ice.AnimationState.SetAnimation(0, "crush", false);
         var _r = Random.Range(.9f, 1.1f);
         var _i = Random.Range(0, _sfx.Length);
 

@@ -57,8 +57,6 @@ public class CupcakeBlastEffect : MonoBehaviour {
 		
 		AudioManager.Instance.PlaySFX(_sfx, 1, _r);
 		
-		float start = Time.time;
-		
 		iTween.PunchScale(this.gameObject, new Vector3(.9f, .9f, .9f) * GeneralScript.Instance.bubbleScale, 0.4f);
 		yield return new WaitForSeconds(0.2f);
 		
@@ -80,7 +78,6 @@ public class CupcakeBlastEffect : MonoBehaviour {
 		
 		// Orbs go only on bubbles with a colour; the later pop pass takes every object in the row.
 		var bubblesAffected = new List<Transform>();
-		var dirs = new List<Vector2>();
 		
 		foreach(var a in InGameGrid.Instance.gridList[ (int)_loc.y ]) {
 			if(a.obj && a.colour != GeneralScript.Groups.None) {
@@ -144,7 +141,7 @@ public class CupcakeBlastEffect : MonoBehaviour {
 	
 	List<Transform> EffectLeftSide(List<Transform> bubblesAffected) {
 		
-		var ren = new List<Transform>();
+		var side = new List<Transform>();
 		
 		foreach(var i in bubblesAffected) {
 			var _script = i.gameObject.GetComponent<BubbleBaseScript>();
@@ -154,18 +151,18 @@ public class CupcakeBlastEffect : MonoBehaviour {
 			var ox = (int)_script.positionInGrid.x;
 			
 			if(ox < cx) {
-				ren.Add(i);
+				side.Add(i);
 			}
 			
 			
 		}
 		// Reversed so the left orbs grow from the centre outward, matching the right side's order.
-		ren.Reverse();
-		return ren;
+		side.Reverse();
+		return side;
 		
 	}
 	List<Transform> EffectRightSide(List<Transform> bubblesAffected) {
-		var ren = new List<Transform>();
+		var side = new List<Transform>();
 		foreach(var i in bubblesAffected) {
 			var _script = i.gameObject.GetComponent<BubbleBaseScript>();
 			
@@ -174,11 +171,11 @@ public class CupcakeBlastEffect : MonoBehaviour {
 			var ox = (int)_script.positionInGrid.x;
 			
 			if(ox > cx) {
-				ren.Add(i);
+				side.Add(i);
 			}
 			
 		}
-		return ren;
+		return side;
 		
 	}
 	

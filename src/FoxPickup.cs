@@ -158,8 +158,8 @@ public class FoxPickup : MonoBehaviour {
 			// Cleared straight away so the exit tween and sound start only once.
 			_allow_exit = false;
 
-			float _y = Random.Range(0.9f, 1.2f);
-			AudioManager.Instance.PlaySFX(_sfxLeave, 0.5f, _y);
+			float _r = Random.Range(0.9f, 1.2f);
+			AudioManager.Instance.PlaySFX(_sfxLeave, 0.5f, _r);
 
 			StartCoroutine(WaitAndKill());
 

@@ -46,8 +46,6 @@ public class StrawberryblastEffect : MonoBehaviour
         AudioManager.Instance.PlaySFX(_sfx, 1, _r);
 
 
-        var time = Time.time;
-
         // start the effect and do the killmode effece, then pop everything
 
         blasts[0].transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);

@@ -50,8 +50,7 @@ public class UnicornEffect : MonoBehaviour
         {
             if (_bubbles[i] != null && !_bubbles[i].GetComponent<BubbleBaseScript>().popping)
             {
-                int _current = i;
-                float _value = (float)_current / (float)_count;
+                float _value = (float)i / _count;
 
                 #region Spawn FX
 

@@ -23,10 +23,10 @@ public class WaterJetEffect : MonoBehaviour {
 		_jet.gameObject.SetActive(false);
 	}
 
-	public void DefineTarget(Transform _s, Transform _f) {
-		_bubble = _s;	
-		transform.position = _s.position;
-		_target = _f;
+	public void DefineTarget(Transform _from, Transform _to) {
+		_bubble = _from;	
+		transform.position = _from.position;
+		_target = _to;
 		_jet.gameObject.SetActive(true);
 
 	// Set up animation listener!
