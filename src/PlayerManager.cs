@@ -133,11 +133,11 @@ public class PlayerManager : MonoBehaviour {
 	/// finished or none exist. A chapter with an empty level list throws here.
 	/// </summary>
 	public int GetCurrentChapter() {
-		var num = _PlayerSaveData.chapterLevelData.Count;
-		for(int i = 0; i < num; i++) {
+		var chapterCount = _PlayerSaveData.chapterLevelData.Count;
+		for(int i = 0; i < chapterCount; i++) {
 			var leveldata = GetChapterData(i);
-			int num2 = leveldata.level.Count - 1;
-			if(leveldata.level[num2].stars == 0) {
+			int lastLevel = leveldata.level.Count - 1;
+			if(leveldata.level[lastLevel].stars == 0) {
 				return i;
 			}
 		}
@@ -149,13 +149,13 @@ public class PlayerManager : MonoBehaviour {
 	/// </summary>
 	public ChapterLevel GetCurrentPlayerChapterLevel() {
 		
-		int num1 = _PlayerSaveData.chapterLevelData.Count;
-		for(int a = 0; a < num1; a++) {
-			int num2 = _PlayerSaveData.chapterLevelData[a].level.Count;
-			for(int l = 0; l < num2; l++) {
-				var leveldata = _PlayerSaveData.chapterLevelData[a].level[l];
+		int chapterCount = _PlayerSaveData.chapterLevelData.Count;
+		for(int chapter = 0; chapter < chapterCount; chapter++) {
+			int levelCount = _PlayerSaveData.chapterLevelData[chapter].level.Count;
+			for(int level = 0; level < levelCount; level++) {
+				var leveldata = _PlayerSaveData.chapterLevelData[chapter].level[level];
 				if(leveldata.stars == 0) {
-					return new ChapterLevel(a, l);
+					return new ChapterLevel(chapter, level);
 				}
 			}
 		}
@@ -252,7 +252,7 @@ public class PlayerManager : MonoBehaviour {
 				return _PlayerSaveData.unicornBlasts;
 		}
 		
-		return (0);
+		return 0;
 	}
 	
 	public delegate void OnDataLoadedDelegate();
@@ -301,15 +301,15 @@ public class PlayerManager : MonoBehaviour {
 			if(File.Exists(Application.persistentDataPath + "/SaveData.xdi")) {
 				sr = new StreamReader(Application.persistentDataPath + "/SaveData.xdi");
 				
-				string ecstring = sr.ReadToEnd();
+				string encrypted = sr.ReadToEnd();
 				sr.Close();
 				// Decrypts in the same count as SavePlayerData encrypts, peeling the outermost
 				// layer first.
 				for(int i = 0; i < _encryptionCycle; i++) {
-					ecstring = AesEncryptor.Decrypt(ecstring);
+					encrypted = AesEncryptor.Decrypt(encrypted);
 				}
 				
-				str = ecstring;
+				str = encrypted;
 			}
 			
 		} else {
@@ -366,17 +366,17 @@ public class PlayerManager : MonoBehaviour {
 		
 		string str = JsonUtility.ToJson(_PlayerSaveData, false);
 		
-		StreamWriter sw = null;
+		StreamWriter sw;
 		
 		if(_useEncryption) {
-			string c = str;
+			string encrypted = str;
 			// Each pass encrypts the previous ciphertext, so with a cycle of 8 the JSON is wrapped
 			// in 8 layers.
 			for(int i = 0; i < _encryptionCycle; i++) {
-				c = AesEncryptor.Encrypt(c);
+				encrypted = AesEncryptor.Encrypt(encrypted);
 			}
 			sw = new StreamWriter(Application.persistentDataPath + "/SaveData.xdi");
-			sw.WriteLine(c);
+			sw.WriteLine(encrypted);
 		} else {
 			sw = new StreamWriter(Application.persistentDataPath + "/SaveData.json");
 			sw.WriteLine(str);
@@ -390,23 +390,23 @@ public class PlayerManager : MonoBehaviour {
 	
 	void ProcessPlayerData() {
 		
-		int lmn = LevelManager.Instance._OverviewChapter.Count;
-		int n = _PlayerSaveData.chapterLevelData.Count;
+		int gameChapters = LevelManager.Instance._OverviewChapter.Count;
+		int savedChapters = _PlayerSaveData.chapterLevelData.Count;
 		
 		// If the player has no alloted space, then generate it instead.
-		if(n == 0) {
+		if(savedChapters == 0) {
 			Debug.LogWarning("[PlayerManager] PlayerData has no saved chapter-level data");
 			
-			for(int i = 0; i < lmn; i++) {
-				var ccl = new List<SaveData.LevelData>();
+			for(int i = 0; i < gameChapters; i++) {
+				var levels = new List<SaveData.LevelData>();
 				for(int j = 0; j < LevelManager.Instance._OverviewChapter[i]._level.Count; j++) {
-					ccl.Add(new SaveData.LevelData());
+					levels.Add(new SaveData.LevelData());
 					print("adding level; " + j + " c; " + i);
 				}
 				
-				var cd = new SaveData.ChapterLevelData();
-				cd.level = ccl;
-				_PlayerSaveData.chapterLevelData.Add(cd);
+				var chapterData = new SaveData.ChapterLevelData();
+				chapterData.level = levels;
+				_PlayerSaveData.chapterLevelData.Add(chapterData);
 				
 				print("adding chapter; " + i);
 				
@@ -418,19 +418,19 @@ public class PlayerManager : MonoBehaviour {
 		
 		
 		// Is this user save BEHIND? That's an error.
-		if(lmn < _PlayerSaveData.chapterLevelData.Count) {
+		if(gameChapters < _PlayerSaveData.chapterLevelData.Count) {
 			Debug.LogError("[PlayerManager] PlayerData has more Chapters than the Game ... this isn't possible!"); 
 			InvokeLoadedData(); return;
 			
 		}
 		
 		// This user has LESS chapters than the current, meaning more content has been added !
-		if(lmn > _PlayerSaveData.chapterLevelData.Count) {
+		if(gameChapters > _PlayerSaveData.chapterLevelData.Count) {
 			Debug.LogWarning("[PlayerManager] PlayerData has less Chapters than the Game ... new content added? Rebuilding index.");
 			
 			// New chapters start with empty level lists; the per-chapter loop below fills them to
 			// the game's level count.
-			for(int i = n; i < lmn; i++) {
+			for(int i = savedChapters; i < gameChapters; i++) {
 				_PlayerSaveData.chapterLevelData.Add(new SaveData.ChapterLevelData());
 				print("adding chapter; " + i);
 			}
@@ -439,34 +439,34 @@ public class PlayerManager : MonoBehaviour {
 		
 		bool makeChanges = false;
 		// Is there something referenced somewhere that isn't in the grid ? Is there something changed? THat's another error too.
-		for(int i = 0; i < lmn; i++) {
+		for(int i = 0; i < gameChapters; i++) {
 			
-			int lmj = LevelManager.Instance._OverviewChapter[i]._level.Count;
-			int j = _PlayerSaveData.chapterLevelData[i].level.Count;
+			int gameLevels = LevelManager.Instance._OverviewChapter[i]._level.Count;
+			int savedLevels = _PlayerSaveData.chapterLevelData[i].level.Count;
 			
-			Debug.LogWarning("Chapter; " + i + " User levels; " + j + " Total levels; " + lmj);
+			Debug.LogWarning("Chapter; " + i + " User levels; " + savedLevels + " Total levels; " + gameLevels);
 			
-			// Keeps the first lmj levels and drops the rest. Example: 12 saved levels against 10
+			// Keeps the first gameLevels levels and drops the rest. Example: 12 saved levels against 10
 			// in the game keeps indices 0 to 9.
-			if(lmj < j) {
+			if(gameLevels < savedLevels) {
 				Debug.LogError("[PlayerManager] PlayerData has more Levels (chapter " + i + ") than the Game ... this isn't possible! Cleaing.");
 				
-				var p = new List<SaveData.LevelData>();
-				for(int z = 0; z < lmj; z++) {
-					p.Add(_PlayerSaveData.chapterLevelData[i].level[z]);
+				var kept = new List<SaveData.LevelData>();
+				for(int z = 0; z < gameLevels; z++) {
+					kept.Add(_PlayerSaveData.chapterLevelData[i].level[z]);
 				}
 				_PlayerSaveData.chapterLevelData[i].level.Clear();
-				_PlayerSaveData.chapterLevelData[i].level = p;
+				_PlayerSaveData.chapterLevelData[i].level = kept;
 				makeChanges = true;
 			}
 				
 			
 			// Appends blank levels so indices line up. Example: 8 saved against 10 adds indices 8
 			// and 9.
-			if(lmj > j) {
+			if(gameLevels > savedLevels) {
 				Debug.LogWarning("[PlayerManager] PlayerData has less Levels (chapter " + i + ") than the Game ... new content added, rebuilding index.");
 				
-				for(int z = j; z < lmj; z++) {
+				for(int z = savedLevels; z < gameLevels; z++) {
 					_PlayerSaveData.chapterLevelData[i].level.Add(new SaveData.LevelData());
 					if(_debug) print("adding level; " + z + " c; " + i);
 				}
@@ -476,7 +476,7 @@ public class PlayerManager : MonoBehaviour {
 			
 			if(_debug){
 				
-				Debug.Log("[PlayerManager] Checking saved data, number of levels; " + j + " on chapter; " + i + "(actual; " + lmj + ")");
+				Debug.Log("[PlayerManager] Checking saved data, number of levels; " + savedLevels + " on chapter; " + i + "(actual; " + gameLevels + ")");
 				
 			}
 			
@@ -536,12 +536,12 @@ public class PlayerManager : MonoBehaviour {
 		}
 		
 		// A separate copy of this attempt, kept even when the score did not beat the stored one.
-		var d = new SaveData.LevelData();
-		d.points = _finalScore;
-		d.stars = _finalStar;
-		d.timestamp = System.DateTime.UtcNow.ToString();
+		var attempt = new SaveData.LevelData();
+		attempt.points = _finalScore;
+		attempt.stars = _finalStar;
+		attempt.timestamp = System.DateTime.UtcNow.ToString();
 		
-		DefineProgression(_current, d);
+		DefineProgression(_current, attempt);
 		
 		
 		SavePlayerData();
