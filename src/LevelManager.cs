@@ -93,14 +93,14 @@ public class LevelManager : MonoBehaviour
         {
             for (int xx = 0; xx < _Level.bubbles[yy].row.Count; xx++)
             {
-                GridItem test = new GridItem(Vector2.zero);
-                test.SetColour((GeneralScript.Groups)_Level.bubbles[yy].row[xx].colour);
-                test.SetSpecial((GeneralScript.Specials)_Level.bubbles[yy].row[xx].special);
-                test.SetPositional((GeneralScript.Positional)_Level.bubbles[yy].row[xx].positional);
+                GridItem item = new GridItem(Vector2.zero);
+                item.SetColour((GeneralScript.Groups)_Level.bubbles[yy].row[xx].colour);
+                item.SetSpecial((GeneralScript.Specials)_Level.bubbles[yy].row[xx].special);
+                item.SetPositional((GeneralScript.Positional)_Level.bubbles[yy].row[xx].positional);
                 // Coordinates are the list indices, not the on-screen position. For example, the
                 // third entry of the second row gets (2, 1).
-                test.coordinates = new Vector2((float)xx, (float)yy); // important as  the 2D list is not the same as the coords. I.E offsetting rows effect XX as there is 1, 2, 4, 5 and not 1,2,3,4
-                _Level.bubbles[yy].row[xx].gridItem = test;
+                item.coordinates = new Vector2(xx, yy); // important as  the 2D list is not the same as the coords. I.E offsetting rows effect XX as there is 1, 2, 4, 5 and not 1,2,3,4
+                _Level.bubbles[yy].row[xx].gridItem = item;
             }
         }
     }
