@@ -52,15 +52,13 @@ public class QRManager : MonoBehaviour
     {
         print("data; " + dataText);
 
-        string _url = _serverUrl;
-
         string _udid = WWW.EscapeURL(SystemInfo.deviceUniqueIdentifier);
         string _build_version = WWW.EscapeURL(Application.version);
         string _spend = "123";
         string _qr = WWW.EscapeURL(dataText);
 
 
-        string _complete = _url + "?udid=" + _udid + "&qr=" + _qr + "&appversion=" + _build_version + "&AppSpend=" + _spend;
+        string _complete = _serverUrl + "?udid=" + _udid + "&qr=" + _qr + "&appversion=" + _build_version + "&AppSpend=" + _spend;
         StartCoroutine(GetQRResponseFromServer(_complete));
     }
 
