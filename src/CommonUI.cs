@@ -167,7 +167,7 @@ public class CommonUI : MonoBehaviour {
   public Text _confirmTitle;
   public Text _confirmMessage;
   GameObject _confirmCallback;
-  string _confirmCallbackStirng;
+  string _confirmCallbackMethod;
 
   [Header("Result Prompt")]
   public GameObject _resultPrompt;
@@ -177,7 +177,7 @@ public class CommonUI : MonoBehaviour {
   public Image _resultProgress;
   public Image[] _resultStars;
   GameObject _resultCallback;
-  string _resultCallbackStirng;
+  string _resultCallbackMethod;
 
   [Header("End Prompts")]
   public GameObject _respawnPrompt;
@@ -408,19 +408,19 @@ public class CommonUI : MonoBehaviour {
     _confirmTitle.text = title;
     _confirmMessage.text = message;
     _confirmCallback = callback;
-    _confirmCallbackStirng = callbackMethod;
+    _confirmCallbackMethod = callbackMethod;
   }
   public void OnCallback_ShowConfirmPrompt_Confirm() {
     _confirmPrompt.SetActive (false);
-    _confirmCallback.SendMessage (_confirmCallbackStirng + "_Confirm");
+    _confirmCallback.SendMessage (_confirmCallbackMethod + "_Confirm");
     _confirmCallback = null;
-    _confirmCallbackStirng = string.Empty;
+    _confirmCallbackMethod = string.Empty;
   }
   public void OnCallback_ShowConfirmPrompt_Close() {
     _confirmPrompt.SetActive (false);
-    _confirmCallback.SendMessage (_confirmCallbackStirng + "_Cancelled");
+    _confirmCallback.SendMessage (_confirmCallbackMethod + "_Cancelled");
     _confirmCallback = null;
-    _confirmCallbackStirng = string.Empty;
+    _confirmCallbackMethod = string.Empty;
   }
 #endregion
 
@@ -437,7 +437,7 @@ public class CommonUI : MonoBehaviour {
     }
 
     _resultCallback = callback;
-    _resultCallbackStirng = callbackMethod;
+    _resultCallbackMethod = callbackMethod;
 
     for (int _i = 0; _i < _resultStars.Length; _i++) {
       _resultStars [_i].gameObject.SetActive (false);
@@ -462,9 +462,9 @@ public class CommonUI : MonoBehaviour {
   public void OnCallback_ShowResultPrompt_Close() {
     StartCoroutine (ShrinkAndClose (_resultPrompt.gameObject));
 
-    _resultCallback.SendMessage (_resultCallbackStirng);
+    _resultCallback.SendMessage (_resultCallbackMethod);
     _resultCallback = null;
-    _resultCallbackStirng = string.Empty;
+    _resultCallbackMethod = string.Empty;
   }
   string GetHashLength(int end_score) {
 
@@ -802,7 +802,7 @@ public class CommonUI : MonoBehaviour {
     if (_stars == 0) {
       _chapterInfoProgress.text = "0%";
     } else {
-      float _progress = (float)_stars / (float)maxStars;
+      float _progress = (float)_stars / maxStars;
       _progress *= 100;
       _chapterInfoProgress.text = Mathf.RoundToInt(_progress).ToString() + "%";
     }
@@ -878,12 +878,10 @@ public class CommonUI : MonoBehaviour {
       _lastLevel = _chapterLevel.level + (_chapter_one + _chapter_two + _chapter_three + _chapter_four + _chapter_five + _chapter_six + _chapter_seven + _chapter_eight + _chapter_nine);
     }
 
-    int _logHack = _chapterLevel.level + 1;
     _lastLevel += 1;
     _levelInfoTitleLevel.text = "Level " + _lastLevel;
 
     PlayerManager.SaveData.LevelData _levelData = PlayerManager.Instance.GetChapterLevelData (_chapterLevel);
-    LevelManager.OverviewLevel _levelOverviewData = LevelManager.Instance._OverviewChapter [_chapterLevel.chapter]._level [_chapterLevel.level];
 
     _levelInfoScore.text = _levelData.points.ToString ();
 

@@ -60,7 +60,7 @@ public class EnvironmentManager : MonoBehaviour
         // Spreads the chapter's backgrounds evenly over its levels: with 10 levels and 3 sprites,
         // level 4 gives ceil(1.2) - 1 = 1. Results are clamped, so level 0 and levels past the
         // count stay in range.
-        int _bgLoc = Mathf.CeilToInt((float)_level / (float)_levels * _backgroundCount) - 1;
+        int _bgLoc = Mathf.CeilToInt((float)_level / _levels * _backgroundCount) - 1;
         if (_bgLoc > _backgroundCount - 1)
         {
             _bgLoc = _backgroundCount - 1;
@@ -70,7 +70,7 @@ public class EnvironmentManager : MonoBehaviour
             _bgLoc = 0;
         }
 
-        int _bgColLoc = Mathf.CeilToInt((float)_level / (float)_levels * _backgroundColourCount) - 1;
+        int _bgColLoc = Mathf.CeilToInt((float)_level / _levels * _backgroundColourCount) - 1;
         if (_bgColLoc > _backgroundColourCount - 1)
         {
             _bgColLoc = _backgroundColourCount - 1;

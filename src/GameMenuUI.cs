@@ -42,8 +42,8 @@ public class GameMenuUI : MonoBehaviour {
 		GeneralScript.Instance.screenSpace.GetWorldCorners(v);
 		// World y of the top-right corner of the screen space (corner index 2), measured from the
 		// bottom bar.
-		Vector3 _lesser = Camera.main.ScreenToWorldPoint( new Vector2(v[2].x, v[2].y) );
-		_yAxis = _lesser.y - _barBottom.transform.position.y;
+		Vector3 _topRight = Camera.main.ScreenToWorldPoint( new Vector2(v[2].x, v[2].y) );
+		_yAxis = _topRight.y - _barBottom.transform.position.y;
 		
 	}
 
@@ -71,7 +71,6 @@ public class GameMenuUI : MonoBehaviour {
 		int _s2 = GeneralScript.Instance.scoreTwoStar;
 		int _s3 = GeneralScript.Instance.scoreThreeStar;
 
-		int _max = _s3;
 		int _current = GeneralScript.Instance.GetScore();
 
 		float _fill;
@@ -79,9 +78,9 @@ public class GameMenuUI : MonoBehaviour {
 		// three stars it runs 1 to 2. It is halved when shown: with s2=1000 and s3=2000, a score
 		// of 1500 gives 1.5, shown as 0.75.
 		if(_current <= _s2){
-			_fill = (float) _current / (float) _s2; // 0 to 1 (for first star)
+			_fill = (float) _current / _s2; // 0 to 1 (for first star)
 		}else{
-			float _normalized = ((float) _current - (float) _s2) / ((float) _s3 - (float) _s2); // (0 to 1)
+			float _normalized = ((float) _current - _s2) / ((float) _s3 - _s2); // (0 to 1)
 			_fill = 1 + _normalized; // (1 to 2)
 		}
 
@@ -113,7 +112,7 @@ public class GameMenuUI : MonoBehaviour {
 			// Progress is the number of bubbles removed from the starting count.
 			int _current = _max - InGameGrid.Instance.GetGridCount();
 
-			float _fill = ((float) _current / (float) _max);
+			float _fill = (float) _current / _max;
 			if (_fill > 0) {
 
 				_barProgressFill.fillAmount = Mathf.Lerp (_barProgressFill.fillAmount, _fill, Time.deltaTime * 5);
@@ -132,7 +131,7 @@ public class GameMenuUI : MonoBehaviour {
 			int _max = LevelManager.Instance.BossMaxHits;
 			int _current = _max - BossController.Instance.GetHealth();
 			
-			float _fill = ((float) _current / (float) _max);
+			float _fill = (float) _current / _max;
 			
 			if (_fill > 0) {
 				

@@ -36,7 +36,7 @@ public class LevelUI : MonoBehaviour {
 		int _current = GameplayManager.Instance.bubblesRemaining;
 		
 		// Knowing the sprite index
-		float _percent = (((float) _current / (float) _starting) * (float) _ballbags.Length) - 1 + 0.1f; // 0.1 is an offset by 10%
+		float _percent = (((float) _current / _starting) * _ballbags.Length) - 1 + 0.1f; // 0.1 is an offset by 10%
 		int _index = (_ballbags.Length - 1) - Mathf.RoundToInt(_percent);
 		
 		// Not below
