@@ -712,10 +712,10 @@ public class PowerupUI : MonoBehaviour
 		_vfxPositive.SetActive(true);
 	}
 
-	public void BallbagRemove(int _subitional)
+	public void BallbagRemove(int _removal)
 	{
 		// Abs makes the amount always subtract, whatever sign the caller passes.
-		_quan -= Mathf.Abs(_subitional);
+		_quan -= Mathf.Abs(_removal);
 		if (_is_animating)
 		{
 			return;

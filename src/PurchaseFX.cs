@@ -70,9 +70,9 @@ public class PurchaseFX : MonoBehaviour {
 
     IEnumerator Anim_Gummy() {
 
-        int _l = 10;
+        int _count = 10;
 
-        for (int i = 0; i < _l; i++) {
+        for (int i = 0; i < _count; i++) {
             GameObject _gummy = Instantiate(_prefabGummy, transform);
             _gummy.transform.localPosition = Vector3.zero;
 
@@ -153,9 +153,7 @@ public class PurchaseFX : MonoBehaviour {
 
     IEnumerator Anim_Lives(int _difference) {
 
-        int _l = _difference;
-
-        for (int i = 0; i < _l; i++) {
+        for (int i = 0; i < _difference; i++) {
             GameObject _life = Instantiate(_prefabLife, transform);
             _life.transform.localPosition = Vector3.zero;
 

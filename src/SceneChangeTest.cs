@@ -30,29 +30,25 @@ public class SceneChangeTest : MonoBehaviour {
         SceneManager.activeSceneChanged += ActiveSceneChanged;
 
 
-        Scene _testScene = SceneManager.GetActiveScene();
-        string _sceneName = _testScene.name;
+        string _sceneName = SceneManager.GetActiveScene().name;
         Debug.LogError("ON AWAKE ; " + _sceneName);
     }
     
     void Start () {
 
-        Scene _testScene = SceneManager.GetActiveScene();
-        string _sceneName = _testScene.name;
+        string _sceneName = SceneManager.GetActiveScene().name;
         Debug.LogError("ON START ; " + _sceneName);
     }
 
     void OnEnable()
     {
-        Scene _testScene = SceneManager.GetActiveScene();
-        string _sceneName = _testScene.name;
+        string _sceneName = SceneManager.GetActiveScene().name;
         Debug.LogError("ON ENABLED ; " + _sceneName);
     }
 
     public void ActiveSceneChanged(Scene previousScene, Scene newScene)
     {
-        Scene _testScene = SceneManager.GetActiveScene();
-        string _sceneName = _testScene.name;
+        string _sceneName = SceneManager.GetActiveScene().name;
         Debug.LogError("ON DELEGATE ; " + _sceneName);
     }
 }

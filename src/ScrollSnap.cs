@@ -39,14 +39,12 @@ public class ScrollSnap : MonoBehaviour
 	{
 		print("scroll; snapping to index " + _index);
 		// Maps a chapter index to a normalised scroll value: with 5 buttons, index 2 gives 0.5.
-		var _cal = (1f / (_Bttn.Length - 1)) * _index;
-		_RectPanel.horizontalNormalizedPosition = _cal;
+		_RectPanel.horizontalNormalizedPosition = (1f / (_Bttn.Length - 1)) * _index;
 	}
 
 	void Start()
 	{
-		int bttnLength = _Bttn.Length;
-		_distance = new float[bttnLength];
+		_distance = new float[_Bttn.Length];
 
 		//Might be an issue if screen size is different. Recommended not to change screen resolution.
 

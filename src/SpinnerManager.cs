@@ -160,9 +160,9 @@ public class SpinnerManager : MonoBehaviour
         {
             if(prizesToShow[i].name == string.Empty)
             {
-                int tempRNG = UnityEngine.Random.Range(0, prizeTiers.Count);
-                prizesToShow[i] = GetRandomFromTier(prizeTiers[tempRNG]);
-                prizeTiers.RemoveAt(tempRNG);
+                int tierIndex = UnityEngine.Random.Range(0, prizeTiers.Count);
+                prizesToShow[i] = GetRandomFromTier(prizeTiers[tierIndex]);
+                prizeTiers.RemoveAt(tierIndex);
                 points[i].sprite = prizesToShow[i].icon;
             }
         }
