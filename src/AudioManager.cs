@@ -90,18 +90,18 @@ public class AudioManager : MonoBehaviour {
 	public void PlayBubblePop()
 	{
 		int i = Random.Range(0, _pops.Length);
-        int j = InGameGrid.Instance.chainLocs.Count;
+        int chainLength = InGameGrid.Instance.chainLocs.Count;
         // _pop_count is a float, so /50 keeps the fraction.
-        float k = 0.6f + _pop_count/50;
+        float pitch = 0.6f + _pop_count/50;
 		
 		GameObject _ga = Instantiate(_prefab);
 		AudioPrefab _ap = (AudioPrefab)_ga.GetComponent(typeof(AudioPrefab));
-		_ap.PlayClip(_pops[i], 0.5f, k);
+		_ap.PlayClip(_pops[i], 0.5f, pitch);
 
         _pop_count++;
 
         // The counter resets once it reaches the current chainLocs count.
-        if(_pop_count >= j)
+        if(_pop_count >= chainLength)
         {
             _pop_count = 0;
         }
@@ -131,11 +131,11 @@ public class AudioManager : MonoBehaviour {
 	public void PlaySwoosh()
 	{
 		int i = Random.Range(0, _swoosh.Length);
-		float j = Random.Range(0.9f, 1.1f);
+		float pitch = Random.Range(0.9f, 1.1f);
 		
 		GameObject _ga = Instantiate(_prefab);
 		AudioPrefab _ap = (AudioPrefab)_ga.GetComponent(typeof(AudioPrefab));
-		_ap.PlayClip(_swoosh[i], 1f, j);
+		_ap.PlayClip(_swoosh[i], 1f, pitch);
 	}
 
     public void PlaySFX(AudioClip _clip, float _volume, float _pitch)

@@ -21,7 +21,7 @@ public class EffectsManager : MonoBehaviour
 
     public SpriteRenderer _gradient;
     private Transform _gradientTransform;
-    private bool _graident_playing;
+    private bool _gradient_playing;
 
     private void Awake()
     {
@@ -146,13 +146,13 @@ public class EffectsManager : MonoBehaviour
     public void BubbleSpecialFX(Vector3 _location)
     {
         // The shock filter takes viewport coordinates, 0 to 1 across the screen, not world units.
-        Vector2 vector = _camera.WorldToViewportPoint(_location);
+        Vector2 viewport = _camera.WorldToViewportPoint(_location);
         _Shock.enabled = true;
         // Stops any pending invokes on the filter so an earlier call cannot change it partway
         // through this burst.
         _Shock.CancelInvoke();
-        _Shock.PosX = vector.x;
-        _Shock.PosY = vector.y;
+        _Shock.PosX = viewport.x;
+        _Shock.PosY = viewport.y;
 
         float _time = 1f;
         float _size = 5f;
@@ -189,12 +189,12 @@ public class EffectsManager : MonoBehaviour
     /// </summary>
     public void GradientLineBlast(Transform _bubble, Color _colour)
     {
-        if (_graident_playing)
+        if (_gradient_playing)
         {
             return;
         }
 
-        _graident_playing = true;
+        _gradient_playing = true;
         _gradientTransform = _bubble;
         _gradient.color = _colour;
 
@@ -223,7 +223,7 @@ public class EffectsManager : MonoBehaviour
 
     public void iTween_OnComplete_Fade()
     {
-        _graident_playing = false;
+        _gradient_playing = false;
     }
 
     void Update()

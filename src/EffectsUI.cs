@@ -55,10 +55,9 @@ public class EffectsUI : MonoBehaviour {
     }
 
     public void TickScore(int _endScore) {
-        float _t = 1f;
         CommonUI.Instance._resultText.text = "0";
         _max_score = _endScore;
-        StartCoroutine(Anim_TickScrore());
+        StartCoroutine(Anim_TickScore());
     }
 
     /// <summary>
@@ -66,7 +65,7 @@ public class EffectsUI : MonoBehaviour {
     /// gives 0.5, rounded to 0 and raised to the minimum of 1, so that run takes longer. The last
     /// value is clamped to the exact target.
     /// </summary>
-    IEnumerator Anim_TickScrore() {
+    IEnumerator Anim_TickScore() {
         _score = 0;
 
         float max_time = 1f;

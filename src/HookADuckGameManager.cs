@@ -161,7 +161,7 @@ public class HookADuckGameManager : MonoBehaviour
         ducksActive = true;
         while (ducksActive)
         {
-            GameObject duck = (GameObject)Instantiate(duckPrefab);
+            GameObject duck = Instantiate(duckPrefab);
             duck.transform.position = duckSpawnPoint.position;
             yield return new WaitForSeconds(timeBetweenDucks);
         }
@@ -177,7 +177,7 @@ public class HookADuckGameManager : MonoBehaviour
             for(int i = 0; i < obstacleSpawnPoints.Count; i++)
             {
                 int choice = Random.Range(0, obstacles.Count);
-                GameObject obstacle = (GameObject)Instantiate(obstacles[choice]);
+                GameObject obstacle = Instantiate(obstacles[choice]);
                 
                 obstacle.transform.position = obstacleSpawnPoints[i].position;
                 // Odd-indexed spawn points reverse speed so alternate rows move the other way.

@@ -74,14 +74,13 @@ public class ParticleAttractor : MonoBehaviour {
             }
             else
             {
-                float duration = steerDuration;
                 // Lerp clamps the blend at 1, so at 1.5 s of 3 s the direction is half turned and
                 // after 3 s it points fully at the target; speed stays at startSpeedMultiplier.
                 _particles[i].velocity = _ps.main.startSpeedMultiplier
                                  * Vector3.Lerp(
                                     _particles[i].velocity.normalized,
                                     _targetVector.normalized,
-                                    (Time.time - startTime) / (Mathf.Max(duration, 0.001f)));
+                                    (Time.time - startTime) / (Mathf.Max(steerDuration, 0.001f)));
             }
             
 

@@ -72,7 +72,7 @@ public class Tut_BonusShot : MonoBehaviour {
 		_text.text = "+1";
 		// The last animation loops, so this coroutine ends here and only restarts on the next
 		// enable.
-		_track = _bubble.AnimationState.SetAnimation(0, "Plus1", true);
+		_bubble.AnimationState.SetAnimation(0, "Plus1", true);
 		
 	}
 }

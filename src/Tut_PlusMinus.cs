@@ -20,8 +20,6 @@ public class Tut_PlusMinus : MonoBehaviour {
 
 	IEnumerator Anim_Swap()
 	{
-        TrackEntry _track = new TrackEntry();
-
 		while (true)
 		{
             float percent = 0;
